@@ -1,0 +1,8 @@
+using UnityEngine;
+public class AnimationEventScript : MonoBehaviour {
+
+    public void BigHongBao()
+    {
+        GamePanel.Instance().PlayBigHongBaoEffect();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A tutorial row: an id and its content text.
+/// </summary>
+public class Protoguide
+{
+    public int id;
+    public string content;
+}

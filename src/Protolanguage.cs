@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A text row that maps an id to a string.
+/// </summary>
+public class Protolanguage
+{
+    public int id;
+    public string character;
+}
