@@ -349,7 +349,7 @@ public class FireHallPanel: UIPanel
 		// entered.
 		AccountInfoMgr.Instance().RoomType = GameDefine.ROOMTYPE_HONGBAO;
 
-		if (NetManager.Instance ().OnLineState == ONLINE_STATE.ONLINE_STATE_OFF) 
+		if (NetManager.Instance ().OnLineState == NetManager.eLineState.eLineState_Connected) 
 		{
 			ServerMsgMgr.Instance ().DisConnectActive (8);
 		}
@@ -558,7 +558,7 @@ public class FireHallPanel: UIPanel
 		// activity uID. The click handler has already checked time and cost.
 		m_uAth = fa.uID;
 		AccountInfoMgr.Instance().RoomType = GameDefine.ROOMTYPE_SHENGCUN;
-		if (NetManager.Instance ().OnLineState == ONLINE_STATE.ONLINE_STATE_OFF) 
+		if (NetManager.Instance ().OnLineState == NetManager.eLineState.eLineState_Connected) 
 		{
 			ServerMsgMgr.Instance ().DisConnectActive (8);
 		}

@@ -336,7 +336,7 @@ public class FocusMgr
 
         if (m_dicSelectHandle.ContainsKey(uID))
         {
-            byte bNeedNotice = m_dicSelectHandle[uID].funSelect();
+            byte bNeedNotice = (byte)m_dicSelectHandle[uID].funSelect();
             for (int i = 0; i < 3; i++)
             {
                 m_dicSelectHandle[uID].listObj[i].SetActive(false);

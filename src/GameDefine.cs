@@ -5,6 +5,9 @@ using System.IO;
 
 public class GameDefine
 {
+    public const int m_nKeyName = (int)eRoleAttr.eRoleAttr_Name, m_nKeySex = (int)eRoleAttr.eRoleAttr_Sex, m_nKeyAge = (int)eRoleAttr.eRoleAttr_Age,
+        m_nKeySigture = (int)eRoleAttr.eRoleAttr_Signature, m_nKeyHeadicon = (int)eRoleAttr.eRoleAttr_HeadIcon;
+    public enum TipType { eTipType_ShareIntroduce = 1, eTipType_ShareText = 2 }
     /// <summary>
     /// This is the message version number sent with server traffic. Client and server must agree on
     /// it.

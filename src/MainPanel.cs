@@ -272,7 +272,7 @@ public class MainPanel : UIPanel {
     {
         AccountInfoMgr.Instance().RoomType = GameDefine.ROOMTYPE_SINGLE;
         //之前在room界面
-        if (NetManager.Instance().OnLineState == NetManager.eOnline.Online)
+        if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Connected)
         {
             ServerMsgMgr.Instance().DisConnectActive(8);
         }
@@ -399,7 +399,7 @@ public class MainPanel : UIPanel {
         m_dpCtrl.itemText.text = ServerMsgMgr.Instance().ServerList[m_nCurSelect].servername;
         // Changing server while online drops the current connection, so the next join connects to
         // the newly chosen server.
-        if (NetManager.Instance().OnLineState == NetManager.eOnline.Online)
+        if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Connected)
         {
             ServerMsgMgr.Instance().DisConnectActive(6);
         }
@@ -942,23 +942,23 @@ public class MainPanel : UIPanel {
     {
         switch (msgKV.key)
         {
-            case 5001:
+            case (int)eRoleAttr.eRoleAttr_Name:
                 m_textAccountName.text = msgKV._value_string;
                 break;
-            case 2001:
+            case (int)eRoleAttr.eRoleAttr_HeadIcon:
                 {
                     SetIcon(msgKV._value_short);
                 }
                 break;
-            case 2006:
+            case (int)eRoleAttr.eRoleAttr_Star:
                 {
                     SetGradeInfo(AccountInfoMgr.Instance().m_attr.sGrade,AccountInfoMgr.Instance().m_attr.sStar);
                 }
                 break;
-            case 2005:
+            case (int)eRoleAttr.eRoleAttr_Grade:
                 SetGradeInfo(AccountInfoMgr.Instance().m_attr.sGrade, AccountInfoMgr.Instance().m_attr.sStar);
                 break;
-            case 1005:
+            case (int)eRoleAttr.eRoleAttr_FirstChargeState:
                 if (AccountInfoMgr.Instance().m_attr.sFirstChargeState == 2)
                 {
                     m_btnE2.gameObject.SetActive(false);

@@ -69,7 +69,7 @@ public class MessageReplyPanel : UIPanel
         Timer.Instance().AddTimer(3f, false, delegate()
         {
             m_bCooled = true;
-        });
+        }, eTimerType.eTimerType_Normal);
     }
 
     /// <summary>
@@ -87,7 +87,7 @@ public class MessageReplyPanel : UIPanel
         {
             DoCD();
             //请求更多
-            if (m_listMessageItem.Count >= LeaveMessageMgr.Instance().GetTotalReplyMeCount())
+            if (m_listMessageItem.Count >= (int)LeaveMessageMgr.Instance().GetTotalReplyMeCount())
             {
                 m_srHelp.NoticeString(NoticeMgr.Instance().GetNoticeString(5104));
             }

@@ -189,6 +189,7 @@ public class NetManager : MonoBehaviour
     {
         UpdateEventQueue();
         UpdateServerRCCommand();
+        NetworkManager.Instance().Update();
     }
     /// <summary>
     /// Drains every queued event each frame. A timeout consumes the same connect callbacks as a

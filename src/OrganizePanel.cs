@@ -168,9 +168,9 @@ public class OrganizePanel : UIPanel
 
         // An open connection is dropped first so that ConnectServer below opens a fresh one for
         // the team room.
-        if (NetManager.Instance().OnLineState == eServerConnectState.eServerConnectState_Connected)
+        if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Connected)
         {
-            ServerMsgMgr.Instance().DisConnectActive(DisConnect_Reason.DisConnect_Reason_ReLink);
+            ServerMsgMgr.Instance().DisConnectActive((int)DisConnect_Reason.DisConnect_Reason_ReLink);
         }
 
         msg_class.server server = ServerMsgMgr.Instance().ServerList[0];

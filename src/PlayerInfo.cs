@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Messager_H;
 using msg_class;
 
 public class PlayerInfo : MonoBehaviour {

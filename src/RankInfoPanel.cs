@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using proto;
 
 
 //个人游戏统计  玩家详细信息面板

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using proto;
 //排名条目
 public class RankItem : MonoBehaviour
 {

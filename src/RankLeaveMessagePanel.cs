@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UtilityTool;
 using UnityEngine.UI;
 
 /// <summary>
@@ -96,7 +95,7 @@ public class RankLeaveMessagePanel : MonoBehaviour
         Timer.Instance().AddTimer(3f, false, () =>
         {
             m_bCooled = true;
-        });
+        }, eTimerType.eTimerType_Normal);
     }
     private void OnScrollValueChange(Vector2 v2)
     {
@@ -110,7 +109,7 @@ public class RankLeaveMessagePanel : MonoBehaviour
             // The cooldown starts before the count check, so the "all shown" notice is throttled
             // as well.
             DoCD();
-            if (m_listMessageItem.Count >= LeaveMessageMgr.Instance().GetCurTotoalCount())
+            if (m_listMessageItem.Count >= (int)LeaveMessageMgr.Instance().GetCurTotoalCount())
             {
                 m_srHelp.NoticeString(NoticeMgr.Instance().GetNoticeString(5104));  //已经显示全部评论
                 return;

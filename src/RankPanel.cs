@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UtilityTool;
 /// <summary>
 /// 文件说明：   排行榜界面
 /// </summary>

@@ -225,9 +225,9 @@ public class RankPersonPanel : MonoBehaviour
 
     private void FollowJoinRoom()
     {
-        // With eConnectState_None no new connection is opened, and OnConnect(true) runs at once.
+        // While connected no new connection is opened, and OnConnect(true) runs at once.
         // The button is disabled first to block repeat clicks.
-        if (NetManager.Instance().OnLineState == eConnectState.eConnectState_None)
+        if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Connected)
         {
             m_btnFollowJoinRoom.interactable = false;
             OnConnect(true);

@@ -66,9 +66,9 @@ public class ReLinkPanel : UIPanel
             // The saved room type is restored before connecting, so the reconnect uses it.
             AccountInfoMgr.Instance().RoomType = m_bRoomType;
 
-            // With eConnectState_None no new connection is made, and OnConnected(true) runs
+            // While connected no new connection is made, and OnConnected(true) runs
             // directly.
-            if (NetManager.Instance().OnLineState == eConnectState.eConnectState_None)
+            if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Connected)
             {
                 OnConnected(true);
             }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;  
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using ResData;
 
 public class RelationshipMgr : MonoBehaviour
 {

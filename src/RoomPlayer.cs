@@ -594,7 +594,7 @@ public class RoomPlayer : MonoBehaviour
 	/// Starts a hide or unhide transition of fLeftTime seconds, then pushes the new alpha and
 	/// signals the speed change.
 	/// </summary>
-	public void SetHideState(bool bState, float fLeftTime, float weaken, float fSpeedOperate)
+	public void SetHideState(bool bState, float fLeftTime = 0f, float weaken = 0f, float fSpeedOperate = 1f)
 	{
 		m_fWeaken = weaken;
 		HideState = bState;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Coin;
-using Common;
 
 public class SetUpPanel : UIPanel
 {

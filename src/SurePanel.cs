@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using msg_auth;
 
 public class SurePanel : UIPanel
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using NetProtocol;
 using System.Collections.Generic;
 
 /// <summary>

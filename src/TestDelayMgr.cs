@@ -1,6 +1,4 @@
 using UnityEngine;
-using NetProtocol;
-using MTGCore;
 
 /// <summary>
 /// Heartbeat monitor. It sends a heartbeat every ROOMDELAYTIME while a reply is pending, and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NetMessage;
 
 public class TimeSynchronization
 {

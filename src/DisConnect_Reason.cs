@@ -1,0 +1,4 @@
+public enum DisConnect_Reason
+{
+    DisConnect_Reason_ReLink = 8,
+}

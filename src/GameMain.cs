@@ -1,0 +1,80 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The start. In Unity the first scene holds the object that boots the game; here this component
+/// does it: it adds the managers, creates the camera and the UI root with every panel from its
+/// prefab, and hands over to GameStateMgr's loading state (which loads the config tables once
+/// the resources are checked).
+/// </summary>
+public class GameMain : MonoBehaviour
+{
+    // Managers first: the panels reach them through Instance() while they wake.
+    static readonly Type[] Managers =
+    {
+        typeof(Timer), typeof(NetManager), typeof(MessageManager), typeof(ServerMsgMgr), typeof(ProtoManager),
+        typeof(ResLoadMgr), typeof(ResDownMgr), typeof(GameStateMgr), typeof(AudioMgr),
+        typeof(AccountInfoMgr), typeof(MailMgr), typeof(BulletinMgr), typeof(FireHallMgr), typeof(GiftRankingDataMgr),
+        typeof(RankMgr), typeof(RankPersonInfoMgr), typeof(RelationshipMgr), typeof(SeasonMatchMgr),
+        typeof(ProceduresSettlementMgr), typeof(PhotoLoadMgr), typeof(GameVersionHttp), typeof(OSInterface),
+        typeof(TestDelayMgr), typeof(UIEffectMgr),
+        typeof(SceneMgr), typeof(CameraMgr), typeof(RoomPlayerMgr), typeof(ElementMgr), typeof(SporeMgr),
+        typeof(SurpriseMgr), typeof(SkinNeedlingMgr), typeof(FingerCtrl), typeof(UICamera),
+    };
+
+    static readonly Type[] Panels =
+    {
+        typeof(LoadingPanel), typeof(ServerNoticePanel), typeof(LoginPanel), typeof(RegisterPanel),
+        typeof(RegisterPhonePanel), typeof(RegisterPasswordPanel), typeof(QueuePanel), typeof(GuestNoticePanel),
+        typeof(HallPanel), typeof(MainPanel), typeof(GameLoadingPanel), typeof(GamePanel), typeof(InnerSetPanel),
+        typeof(ShowRecordPanel), typeof(EndPanel), typeof(FireEndPanel), typeof(GradeChangePanel),
+        typeof(SeasonSettlementPanel), typeof(BoxNoticePanel), typeof(ShowBoxRewardPanel), typeof(ShowGetitemPanel),
+        typeof(AccountInfoPanel), typeof(PersonChildInfoPanel), typeof(SetPersonInfoPanel),
+        typeof(SelectHeadIconPanel), typeof(AllLogResultPanel),
+        typeof(RankPanel), typeof(RankInfoPanel),
+       
+        typeof(MessageReplyPanel), typeof(RelationPanel), typeof(RelationFindFriendPanel), typeof(OrganizePanel),
+        typeof(GiveGiftPanel), typeof(GiftRecordPanel), typeof(GiftRankingPanel), typeof(GiftActivityPanel),
+        typeof(ExtendPanel), typeof(ChildPifuPanel), typeof(ImageShowPanel), typeof(ShengYiPanel),
+        typeof(ChildShengYiPanel), typeof(VestmentShowPanel), typeof(BaoXiangPanel), typeof(HuiYuanPanel),
+        typeof(BagPanel), typeof(ChestPanel), typeof(BoxConfirmPanel), typeof(BuyGoldPanel), typeof(ChargeSelectPanel),
+        typeof(FirstChargePanel), typeof(ExchangePanel), typeof(ExchangeCodePanel), typeof(MyHongBaoPanel),
+        typeof(FireChangeRecordPanel), typeof(FireHallPanel), typeof(MailPanel), typeof(MailItemPanel),
+        typeof(BulletinPanel), typeof(SharePanel), typeof(SetUpPanel), typeof(ModifyPanel), typeof(GuidePanel),
+        typeof(ChatPanel), typeof(ReLinkPanel), typeof(ReconnectPanel), typeof(DiscontinuedPanel), typeof(QuitPanel),
+        typeof(InviteNotice), typeof(Broadcast), typeof(BroadHB), typeof(NoticePanel), typeof(SurePanel),
+        typeof(WaitPanel), typeof(QueryWaitPanel),
+    };
+
+    void Awake()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+
+        GameObject managers = (GameObject)Instantiate(Resources.Load("Managers"));
+        managers.name = "Managers";
+        foreach (Type type in Managers)
+        {
+            managers.AddComponent(type);
+        }
+
+        Transform uiRoot = ((GameObject)Instantiate(Resources.Load("UIRoot"))).transform;
+        uiRoot.name = "UIRoot";
+        uiRoot.gameObject.AddComponent<UIMgr>();
+        foreach (Type type in Panels)
+        {
+            GameObject panel = (GameObject)Instantiate(Resources.Load("UI/" + type.Name));
+            panel.name = type.Name;
+            panel.transform.SetParent(uiRoot, false);
+            panel.AddComponent(type);
+            panel.SetActive(false);
+        }
+
+    }
+
+    void Start()
+    {
+        GameStateMgr.Instance().ChangeGameState(eGameState.eGameState_Loading);
+    }
+}

@@ -1,0 +1,177 @@
+using UnityEngine;
+
+/// <summary>
+/// Runs the client's states: Loading (version check and resources), FastLogin (saved login or the
+/// login panel), Hall and Game. Each change shows the panels its state implies and hides the rest.
+/// </summary>
+public class GameStateMgr : MonoBehaviour
+{
+    private static GameStateMgr m_instance;
+    public static GameStateMgr Instance()
+    {
+        return m_instance;
+    }
+
+    // Set when a room was left by a drop, so ReLinkPanel rejoins it after the next connect.
+    public static bool NeedReLink = false;
+
+    private eGameState m_eCurrentGameState = eGameState.eGameState_Loading;
+    public eGameState CurrentGameState
+    {
+        get { return m_eCurrentGameState; }
+    }
+
+    void Awake()
+    {
+        m_instance = this;
+    }
+
+    public void ChangeGameState(eGameState eState)
+    {
+        eGameState eOld = m_eCurrentGameState;
+        m_eCurrentGameState = eState;
+        Debug.Log("ChangeGameState " + eOld + " -> " + eState);
+
+        // Timers of the scope being left end with it.
+        if (eOld == eGameState.eGameState_Game && eState != eGameState.eGameState_Game)
+        {
+            Timer.Instance().RemoveTimers(eTimerType.eTimerType_InRoom);
+        }
+        if (eOld == eGameState.eGameState_Hall && eState != eGameState.eGameState_Hall)
+        {
+            Timer.Instance().RemoveTimers(eTimerType.eTimerType_InHall);
+        }
+
+        switch (eState)
+        {
+            case eGameState.eGameState_Loading:
+                ShowLoading(true);
+                ShowLogin(false);
+                ShowHall(false);
+                ShowGameLoading(false);
+                ShowGame(false);
+                ResDownMgr.Instance().CheckVersion();
+                break;
+            case eGameState.eGameState_FastLogin:
+                ShowLoading(false);
+                ShowHall(false);
+                ShowGameLoading(false);
+                ShowGame(false);
+                ShowLogin(true);
+                FastLogin();
+                break;
+            case eGameState.eGameState_Hall:
+                ShowLoading(false);
+                ShowLogin(false);
+                ShowGameLoading(false);
+                ShowGame(false);
+                ShowHall(true);
+                break;
+            case eGameState.eGameState_Game:
+                ShowLoading(false);
+                ShowLogin(false);
+                ShowHall(false);
+                ShowGameLoading(false);
+                ShowGame(true);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Called by ResDownMgr when the resources are up to date: loads the config tables, then the
+    /// server notice moves on to FastLogin.
+    /// </summary>
+    public void OnResReady()
+    {
+        ConfigMgr.Instance().Init();
+        Singleton<ProtoManager>.instance.Init();
+        if (ServerNoticePanel.Instance() != null)
+        {
+            ServerNoticePanel.Instance().DoStart();
+        }
+        else
+        {
+            ChangeGameState(eGameState.eGameState_FastLogin);
+        }
+    }
+
+    /// <summary>
+    /// Back to the start after a disconnect: everything of the session is dropped and the loading
+    /// state runs again.
+    /// </summary>
+    public void Restart()
+    {
+        NeedReLink = false;
+        AccountInfoMgr.Instance().LogOut();
+        ConfigMgr.Instance().Reset();
+        ChangeGameState(eGameState.eGameState_Loading);
+    }
+
+    // Logs in with the saved account when fast login is on; the login panel stays for a failure.
+    void FastLogin()
+    {
+        if (!GameDefine.USE_FAST_LOGIN)
+        {
+            return;
+        }
+        AccountInfoMgr account = AccountInfoMgr.Instance();
+        if (account.LoginModel == GameDefine.LOGIN_TAG_GUEST && account.GuestID != string.Empty)
+        {
+            ServerMsgMgr.Instance().RoleLogin(account.GuestID, GameDefine.LOGIN_TAG_GUEST, string.Empty, string.Empty, string.Empty);
+        }
+        else if (account.LoginModel == GameDefine.LOGIN_TAG_ACCOUNT && account.MemberID != string.Empty && account.MemberPwd != string.Empty)
+        {
+            ServerMsgMgr.Instance().RoleLogin(string.Empty, GameDefine.LOGIN_TAG_ACCOUNT, account.MemberID, account.MemberPwd, string.Empty);
+        }
+    }
+
+    void ShowLoading(bool b)
+    {
+        LoadingPanel panel = LoadingPanel.Instance();
+        if (panel != null && panel.gameObject.activeSelf != b)
+        {
+            panel.SetEnable(b);
+        }
+    }
+
+    void ShowLogin(bool b)
+    {
+        LoginPanel panel = LoginPanel.Instance();
+        if (panel != null && panel.gameObject.activeSelf != b)
+        {
+            panel.SetEnable(b);
+        }
+    }
+
+    void ShowHall(bool b)
+    {
+        HallPanel hall = HallPanel.Instance();
+        if (hall != null && hall.gameObject.activeSelf != b)
+        {
+            hall.SetEnable(b);
+        }
+        MainPanel main = MainPanel.Instance();
+        if (main != null && main.gameObject.activeSelf != b)
+        {
+            main.SetEnable(b);
+        }
+    }
+
+    void ShowGameLoading(bool b)
+    {
+        GameLoadingPanel panel = GameLoadingPanel.Instance();
+        if (panel != null && panel.gameObject.activeSelf != b)
+        {
+            panel.SetEnable(b);
+        }
+    }
+
+    void ShowGame(bool b)
+    {
+        GamePanel panel = GamePanel.Instance();
+        if (panel != null && panel.gameObject.activeSelf != b)
+        {
+            panel.SetEnable(b);
+        }
+    }
+}

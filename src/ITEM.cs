@@ -1,0 +1,4 @@
+public enum ITEM
+{
+    ITEM_HB_VOUCHER = 4,
+}

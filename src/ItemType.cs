@@ -1,0 +1,5 @@
+public enum ItemType
+{
+    eItemType_None,
+    eItemType_Count,
+}

@@ -1,0 +1,147 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// A ball of the local player: it moves itself (BallMoveComponent), pushes against and merges with
+/// its sibling balls (MergeComponent) and collects the food it touches until MainRoomPlayer sends it.
+/// </summary>
+public class MainRoomBall : RoomBall
+{
+    public BallMoveComponent m_moveComponent;
+    public MergeComponent m_mergeComponent;
+
+    Dictionary<ushort, ushort> m_dicPhysicEnterBalls = new Dictionary<ushort, ushort>();
+    List<ushort> m_listElementCache = new List<ushort>();
+    HashSet<ushort> m_setElementSent = new HashSet<ushort>();
+
+    // The ball is kept inside the scene on every side.
+    public bool BoundLeft { get { return true; } }
+    public bool BoundRight { get { return true; } }
+    public bool BoundTop { get { return true; } }
+    public bool BoundBottom { get { return true; } }
+
+    public bool CanMerge
+    {
+        get { return m_mergeComponent.IsCanMerge(); }
+    }
+
+    public Vector2 CurrentForce
+    {
+        get { return m_moveComponent.CurrentForce; }
+    }
+
+    public float Speed
+    {
+        get
+        {
+            float fOperate = SpeedOperate;
+            if (RoomPlayer.HideState)
+            {
+                fOperate *= RoomPlayer.m_fHideSpeedOperate;
+            }
+            return GameDefine.ComputeBallSpeed(GetWeight(), fOperate);
+        }
+    }
+
+    // Sibling balls this ball overlaps, by id.
+    public Dictionary<ushort, ushort> DicPhysicEnterBalls
+    {
+        get { return m_dicPhysicEnterBalls; }
+    }
+
+    protected override void InitChase()
+    {
+        m_moveComponent = AddBallComponent<BallMoveComponent>();
+        m_moveComponent.RoomBall = this;
+        m_moveComponent.Initialize();
+        m_mergeComponent = AddBallComponent<MergeComponent>();
+        m_mergeComponent.m_roomBall = this;
+        m_mergeComponent.Initialize();
+        m_eventWeight += OnWeight;
+    }
+
+    void OnWeight(ushort ballID, float w)
+    {
+        m_mergeComponent.SetMergeCD(GameDefine.ComputeMergeCD(w));
+    }
+
+    void Update()
+    {
+        if (m_moveComponent.enabled)
+        {
+            m_moveComponent.Move();
+        }
+        UpdatePhysicEnterBalls();
+        UpdateElements();
+    }
+
+    void UpdatePhysicEnterBalls()
+    {
+        m_dicPhysicEnterBalls.Clear();
+        List<ushort> listBalls = RoomPlayer.GetPlayers();
+        for (int i = 0; i < listBalls.Count; i++)
+        {
+            if (listBalls[i] == BallID)
+            {
+                continue;
+            }
+            RoomBall rb = RoomBallMgr.Instance().GetRoomBall(listBalls[i]);
+            if (rb == null)
+            {
+                continue;
+            }
+            if (Vector2.Distance(transform.position, rb.transform.position) < Radius + rb.Radius)
+            {
+                m_dicPhysicEnterBalls[rb.BallID] = rb.BallID;
+            }
+        }
+    }
+
+    // Food under the ball goes to the cache once.
+    void UpdateElements()
+    {
+        if (ElementMgr.Instance() == null)
+        {
+            return;
+        }
+        Transform tfElements = ElementMgr.Instance().transform;
+        HashSet<ushort> setAlive = new HashSet<ushort>();
+        for (int i = 0; i < tfElements.childCount; i++)
+        {
+            Transform tf = tfElements.GetChild(i);
+            if (!tf.gameObject.activeSelf)
+            {
+                continue;
+            }
+            Element e = tf.GetComponent<Element>();
+            if (e == null)
+            {
+                continue;
+            }
+            setAlive.Add(e.BallID);
+            if (m_setElementSent.Contains(e.BallID) || m_listElementCache.Contains(e.BallID))
+            {
+                continue;
+            }
+            if (Vector2.Distance(transform.position, tf.position) <= Radius)
+            {
+                m_listElementCache.Add(e.BallID);
+            }
+        }
+        m_setElementSent.RemoveWhere(id => !setAlive.Contains(id));
+    }
+
+    public List<ushort> GetElementCache()
+    {
+        return m_listElementCache;
+    }
+
+    public void ClearElementCache()
+    {
+        for (int i = 0; i < m_listElementCache.Count; i++)
+        {
+            m_setElementSent.Add(m_listElementCache[i]);
+        }
+        m_listElementCache = new List<ushort>();
+    }
+}

@@ -1,0 +1,6 @@
+public enum OrganizeFreindShowMode
+{
+    OrganizeFreindShowMode_All,
+    OrganizeFreindShowMode_Friend,
+    OrganizeFreindShowMode_Fan,
+}

@@ -1,0 +1,1 @@
+public delegate void OsCallBack(OSMsgType eType, string strParm1, string strParm2);

@@ -1,0 +1,6 @@
+public enum PhotoViewMode
+{
+    PhotoViewMode_Head,
+    PhotoViewMode_Samll,
+    PhotoViewMode_Big,
+}

@@ -1,0 +1,4 @@
+public enum RelationOrderType
+{
+    RelationOrderType_Normal,
+}

@@ -1,0 +1,6 @@
+public enum eCharmListType
+{
+    eCharmListType_None,
+    eCharmListType_ThisWeek,
+    eCharmListType_LastWeek,
+}

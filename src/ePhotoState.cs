@@ -1,0 +1,6 @@
+public enum ePhotoState
+{
+    ePhotoState_Photo,
+    ePhotoState_Examine,
+    ePhotoState_NotPass,
+}

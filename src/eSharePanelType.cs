@@ -1,0 +1,5 @@
+public enum eSharePanelType
+{
+    eSharePanelType_Settlement,
+    eSharePanelType_Max,
+}

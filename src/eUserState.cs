@@ -1,0 +1,4 @@
+public enum eUserState
+{
+    eUserState_Ball = 1,
+}

@@ -1,0 +1,6 @@
+public enum eVoiceListenType
+{
+    eVoiceListenType_Close,
+    eVoiceListenType_Wifi,
+    eVoiceListenType_Open,
+}

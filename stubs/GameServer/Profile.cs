@@ -1,0 +1,220 @@
+// Stands in for the game's servers: profile, relations, shop, pay, mail, ranks and chat answers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using msg_class;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        private void RegisterProfile()
+        {
+            On<update_roleinfo_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                if (d.name != r.Name && RoleByName(d.name) != null) { c.Reply(new notice_value_s2c { noticeid = 6004, values = new List<string>() }); return; }
+                int cost = d.name != r.Name ? r.Num[1007] : 0;
+                if (cost > r.Gold) { c.Reply(new notice_value_s2c { noticeid = 102, values = new List<string>() }); return; }
+                SetAttrs(c, r, A(5001, d.name), A(2002, d.sex), A(2003, d.age), A(1002, r.Gold - cost), A(1007, d.name != r.Name ? Math.Max(50, cost * 2) : cost));
+            });
+            On<set_name_c2s.Data>((c, d) =>
+            {
+                if (RoleByName(d.name) != null) c.Reply(new notice_value_s2c { noticeid = 6004, values = new List<string>() });
+                else SetAttrs(c, c.S.Role, A(5001, d.name));
+            });
+            On<set_icon_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(2001, d.icon)));
+            On<set_signature_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(5003, d.signature ?? string.Empty)));
+            On<add_picture_c2s.Data>((c, d) => { if (!c.S.Role.Pictures.Contains(d.picture)) c.S.Role.Pictures.Add(d.picture); });
+            On<del_picture_c2s.Data>((c, d) => c.S.Role.Pictures.Remove(d.picture));
+            On<view_role_c2s.Data>((c, d) =>
+            {
+                Role r;
+                if (m_roles.TryGetValue(d.playerid, out r))
+                    c.Reply(new view_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs(), carestate = CareState(c.S.Role, r) });
+            });
+
+            On<attention_c2s.Data>((c, d) =>
+            {
+                Role me = c.S.Role, r;
+                short result = !m_roles.TryGetValue(d.playerid, out r) ? (short)5003 : r == me ? (short)10010 : (short)0;
+                if (result == 0)
+                {
+                    me.Follows.Add(r.Id);
+                    r.Fans.Add(me.Id);
+                }
+                c.Reply(new attention_s2c { result = result, playerid = d.playerid, carestate = r == null ? (ushort)0 : CareState(me, r) });
+            });
+            On<del_attention_c2s.Data>((c, d) =>
+            {
+                Role me = c.S.Role, r;
+                short result = m_roles.TryGetValue(d.playerid, out r) && me.Follows.Remove(r.Id) ? (short)0 : (short)5003;
+                if (r != null) r.Fans.Remove(me.Id);
+                c.Reply(new del_attention_s2c { result = result, playerid = d.playerid, carestate = r == null ? (ushort)0 : CareState(me, r) });
+            });
+            On<find_attention_c2s.Data>((c, d) =>
+            {
+                Role r = RoleByName(d.name);
+                c.Reply(new find_attention_s2c { list = r == null ? new List<relation>() : new List<relation> { Relation(r) }, carestate = r == null ? (ushort)0 : CareState(c.S.Role, r) });
+            });
+            On<attention_list_c2s.Data>((c, d) =>
+            {
+                List<relation> all = Relations(c.S.Role.Follows, d.order);
+                c.Reply(new attention_list_s2c { start = d.start, total = (uint)all.Count, list = all.Skip((int)d.start).Take((int)d.num).ToList() });
+            });
+            On<fans_list_c2s.Data>((c, d) =>
+            {
+                List<relation> all = Relations(c.S.Role.Fans, d.order);
+                c.Reply(new fans_list_s2c { start = d.start, total = (uint)all.Count, list = all.Skip((int)d.start).Take((int)d.num).ToList() });
+            });
+
+            On<buy_skin_c2s.Data>((c, d) => BuySkin(c, d.skinid));
+            On<buymall_id_c2s.Data>((c, d) => c.Reply(new buymall_id_s2c { result = 5003 }));
+            On<use_skin_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                if (!r.Skins.Contains(d.skinid)) { c.Reply(new notice_value_s2c { noticeid = 4001, values = new List<string>() }); return; }
+                r.UsedSkins.Remove(d.skinid);
+                if (d.use) r.UsedSkins.Add(d.skinid);
+                c.Reply(new use_skin_s2c { skinid = d.skinid, use = d.use });
+            });
+            On<use_clothes_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                if (!r.Clothes.Contains(d.id)) { c.Reply(new notice_value_s2c { noticeid = 4001, values = new List<string>() }); return; }
+                r.UsedClothes.Remove(d.id);
+                if (d.use) r.UsedClothes.Add(d.id);
+                c.Reply(new use_clothes_s2c { id = d.id, use = d.use });
+            });
+
+            On<charge_c2s.Data>((c, d) =>
+            {
+                string order = "order" + (m_nextOrder++);
+                c.S.Role.Orders.Add(order);
+                c.Reply(new charge_s2c { result = 0, orderid = order });
+            });
+            On<chargeserver_c2s.Data>((c, d) => c.Reply(new chargeserver_s2c { result = -1, orderid = d.orderid }));
+            On<ischarge_ok_c2s.Data>((c, d) => c.Reply(new ischarge_ok_s2c { result = -1, orderid = d.orderid }));
+            On<firstcharge_reward_c2s.Data>((c, d) => c.Reply(new firstcharge_reward_s2c { result = (short)(c.S.Role.Num[1005] == 1 ? 0 : 5003) }));
+            On<use_cdkey_c2s.Data>((c, d) => c.Reply(new use_cdkey_s2c { result = 5003, items = new List<itemdata>() }));
+
+            On<op_mail_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                List<byte> states = new List<byte>();
+                List<ulong> ids = new List<ulong>();
+                foreach (ulong id in d.mailids)
+                {
+                    mail m = r.Mails.FirstOrDefault(x => x.mailid == id);
+                    if (m == null) continue;
+                    if (d.op == 0)
+                    {
+                        foreach (itemdata it in m.items) GiveItem(c, r, it.protoid, it.num);
+                        m.items = new List<itemdata>();
+                        m.state = 3;
+                    }
+                    else m.state = d.op == 1 ? (byte)1 : (byte)2;
+                    ids.Add(id);
+                    states.Add(m.state);
+                }
+                r.Mails.RemoveAll(m => m.state == 3);
+                c.Reply(new op_mail_s2c { mailids = ids, op = d.op, states = states });
+            });
+
+            On<get_rank_c2s.Data>((c, d) =>
+            {
+                if (d.type % 100 / 10 == 1)
+                {
+                    List<Role> list = m_roles.Values.OrderByDescending(r => r.Num[2005]).ThenByDescending(r => r.Num[2006]).Take(50).ToList();
+                    c.Reply(new rank_grade_s2c { type = d.type, order = d.order, start = 0, roleids = list.Select(r => r.Id).ToList(), iconids = list.Select(r => (ushort)r.Num[2001]).ToList(),
+                        names = list.Select(r => r.Name).ToList(), grades = list.Select(r => (ushort)r.Num[2005]).ToList(), stars = list.Select(r => (ushort)r.Num[2006]).ToList() });
+                }
+                else
+                {
+                    Func<Role, uint> add = r => d.type % 10 == 3 ? r.EatTotal : r.EatWeek;
+                    List<Role> list = m_roles.Values.OrderByDescending(add).Take(50).ToList();
+                    c.Reply(new rank_eatnum_s2c { type = d.type, order = d.order, start = 0, roleids = list.Select(r => r.Id).ToList(), iconids = list.Select(r => (ushort)r.Num[2001]).ToList(),
+                        names = list.Select(r => r.Name).ToList(), addnums = list.Select(r => (ushort)Math.Min(65535u, add(r))).ToList(), totalnums = list.Select(r => (ushort)Math.Min(65535u, r.EatTotal)).ToList() });
+                }
+            });
+            On<chat_c2s.Data>((c, d) =>
+            {
+                chat_s2c m = new chat_s2c { playerid = c.S.Role.Id, content = d.content };
+                foreach (Session s in m_sessions.Where(s => !s.Kicked)) { if (s == c.S) c.Reply(m); else s.Outbox.Add(m); }
+            });
+            On<moneywar_time_c2s.Data>((c, d) =>
+            {
+                moneywar_time_s2c m = new moneywar_time_s2c { ids = new List<ushort>(), starttimes = new List<uint>(), endtimes = new List<uint>(), models = new List<ushort>(), actives = new List<bool>() };
+                uint day = Now() / 86400 * 86400;
+                foreach (string[] row in Table(DataFile("moneywar.txt")))
+                {
+                    ushort id;
+                    if (!ushort.TryParse(row[0], out id)) continue;
+                    m.ids.Add(id);
+                    m.starttimes.Add(day);
+                    m.endtimes.Add(day + 86400);
+                    m.models.Add(row.Length > 1 ? ushort.Parse(row[1]) : (ushort)0);
+                    m.actives.Add(true);
+                }
+                c.Reply(m);
+            });
+        }
+
+        /// <summary>0 not following, 1 following, 2 following each other.</summary>
+        private static ushort CareState(Role me, Role r)
+        {
+            if (!me.Follows.Contains(r.Id)) return 0;
+            return r.Follows.Contains(me.Id) ? (ushort)2 : (ushort)1;
+        }
+
+        private relation Relation(Role r)
+        {
+            return new relation { playerid = r.Id, name = r.Name, icon = (ushort)r.Num[2001], sex = (short)r.Num[2002], grade = (ushort)r.Num[2005], online = SessionOf(r.Id) != null ? (byte)0 : (byte)1 };
+        }
+
+        private List<relation> Relations(IEnumerable<ulong> ids, int order)
+        {
+            IEnumerable<relation> list = ids.Where(m_roles.ContainsKey).Select(id => Relation(m_roles[id]));
+            list = order == 1 ? list.OrderByDescending(x => x.grade) : list.OrderBy(x => x.online);
+            return list.ToList();
+        }
+
+        /// <summary>Items 1, 2, 3 are coins, diamonds and tokens (attributes); others go to the bag.</summary>
+        private void GiveItem(Ctx c, Role r, uint protoid, uint num)
+        {
+            if (protoid >= 1 && protoid <= 3)
+            {
+                short key = (short)(1000 + protoid);
+                SetAttrs(c, r, A(key, r.Num[key] + (int)num));
+                return;
+            }
+            itemdata it = r.Items.FirstOrDefault(x => x.protoid == protoid);
+            if (it == null) r.Items.Add(it = new itemdata { protoid = protoid });
+            it.num += num;
+            c.Reply(new update_item_s2c { items = new List<itemdata> { it } });
+        }
+
+        private void BuySkin(Ctx c, int skinid)
+        {
+            Role r = c.S.Role;
+            string[] row;
+            short result = 0;
+            short key = 0;
+            int price = 0;
+            if (!m_skins.TryGetValue(skinid, out row)) result = 5003;
+            else if (r.Skins.Contains(skinid)) result = 5003;
+            else
+            {
+                int type = int.Parse(row[2]);
+                price = int.Parse(row[3]);
+                key = (short)(type == 2 ? 1002 : type == 3 ? 1003 : 1001);
+                if (r.Num[key] < price) result = (short)(type == 2 ? 102 : type == 3 ? 104 : 103);
+            }
+            c.Reply(new buy_skin_s2c { result = result, skinid = skinid });
+            if (result != 0) return;
+            SetAttrs(c, r, A(key, r.Num[key] - price));
+            r.Skins.Add(skinid);
+            c.Reply(new add_skin_s2c { skinid = skinid });
+        }
+    }
+}

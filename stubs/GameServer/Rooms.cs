@@ -1,0 +1,281 @@
+// Stands in for the game's servers: the room server (join, food, moves, eating, splits/spits, match end and results).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using msg_class;
+
+namespace GameServer
+{
+    public class RoomPlayer
+    {
+        public Role Role;
+        public Conn C;
+        public ushort Faction;
+        public uint Weight = 10, EatNum, EatPlayNum;
+        public List<roomball> Balls = new List<roomball>();
+    }
+
+    public class Room
+    {
+        public ushort Type;
+        public uint Id;
+        public string Key, GameId, Name;
+        public DateTime End;
+        public Dictionary<ulong, RoomPlayer> Players = new Dictionary<ulong, RoomPlayer>();
+        public Dictionary<ushort, element> Elements = new Dictionary<ushort, element>();
+        public Dictionary<ushort, uint> Spores = new Dictionary<ushort, uint>();
+        public ushort NextId;
+
+        public void Send(S2C m, ulong except = 0)
+        {
+            foreach (RoomPlayer p in Players.Values)
+                if (p.Role.Id != except && p.C != null) p.C.Send(m);
+        }
+    }
+
+    public partial class Server
+    {
+        public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300;
+        public const float SCENE_SIZE = 250;
+        private readonly List<Room> m_rooms = new List<Room>();
+        private uint m_nextGame;
+
+        private bool InRoom(ulong roleId) { return m_rooms.Any(r => r.Players.ContainsKey(roleId)); }
+
+        private void RegisterRoom()
+        {
+            On<join_room_c2s.Data>((c, d) =>
+            {
+                if (!RoomAuth(c, d.playerid, d.auth, join_room_c2s.MSGID)) return;
+                Room room = m_rooms.FirstOrDefault(r => r.Type == d.roomtype && r.Id == d.id && r.Players.Count < ROOM_PLAYERS && r.End > DateTime.UtcNow.AddSeconds(10));
+                if (room == null) room = NewRoom(d.roomtype, d.id, d.roomname);
+                Enter(c, room, d.teamid);
+            });
+            On<reconnet_room_c2s.Data>((c, d) =>
+            {
+                if (!RoomAuth(c, d.playerid, d.auth, reconnet_room_c2s.MSGID)) return;
+                Room room = m_rooms.FirstOrDefault(r => r.Key == d.key && r.Players.ContainsKey(d.playerid));
+                if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
+                else Enter(c, room, 0);
+            });
+            On<follow_join_room_c2s.Data>((c, d) =>
+            {
+                if (!RoomAuth(c, c.S == null ? 0 : c.S.Role.Id, d.auth, follow_join_room_c2s.MSGID)) return;
+                Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(d.playerid) && r.Players.Count < ROOM_PLAYERS);
+                c.Reply(new follow_join_room_s2c { result = room == null ? (short)5008 : (short)0 });
+                if (room != null) Enter(c, room, 0);
+            });
+            On<team_follow_join_c2s.Data>((c, d) =>
+            {
+                if (!RoomAuth(c, c.S == null ? 0 : c.S.Role.Id, d.auth, team_follow_join_c2s.MSGID)) return;
+                Room room = m_rooms.FirstOrDefault(r => r.Key == d.teamkey);
+                if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
+                else Enter(c, room, 0);
+            });
+            On<heart_beat_c2s.Data>((c, d) => c.Reply(new heart_beat_s2c { servertime = Now(), time = d.time }));
+            On<role_move_pos_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+            {
+                foreach (ball_posinfo b in d.target)
+                {
+                    roomball rb = p.Balls.FirstOrDefault(x => x.ballid == b.ballid);
+                    if (rb == null) p.Balls.Add(rb = new roomball { ballid = b.ballid, weight = 10 });
+                    rb.posx = b.posx;
+                    rb.posy = b.posy;
+                }
+                room.Send(new role_move_pos_s2c { playerid = p.Role.Id, balls = d.target }, p.Role.Id);
+            }));
+            On<role_stop_move_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new role_stop_move_s2c { playerid = p.Role.Id }, p.Role.Id)));
+            On<eat_ball_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+            {
+                if (Eat(room, p, new List<ushort> { d.elementid }).Count > 0)
+                    room.Send(new eat_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, elementid = d.elementid }, p.Role.Id);
+            }));
+            On<eat_more_balls_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+            {
+                List<eatball> eaten = new List<eatball>();
+                foreach (eatball e in d.eatballs)
+                {
+                    List<ushort> ids = Eat(room, p, e.targetballids);
+                    if (ids.Count > 0) eaten.Add(new eatball { eatballid = e.eatballid, targetballids = ids });
+                }
+                if (eaten.Count > 0) room.Send(new eat_more_balls_s2c { playerid = p.Role.Id, eatballs = eaten }, p.Role.Id);
+            }));
+            On<use_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+                room.Send(new split_skill_s2c { playerid = p.Role.Id, skillid = d.skillid, skillballs = d.skillballs })));
+            On<spit_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+            {
+                foreach (spit_ball b in d.spitballs)
+                {
+                    b.feedballid = NewId(room);
+                    uint w = Math.Min(15u, p.Weight > 10 ? p.Weight - 10 : 0);
+                    p.Weight -= w;
+                    room.Spores[b.feedballid] = w;
+                }
+                room.Send(new spit_skill_s2c { playerid = p.Role.Id, spitballs = d.spitballs });
+            }));
+            On<merge_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new merge_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
+            On<before_merge_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new before_merge_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
+            On<skill_main_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_main_ball_s2c { playerid = p.Role.Id, ballid = d.ballid })));
+            On<add_speed_skill_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new add_speed_skill_s2c { playerid = p.Role.Id, skillid = (byte)d.skillid })));
+            On<skill_sing_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_sing_s2c { playerid = p.Role.Id, ballid = d.ballid, skillid = d.skillid })));
+            On<hiding_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+                room.Send(new hiding_skill_s2c { playerid = p.Role.Id, skillid = 0, state = d.hide ? (byte)1 : (byte)0, hidingtime = d.hide ? 10u : 0u, weaken = 1, speedoperate = 1 })));
+            On<spit_bullet_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new spit_bullet_s2c())));
+            On<eat_skinneedling_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new eat_skinneedling_s2c { playerid = p.Role.Id, ballid = d.ballid, needlingid = d.needlingid })));
+            On<recover_life_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new recover_life_s2c { playerid = p.Role.Id })));
+            On<request_voice_chat_c2s.Data>((c, d) => c.Reply(new request_voice_chat_s2c { result = 0 }));
+            On<voice_chat_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new voice_chat_s2c { playerid = p.Role.Id }, p.Role.Id)));
+            On<get_room_data_c2s.Data>((c, d) => InRoom(c, (room, p) => c.Reply(RoomData(room))));
+            On<leave_room_c2s.Data>((c, d) => InRoom(c, (room, p) => Leave(room, p)));
+            On<out_room_c2s.Data>((c, d) => c.Reply(new out_room_s2c()));
+            On<disconnnet_room_c2s.Data>((c, d) =>
+            {
+                foreach (Room room in m_rooms.Where(r => r.Players.ContainsKey(c.S.Role.Id)).ToList()) Leave(room, room.Players[c.S.Role.Id]);
+            });
+        }
+
+        /// <summary>Room requests carry md5(session key + msgid) and the player id; the socket is then bound to that session.</summary>
+        private bool RoomAuth(Ctx c, ulong playerId, string auth, ushort msgid)
+        {
+            Session s = c.S ?? SessionOf(playerId);
+            if (s == null || Md5(s.AuthKey + msgid) != auth)
+            {
+                Console.WriteLine("room msg " + msgid + ": bad auth for " + playerId);
+                c.Reply(new join_room_s2c { result = 5008 });
+                return false;
+            }
+            c.S = c.C.S = s;
+            s.Last = DateTime.UtcNow;
+            return true;
+        }
+
+        private void InRoom(Ctx c, Action<Room, RoomPlayer> a)
+        {
+            if (c.C == null || c.C.P == null) return;
+            Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(c.C.P.Role.Id));
+            if (room != null) a(room, c.C.P);
+        }
+
+        private ushort NewId(Room room)
+        {
+            do room.NextId = (ushort)(room.NextId % 60000 + 1);
+            while (room.Elements.ContainsKey(room.NextId) || room.Spores.ContainsKey(room.NextId));
+            return room.NextId;
+        }
+
+        private List<element> Food(Room room, int n)
+        {
+            List<element> list = new List<element>();
+            for (int i = 0; i < n; i++)
+            {
+                element e = new element { id = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE };
+                room.Elements[e.id] = e;
+                list.Add(e);
+            }
+            return list;
+        }
+
+        private Room NewRoom(ushort type, uint id, string name)
+        {
+            Room room = new Room { Type = type, Id = id, Name = name, Key = Guid.NewGuid().ToString("N"), GameId = "g" + (++m_nextGame), End = DateTime.UtcNow.AddSeconds(RoomTime) };
+            Food(room, ROOM_FOOD);
+            m_rooms.Add(room);
+            return room;
+        }
+
+        private uint Left(Room room) { return (uint)Math.Max(0, Math.Ceiling((room.End - DateTime.UtcNow).TotalSeconds)); }
+
+        private get_room_data_s2c RoomData(Room room)
+        {
+            return new get_room_data_s2c { roomtime = Left(room), elements = room.Elements.Values.ToList(), players = room.Players.Values.Select(Info).ToList(),
+                spores = room.Spores.Keys.Select(id => new element { id = id }).ToList(), sporeowners = room.Spores.Keys.Select(id => 0UL).ToList() };
+        }
+
+        private static roomplayer Info(RoomPlayer p)
+        {
+            Role r = p.Role;
+            return new roomplayer { playerid = r.Id, name = r.Name, icon = (short)r.Num[2001], factionid = p.Faction, clothesid = (short)r.UsedClothes.FirstOrDefault(),
+                defaultskin = r.UsedSkins.FirstOrDefault(), skins = r.UsedSkins.ToList(), lifes = 1, mainballid = p.Balls.Count > 0 ? p.Balls[0].ballid : (ushort)0,
+                hide = false, offline = p.C == null, balls = p.Balls };
+        }
+
+        private void Enter(Ctx c, Room room, ulong teamid)
+        {
+            Role role = c.S.Role;
+            foreach (Room other in m_rooms.Where(r => r != room && r.Players.ContainsKey(role.Id)).ToList()) Leave(other, other.Players[role.Id]);
+            RoomPlayer p;
+            bool back = room.Players.TryGetValue(role.Id, out p);
+            if (!back)
+            {
+                p = new RoomPlayer { Role = role, Faction = (ushort)(teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1) };
+                p.Balls.Add(new roomball { ballid = 1, posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = p.Weight });
+                room.Players[role.Id] = p;
+            }
+            else if (p.C != null && p.C != c.C) p.C.Client.Close();
+            p.C = c.C;
+            c.C.P = p;
+            c.Reply(new join_room_s2c { result = 0, roomtype = room.Type, roomtime = Left(room), key = room.Key, gameid = room.GameId });
+            c.Reply(new in_room_s2c { ip = "127.0.0.1", port = (uint)TcpPort, roomtype = (byte)room.Type });
+            c.Reply(RoomData(room));
+            roomplayer i = Info(p);
+            if (back) room.Send(new client_online_s2c { playerid = role.Id }, role.Id);
+            else room.Send(new other_join_room_s2c { playerid = i.playerid, name = i.name, icon = i.icon, factionid = i.factionid, clothesid = i.clothesid, defaultskin = i.defaultskin,
+                skins = i.skins, lifes = i.lifes, mainballid = i.mainballid, charmrankno = 0, hide = false, offline = false, balls = i.balls }, role.Id);
+        }
+
+        /// <summary>Removes what the player ate (food and spores), grows it, and puts new food on the map.</summary>
+        private List<ushort> Eat(Room room, RoomPlayer p, List<ushort> ids)
+        {
+            List<ushort> eaten = new List<ushort>();
+            int food = 0;
+            foreach (ushort id in ids)
+            {
+                uint w;
+                if (room.Elements.Remove(id)) { p.Weight += 1; p.EatNum++; food++; eaten.Add(id); }
+                else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); p.Weight += w; eaten.Add(id); }
+            }
+            if (food > 0) room.Send(new create_element_s2c { elements = Food(room, food) });
+            return eaten;
+        }
+
+        private void Leave(Room room, RoomPlayer p)
+        {
+            room.Send(new leave_room_s2c { playerid = p.Role.Id });
+            room.Players.Remove(p.Role.Id);
+            if (p.C != null) p.C.P = null;
+            if (room.Players.Count == 0) m_rooms.Remove(room);
+        }
+
+        private void Disconnected(Conn conn)
+        {
+            if (conn.P == null) return;
+            Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(conn.P.Role.Id));
+            if (room == null) return;
+            conn.P.C = null;
+            room.Send(new client_offline_s2c { playerid = conn.P.Role.Id });
+        }
+
+        /// <summary>Every 200 ms: ends the matches whose time is up.</summary>
+        private void Tick()
+        {
+            foreach (Room room in m_rooms.Where(r => r.End <= DateTime.UtcNow).ToList())
+            {
+                List<RoomPlayer> order = room.Players.Values.OrderByDescending(p => p.Weight).ThenByDescending(p => p.EatNum).ToList();
+                List<result> results = new List<result>();
+                for (int i = 0; i < order.Count; i++)
+                {
+                    RoomPlayer p = order[i];
+                    uint reward = (uint)(p.EatNum / 10 + (order.Count - i) * 10);
+                    results.Add(new result { rank = (ushort)(i + 1), mvp = (ushort)(i == 0 ? 1 : 0), playerid = p.Role.Id, factionid = p.Faction, gamename = room.Name ?? string.Empty,
+                        rolename = p.Role.Name, weight = p.Weight, eatnum = p.EatNum, eatplaynum = p.EatPlayNum, reward = reward, selfout = 0, icon = (short)p.Role.Num[2001] });
+                    p.Role.EatTotal += p.EatNum;
+                    p.Role.EatWeek += p.EatNum;
+                    SetAttrs(null, p.Role, A(1001, p.Role.Money + (int)reward), A(1008, p.Role.Num[1008] + (int)p.Weight));
+                }
+                room.Send(new over_athletics_s2c());
+                room.Send(new game_result_s2c { results = results });
+                m_rooms.Remove(room);
+            }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.EventSystems.BaseEventData/PointerEventData: the data passed to pointer handlers.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        protected readonly EventSystem m_EventSystem;
+
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        private GameObject m_PointerPress;
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public InputButton button { get; set; }
+        public bool dragging { get; set; }
+        public bool eligibleForClick { get; set; }
+        public Camera enterEventCamera { get; set; }
+
+        // Setting a new pressed object keeps the previous one as lastPress, as Unity does.
+        public GameObject pointerPress
+        {
+            get => m_PointerPress;
+            set
+            {
+                if (m_PointerPress == value) return;
+                lastPress = m_PointerPress;
+                m_PointerPress = value;
+            }
+        }
+
+        public GameObject lastPress { get; private set; }
+    }
+}
