@@ -83,6 +83,7 @@ public class GameStateMgr : MonoBehaviour
     /// </summary>
     public void OnResReady()
     {
+        ResLoadMgr.Instance().Init();
         ConfigMgr.Instance().Init();
         Singleton<ProtoManager>.instance.Init();
         if (ServerNoticePanel.Instance() != null)

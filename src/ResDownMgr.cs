@@ -15,6 +15,8 @@ public class ResDownMgr : MonoBehaviour
     public const string RES_URL = "http://resources.example/";
     public const string VERSION_FILE = "qqkp.txt";
     public const string CONFIG_FILE = "config.unity3d";
+    // Fetched once when missing: ResLoadMgr's manifest bundle and the tables read from AppConst.PROTO_DATA_PATH.
+    static readonly string[] OTHER_FILES = { "streamingassets", "closth.txt", "skin_keyword.txt" };
 
     private static ResDownMgr m_instance;
     public static ResDownMgr Instance()
@@ -167,6 +169,13 @@ public class ResDownMgr : MonoBehaviour
         {
             m_listNeedRes.Add(CONFIG_FILE);
         }
+        foreach (string strFile in OTHER_FILES)
+        {
+            if (!File.Exists(LuaFramework.Util.DataPath + strFile))
+            {
+                m_listNeedRes.Add(strFile);
+            }
+        }
 
         int nSize = 0;
         if (m_listNeedRes.Count > 0)
@@ -219,7 +228,7 @@ public class ResDownMgr : MonoBehaviour
             }
             byte[] bytes = www.bytes;
             File.WriteAllBytes(strDir + strFile, bytes);
-            if (VersionData.ContainsKey("resmd5") && VersionData["resmd5"] != string.Empty
+            if (strFile == CONFIG_FILE && VersionData.ContainsKey("resmd5") && VersionData["resmd5"] != string.Empty
                 && !string.Equals(FileMd5(strDir + strFile), VersionData["resmd5"], StringComparison.OrdinalIgnoreCase))
             {
                 File.Delete(strDir + strFile);

@@ -62,6 +62,7 @@ namespace GameServer
         private Timer m_timer;
         private volatile bool m_running;
         private byte[] m_config;
+        private byte[] m_manifest;
         private readonly Dictionary<string, byte[]> m_photos = new Dictionary<string, byte[]>();
         private readonly Dictionary<ushort, Action<Ctx, C2S>> m_handlers = new Dictionary<ushort, Action<Ctx, C2S>>();
         private static Dictionary<ushort, Type> s_c2s;
@@ -70,6 +71,8 @@ namespace GameServer
         {
             if (string.IsNullOrEmpty(DataDir)) DataDir = FindDataRoot();
             m_config = ZipTables();
+            // The art bundles are missing: the manifest bundle lists none, so the client's art stays blank.
+            m_manifest = Zip(new Dictionary<string, byte[]> { { "AssetBundleManifest", new byte[0] } });
             LoadTables();
             RegisterHandlers();
             m_httpListener = new TcpListener(IPAddress.Loopback, httpPort);
@@ -110,14 +113,19 @@ namespace GameServer
 
         private byte[] ZipTables()
         {
+            var files = new Dictionary<string, byte[]>();
+            foreach (string f in Directory.GetFiles(Path.Combine(DataDir, "data"), "*.txt"))
+                files[Path.GetFileName(f)] = File.ReadAllBytes(f);
+            return Zip(files);
+        }
+
+        private static byte[] Zip(Dictionary<string, byte[]> files)
+        {
             MemoryStream ms = new MemoryStream();
             using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-                foreach (string f in Directory.GetFiles(Path.Combine(DataDir, "data"), "*.txt"))
-                    using (Stream e = zip.CreateEntry(Path.GetFileName(f)).Open())
-                    {
-                        byte[] b = File.ReadAllBytes(f);
-                        e.Write(b, 0, b.Length);
-                    }
+                foreach (var f in files)
+                    using (Stream e = zip.CreateEntry(f.Key).Open())
+                        e.Write(f.Value, 0, f.Value.Length);
             return ms.ToArray();
         }
 
@@ -304,6 +312,7 @@ namespace GameServer
                 return Encoding.UTF8.GetBytes(VersionFile());
             }
             if (path == "config.unity3d") return m_config;
+            if (path == "streamingassets") return m_manifest;
             string name = path.StartsWith("data/") ? path.Substring(5) : path;
             if (name.EndsWith(".txt") && name.IndexOfAny(new[] { '/', '\\' }) < 0 && File.Exists(DataFile(name)))
             {

@@ -96,6 +96,10 @@ namespace UnityEngine
             if (componentType.IsAbstract || !typeof(Component).IsAssignableFrom(componentType))
                 throw new ArgumentException("AddComponent: " + componentType + " is not a concrete Component type");
             var c = (Component)Activator.CreateInstance(componentType, true);
+            // Unity's serializer gives a script's public UnityEvent fields an empty event.
+            foreach (var f in componentType.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+                if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(c) == null)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType));
             c.m_gameObject = this;
             m_components.Add(c);
             Engine.s_components.Add(c);

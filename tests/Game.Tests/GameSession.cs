@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityPlayer;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The server stand-in on free loopback ports and the game booted from GameMain in the player,
+    /// driven by the player's commands.
+    /// </summary>
+    public sealed class GameSession : IDisposable
+    {
+        public readonly GameServer.Server Server = new GameServer.Server();
+        public Player Player;
+        readonly string m_dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        public GameSession(Action<GameServer.Server> setup = null)
+        {
+            Server.DataDir = RepoRoot();
+            if (setup != null) setup(Server);
+            Server.Start(0, 0);
+            Boot();
+        }
+
+        static string RepoRoot([CallerFilePath] string file = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
+        }
+
+        /// <summary>Starts the game (again) on the same data folder, as a player restarting it.</summary>
+        public void Boot()
+        {
+            Player = Player.Boot(m_dir, new Dictionary<string, string> { { "*.example", "127.0.0.1:" + Server.HttpPort } });
+            Player.RealTime = false;
+        }
+
+        public string Do(string command)
+        {
+            string output = Player.Execute(command);
+            Assert.DoesNotContain("error:", output);
+            return output;
+        }
+
+        /// <summary>Runs frames, letting the network answer, until the condition holds.</summary>
+        public void WaitFor(Func<bool> condition, string what, float seconds = 10)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what);
+                Player.Frame();
+                Thread.Sleep(2);
+            }
+        }
+
+        public bool Shown(string path)
+        {
+            return Player.FindObject(path) != null;
+        }
+
+        public string TextAt(string path)
+        {
+            GameObject go = Player.FindObject(path);
+            Assert.True(go != null, "nothing shown at " + path);
+            return go.GetComponent<Text>().text;
+        }
+
+        /// <summary>Loading screen, resource download, notice: on to the login screen.</summary>
+        public void ToLogin()
+        {
+            WaitFor(() => Shown("LoadingPanel/DownBegin/ModelSure/ButtonSure") || Shown("LoginPanel"), "the resource check");
+            if (Shown("LoadingPanel/DownBegin/ModelSure/ButtonSure")) Do("click LoadingPanel/DownBegin/ModelSure/ButtonSure");
+            WaitFor(() => Shown("LoginPanel"), "the login screen");
+        }
+
+        public void GuestLogin()
+        {
+            ToLogin();
+            Do("click LoginPanel/SelfModel/BeginGame");
+            WaitFor(() => Shown("UIRoot/MainPanel"), "the hall");
+        }
+
+        public void Dispose()
+        {
+            Engine.Init(m_dir);
+            Server.Stop();
+            try { Directory.Delete(m_dir, true); } catch (IOException) { }
+        }
+    }
+}
