@@ -74,6 +74,12 @@ public class AccountInfoPanel : UIPanel
             }
             LeaveMessagePanel.Instance().SetEnable(bSelect);
         });
+        // The tabs are one group: selecting one turns the others off.
+        ToggleGroup tg = transform.Find("one/Select").GetComponent<ToggleGroup>();
+        m_togPerson.group = tg;
+        m_togPhoto.group = tg;
+        m_togCharm.group = tg;
+        m_togLeaveMsg.group = tg;
 
         Button btnReturn = transform.Find("ButtonReturn").GetComponent<Button>();
         btnReturn.onClick.AddListener(() =>

@@ -30,6 +30,7 @@ public class ConfigMgr
     {
         // Reads the entire file into memory and throws if it is missing. GetConfigMember returns
         // null before this runs and after Reset.
+        dataTabelBundlePath = Util.DataPath + "config.unity3d";
         m_Member = File.ReadAllBytes(dataTabelBundlePath);
     }
     public byte[] GetConfigMember()

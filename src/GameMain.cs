@@ -18,7 +18,7 @@ public class GameMain : MonoBehaviour
         typeof(RankMgr), typeof(RankPersonInfoMgr), typeof(RelationshipMgr), typeof(SeasonMatchMgr),
         typeof(ProceduresSettlementMgr), typeof(PhotoLoadMgr), typeof(GameVersionHttp), typeof(OSInterface),
         typeof(TestDelayMgr), typeof(UIEffectMgr),
-        typeof(SceneMgr), typeof(CameraMgr), typeof(RoomPlayerMgr), typeof(ElementMgr), typeof(SporeMgr),
+        typeof(SceneMgr), typeof(RoomPlayerMgr), typeof(ElementMgr), typeof(SporeMgr),
         typeof(SurpriseMgr), typeof(SkinNeedlingMgr), typeof(FingerCtrl), typeof(UICamera),
     };
 
@@ -51,6 +51,7 @@ public class GameMain : MonoBehaviour
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        camera.AddComponent<CameraMgr>();
 
         GameObject managers = (GameObject)Instantiate(Resources.Load("Managers"));
         managers.name = "Managers";

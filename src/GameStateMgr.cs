@@ -66,6 +66,13 @@ public class GameStateMgr : MonoBehaviour
                 ShowGameLoading(false);
                 ShowGame(false);
                 ShowHall(true);
+                // Left a room by a drop: offer to go back in.
+                if (NeedReLink)
+                {
+                    ReLinkPanel.Instance().SetEnable(true);
+                }
+                FocusMgr.Instance().CheckStart();
+                FirstGuide();
                 break;
             case eGameState.eGameState_Game:
                 ShowLoading(false);
@@ -78,17 +85,40 @@ public class GameStateMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by ResDownMgr when the resources are up to date: loads the config tables, then the
-    /// server notice moves on to FastLogin.
+    /// Called by ResDownMgr when the resources are up to date: loads the config tables and the art
+    /// manifest, then the server notice moves on to FastLogin.
     /// </summary>
     public void OnResReady()
     {
-        ResLoadMgr.Instance().Init();
         ConfigMgr.Instance().Init();
         Singleton<ProtoManager>.instance.Init();
-        if (ServerNoticePanel.Instance() != null)
+        BulletinMgr.Instance().ResetRes();
+        BulletinMgr.Instance().Init();
+        // Once the manifest is loaded the art loaders start (the pellets' before any match; the notices
+        // load theirs anew: a restart passes here again); login waits for the hall's badge art, queued
+        // behind FocusMgr's last load.
+        ResLoadMgr.Instance().m_eventInitOk = () =>
+        {
+            FocusMgr.Instance().InitRes();
+            ElementMgr.Instance().InitRes();
+            NoticeMgr.Instance().ResetRes();
+            NoticeMgr.Instance().InitRes();
+            ResLoadMgr.Instance().LoadRes("showeffect", BundleResType.BundleResType_Prefab, (BundleRes br) => ShowServerNotice());
+        };
+        ResLoadMgr.Instance().Init();
+    }
+
+    void ShowServerNotice()
+    {
+        // The server notice shows once a day: LastNoticeDate keeps the day it was last shown.
+        string strToday = System.DateTime.Today.ToLongDateString();
+        if (ServerNoticePanel.Instance() != null && AccountInfoMgr.Instance().LastNoticeDate != strToday)
         {
             ServerNoticePanel.Instance().DoStart();
+            if (ServerNoticePanel.Instance().gameObject.activeSelf)
+            {
+                AccountInfoMgr.Instance().LastNoticeDate = strToday;
+            }
         }
         else
         {
@@ -124,6 +154,18 @@ public class GameStateMgr : MonoBehaviour
         {
             ServerMsgMgr.Instance().RoleLogin(string.Empty, GameDefine.LOGIN_TAG_ACCOUNT, account.MemberID, account.MemberPwd, string.Empty);
         }
+    }
+
+    // The beginner guide opens by itself the first time this device reaches the hall.
+    void FirstGuide()
+    {
+        if (PlayerPrefs.GetInt(GameDefine.KEY_FIRSTGUIDE, 0) != 0 || GuidePanel.Instance() == null)
+        {
+            return;
+        }
+        PlayerPrefs.SetInt(GameDefine.KEY_FIRSTGUIDE, 1);
+        GuidePanel.Instance().SetEnable(true);
+        GuidePanel.Instance().Restart();
     }
 
     void ShowLoading(bool b)

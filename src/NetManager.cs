@@ -311,6 +311,7 @@ public class NetManager : MonoBehaviour
     void Awake()
     {
         m_instance = this;
+        LuaFramework.NetworkManager.Reset();
 
         _socketBuff = new SocketBuffer();
     }

@@ -63,21 +63,21 @@ public class RankPersonInfoMgr : MonoBehaviour
         set { m_listPicture = value; }
     }
 
-    List<GameInfoData> m_listData;
+    List<GameInfoData> m_listData = new List<GameInfoData>();
     public List<GameInfoData> ListGameInfo
     {
         get { return m_listData; }
         set { m_listData = value; }
     }
 
-    List<LogResult> m_listLog;
+    List<LogResult> m_listLog = new List<LogResult>();
     public List<LogResult> ListGameLog
     {
         get { return m_listLog; }
         set { m_listLog = value; }
     }
 
-    List<HornoData> m_listHorno;
+    List<HornoData> m_listHorno = new List<HornoData>();
     public List<HornoData> ListGameHorno
     {
         get { return m_listHorno; }

@@ -210,6 +210,8 @@ public class RelationPanel : UIPanel
             }
         }
         m_tfNoneFlag.gameObject.SetActive(list.Count == 0);
+        m_textFollowCount.text = RelationshipMgr.Instance().RelationFollow.ToString();
+        m_textFansCount.text = RelationshipMgr.Instance().RelationFocused.ToString();
         m_textPage.text = m_uPage.ToString();
     }
 

@@ -3,20 +3,24 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using LitJson;
 
 /// <summary>
 /// Start-up check: reads the version file from the resource server, compares the package version,
-/// then checks the local config bundle against the server's and downloads it into Util.DataPath
-/// when it differs. LoadingPanel shows each step through the events.
+/// then checks the local config bundle against the server's, reads the server's manifest bundle and
+/// downloads into Util.DataPath what differs or is missing (the config, the manifest, every bundle it
+/// lists). LoadingPanel shows each step through the events.
 /// </summary>
 public class ResDownMgr : MonoBehaviour
 {
     public const string RES_URL = "http://resources.example/";
     public const string VERSION_FILE = "qqkp.txt";
     public const string CONFIG_FILE = "config.unity3d";
-    // Fetched once when missing: ResLoadMgr's manifest bundle and the tables read from AppConst.PROTO_DATA_PATH.
-    static readonly string[] OTHER_FILES = { "streamingassets", "closth.txt", "skin_keyword.txt" };
+    // ResLoadMgr's manifest bundle: fetched at each check, downloaded again when it differs.
+    const string MANIFEST_FILE = "streamingassets";
+    // Fetched once when missing: the tables read from AppConst.PROTO_DATA_PATH.
+    static readonly string[] OTHER_FILES = { "closth.txt", "skin_keyword.txt" };
 
     private static ResDownMgr m_instance;
     public static ResDownMgr Instance()
@@ -152,12 +156,29 @@ public class ResDownMgr : MonoBehaviour
 
     /// <summary>
     /// Resource check after the package version: the config bundle is needed when it is missing
-    /// or its md5 differs from the version file's "resmd5".
+    /// or its md5 differs from the version file's "resmd5", the manifest bundle when it differs from
+    /// the server's, and each bundle that manifest lists when it is missing.
     /// </summary>
     public void UpdateResourceContinue()
     {
         m_actRetry = UpdateResourceContinue;
         ResDownType = eResDownType.eResDownType_CheckFile;
+        StartCoroutine(DoCheckRes());
+    }
+
+    IEnumerator DoCheckRes()
+    {
+        WWW www = new WWW(RES_URL + MANIFEST_FILE);
+        yield return www;
+        AssetBundle ab = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
+        if (ab == null)
+        {
+            Error(MANIFEST_FILE, string.IsNullOrEmpty(www.error) ? " bundle error" : www.error);
+            yield break;
+        }
+        AssetBundleManifest manifest = ab.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+        string[] bundles = manifest != null ? manifest.GetAllAssetBundles() : new string[0];
+        ab.Unload(true);
         m_listNeedRes.Clear();
         string strLocal = LuaFramework.Util.DataPath + CONFIG_FILE;
         if (!File.Exists(strLocal))
@@ -169,7 +190,19 @@ public class ResDownMgr : MonoBehaviour
         {
             m_listNeedRes.Add(CONFIG_FILE);
         }
+        string strManifest = LuaFramework.Util.DataPath + MANIFEST_FILE;
+        if (!File.Exists(strManifest) || !File.ReadAllBytes(strManifest).SequenceEqual(www.bytes))
+        {
+            m_listNeedRes.Add(MANIFEST_FILE);
+        }
         foreach (string strFile in OTHER_FILES)
+        {
+            if (!File.Exists(LuaFramework.Util.DataPath + strFile))
+            {
+                m_listNeedRes.Add(strFile);
+            }
+        }
+        foreach (string strFile in bundles)
         {
             if (!File.Exists(LuaFramework.Util.DataPath + strFile))
             {
@@ -187,7 +220,7 @@ public class ResDownMgr : MonoBehaviour
                 nSize = Math.Max(nSize, 1);
             }
         }
-        TotalRes = nSize;
+        TotalRes = m_listNeedRes.Count;
         CurrentResCursor = 0;
         CheckOK(nSize);
     }
@@ -216,17 +249,23 @@ public class ResDownMgr : MonoBehaviour
         {
             Directory.CreateDirectory(strDir);
         }
+        // All requests start at once; the files are written in list order as they arrive.
+        List<WWW> listWWW = m_listNeedRes.Select(f => new WWW(RES_URL + f)).ToList();
         for (int i = 0; i < m_listNeedRes.Count; i++)
         {
             string strFile = m_listNeedRes[i];
-            WWW www = new WWW(RES_URL + strFile);
-            yield return www;
+            WWW www = listWWW[i];
+            if (!www.isDone)
+            {
+                yield return www;
+            }
             if (!string.IsNullOrEmpty(www.error))
             {
                 Error(strFile, www.error);
                 yield break;
             }
             byte[] bytes = www.bytes;
+            Directory.CreateDirectory(Path.GetDirectoryName(strDir + strFile));
             File.WriteAllBytes(strDir + strFile, bytes);
             if (strFile == CONFIG_FILE && VersionData.ContainsKey("resmd5") && VersionData["resmd5"] != string.Empty
                 && !string.Equals(FileMd5(strDir + strFile), VersionData["resmd5"], StringComparison.OrdinalIgnoreCase))
@@ -235,6 +274,8 @@ public class ResDownMgr : MonoBehaviour
                 Error(strFile, " md5 error");
                 yield break;
             }
+            CurrentResCursor = i + 1;
+            Progress();
         }
         m_listNeedRes.Clear();
         CurrentResCursor = TotalRes;

@@ -38,6 +38,8 @@ public class ServerMsgMgr : MonoBehaviour
     private uint m_uLoginQueueID = 0;
     private bool m_bHeartBeat = false;
     private float m_fHeartTime = 0;
+    // Time since the last web heartbeat answer: past GameDefine.MAX_HEART_BEAT the server counts as gone.
+    private float m_fHeartLost = 0;
     private bool m_bRegistered = false;
     private string m_strRoomIP = string.Empty;
     private int m_nRoomPort = 0;
@@ -67,6 +69,12 @@ public class ServerMsgMgr : MonoBehaviour
         if (m_bHeartBeat)
         {
             m_fHeartTime += Time.deltaTime;
+            m_fHeartLost += Time.deltaTime;
+            if (m_fHeartLost >= GameDefine.MAX_HEART_BEAT)
+            {
+                OnOtherLogin(null);
+                return;
+            }
             if (m_fHeartTime >= GameDefine.CONFIG_HEART_BEAT)
             {
                 m_fHeartTime = 0;
@@ -140,6 +148,7 @@ public class ServerMsgMgr : MonoBehaviour
     public void StartHeartBeat()
     {
         m_fHeartTime = 0;
+        m_fHeartLost = 0;
         m_bHeartBeat = true;
     }
 
@@ -864,7 +873,9 @@ public class ServerMsgMgr : MonoBehaviour
         m_bRegistered = true;
         mm.RegisterListener(role_login_s2c.MSGID, OnRoleLogin);
         mm.RegisterListener(login_queue_s2c.MSGID, OnLoginQueue);
+        mm.RegisterListener(role_login_auth_s2c.MSGID, OnRoleLoginAuth);
         mm.RegisterListener(game_serverlist_s2c.MSGID, OnServerList);
+        mm.RegisterListener(http_heart_beat_s2c.MSGID, OnHttpHeartBeat);
         mm.RegisterListener(init_role_s2c.MSGID, OnInitRole);
         mm.RegisterListener(role_object_up_s2c.MSGID, OnRoleObjectUp);
         mm.RegisterListener(init_skin_s2c.MSGID, OnInitSkin);
@@ -923,7 +934,7 @@ public class ServerMsgMgr : MonoBehaviour
 
     /// <summary>
     /// Attribute keys: 1001 money, 1002 gold, 1003 token, 1004 red envelopes, 1005 first-charge state,
-    /// 1006 exchange times, 1007 rename cost, 1008 exp, 1009 vip, 2001 icon, 2002 sex, 2003 age,
+    /// 1006 exchange times, 1007 rename cost, 1008 exp, 1009 vip, 1010 following count, 1011 fans count, 2001 icon, 2002 sex, 2003 age,
     /// 2004 level, 2005 grade, 2006 star, 5001 name, 5002 account, 5003 signature, 5004 area.
     /// </summary>
     private static void ApplyKv(ATTR attr, kv k)
@@ -939,6 +950,8 @@ public class ServerMsgMgr : MonoBehaviour
             case 1007: attr.nCurModifyCost = k._value_int; break;
             case 1008: attr.nExp = k._value_int; break;
             case 1009: attr.bVIP = k._value_short != 0; break;
+            case 1010: attr.nAttention = k._value_int; break;
+            case 1011: attr.nFans = k._value_int; break;
             case 2001: attr.sIconID = k._value_short; break;
             case 2002: attr.sSex = k._value_short; break;
             case 2003: attr.sAge = k._value_short; break;
@@ -975,11 +988,31 @@ public class ServerMsgMgr : MonoBehaviour
         GameStateMgr.Instance().ChangeGameState(eGameState.eGameState_Hall);
     }
 
+    // The server's answer to a platform token: HUAWEI's value comes under key 5005, VIVO's under 5002.
+    void OnRoleLoginAuth(IProtocol p)
+    {
+        role_login_auth_s2c m = (role_login_auth_s2c)p;
+        if (m.platform.Exists(k => k.key == 5005))
+        {
+            LoginAuthMgr.Instance.HUAWEILoginAuth(m.platform, m.result);
+        }
+        else
+        {
+            LoginAuthMgr.Instance.VIVOLoginAuth(m.platform, m.result);
+        }
+    }
+
     void OnLoginQueue(IProtocol p)
     {
         login_queue_s2c m = (login_queue_s2c)p;
         m_uLoginQueueID = m.queueid;
         QueuePanel.Instance().RefreshNum(m.num);
+    }
+
+    void OnHttpHeartBeat(IProtocol p)
+    {
+        TimeSynchronization.ServerTimestamp = ((http_heart_beat_s2c)p).servertime;
+        m_fHeartLost = 0;
     }
 
     void OnServerList(IProtocol p)
@@ -993,6 +1026,7 @@ public class ServerMsgMgr : MonoBehaviour
         init_role_s2c m = (init_role_s2c)p;
         AccountInfoMgr acc = AccountInfoMgr.Instance();
         acc.InitAttr();
+        TeamMgr.Instance().Init();
         acc.PlayerID = m.playerid;
         for (int i = 0; i < m.attrs.Count; i++)
         {
@@ -1152,9 +1186,9 @@ public class ServerMsgMgr : MonoBehaviour
         }
         AccountInfoMgr.Instance().JoinRoomKey = m.key;
         AccountInfoMgr.Instance().GameID = m.gameid;
+        AccountInfoMgr.Instance().RoomType = (byte)m.roomtype;
         GameStateMgr.Instance().ChangeGameState(eGameState.eGameState_Game);
         SceneMgr.Instance().LoadScene(0);
-        ElementMgr.Instance().InitRes();
         MainRoomPlayer mrp = CreatePlayer(MyID) as MainRoomPlayer;
         SceneMgr.Instance().SetTrackPlayer(mrp);
         CameraMgr.Instance().SetTrackMainPlayer(true, mrp);
@@ -1253,6 +1287,7 @@ public class ServerMsgMgr : MonoBehaviour
         SurpriseMgr.Instance().ClearAll();
         SkinNeedlingMgr.Instance().ClearAll();
         AccountInfoMgr.Instance().JoinRoomKey = string.Empty;
+        GameStateMgr.NeedReLink = false;
     }
 
     void OnLeaveRoom(IProtocol p)
@@ -1408,12 +1443,14 @@ public class ServerMsgMgr : MonoBehaviour
     void OnFansList(IProtocol p)
     {
         fans_list_s2c m = (fans_list_s2c)p;
+        RelationshipMgr.Instance().RelationFocused = m.total;
         RelationshipMgr.Instance().SetRelations(RelationType.RelationType_Focused, ToRelations(m.list), m.start, m.total);
     }
 
     void OnAttentionList(IProtocol p)
     {
         attention_list_s2c m = (attention_list_s2c)p;
+        RelationshipMgr.Instance().RelationFollow = m.total;
         RelationshipMgr.Instance().SetRelations(RelationType.RelationType_Follow, ToRelations(m.list), m.start, m.total);
     }
 
@@ -2121,6 +2158,9 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(view_picture_s2c.MSGID, p => { view_picture_s2c m = (view_picture_s2c)p; SetPictures(m.playerid, m.pictures, m.states); });
         mm.RegisterListener(add_picture_s2c.MSGID, p => { add_picture_s2c m = (add_picture_s2c)p; if (ResultNotice(m.result)) SetPictures(m.playerid, m.pictures, m.states); });
         mm.RegisterListener(del_picture_s2c.MSGID, p => { del_picture_s2c m = (del_picture_s2c)p; if (ResultNotice(m.result)) SetPictures(m.playerid, m.pictures, m.states); });
+        mm.RegisterListener(get_gamedata_s2c.MSGID, OnGetGameData);
+        mm.RegisterListener(get_gameresult_s2c.MSGID, p => { get_gameresult_s2c m = (get_gameresult_s2c)p; RankPersonInfoMgr.Instance().ListGameLog = ToLogResults(m.logs); });
+        mm.RegisterListener(get_all_gameresult_s2c.MSGID, p => AccountInfoMgr.Instance().ReceiveAllLogResult(ToLogResults(((get_all_gameresult_s2c)p).logs)));
         mm.RegisterListener(broadcast_chat_s2c.MSGID, p => { broadcast_chat_s2c m = (broadcast_chat_s2c)p; NoticeMgr.Instance().BroadcastString(m.content, m.repeat); });
         mm.RegisterListener(chat_s2c.MSGID, OnChat);
         mm.RegisterListener(server_notice_s2c.MSGID, p => BulletinMgr.Instance().StartBulletin());
@@ -2522,6 +2562,49 @@ public class ServerMsgMgr : MonoBehaviour
             list.Add(r);
         }
         FireHallMgr.Instance().GetFireChangeData(list);
+    }
+
+    void OnGetGameData(IProtocol p)
+    {
+        get_gamedata_s2c m = (get_gamedata_s2c)p;
+        List<GameInfoData> list = new List<GameInfoData>();
+        for (int i = 0; i < m.types.Count; i++)
+        {
+            GameInfoData data = new GameInfoData();
+            data.uType = m.types[i];
+            data.uTimes = m.times[i];
+            data.uMVP = m.mvps[i];
+            data.uEatNum = m.eatnums[i];
+            data.uEatRole = m.eatroles[i];
+            data.uMaxWeight = m.maxweights[i];
+            list.Add(data);
+        }
+        RankPersonInfoMgr.Instance().ListGameInfo = list;
+    }
+
+    private static List<LogResult> ToLogResults(List<gamelog> logs)
+    {
+        List<LogResult> list = new List<LogResult>();
+        for (int i = 0; i < logs.Count; i++)
+        {
+            gamelog g = logs[i];
+            LogResult r = new LogResult();
+            r.uPlayerID = g.playerid;
+            r.strGameID = g.gameid;
+            r.uRank = g.rank;
+            r.uIcon = g.icon;
+            r.strName = g.name;
+            r.strAccount = g.account;
+            r.strArea = g.area;
+            r.uWeight = g.weight;
+            r.uMoney = g.money;
+            r.uGametime = g.gametime;
+            r.uType = g.type;
+            r.uEat = g.eat;
+            r.uEatPlayer = g.eatplayer;
+            list.Add(r);
+        }
+        return list;
     }
 
     private static void SetPictures(ulong uPlayerID, List<string> pictures, List<byte> states)

@@ -36,10 +36,13 @@ public class ThirdInterFace
     }
 
     /// <summary>
-    /// Platform sign-in; the platform account and token then log in to the game server.
+    /// Platform sign-in; the SDK's token is checked by the game server (role_login_auth), whose
+    /// answer completes the SDK's LoginAuth, and the platform account then logs in to the game.
     /// </summary>
     public void Login()
     {
+        SdkCommonSelf.Instance.OnLoginAuth -= OnLoginAuth;
+        SdkCommonSelf.Instance.OnLoginAuth += OnLoginAuth;
         SdkCommonSelf.Instance.Login((bool bSuccess, string strAccount, string strToken) =>
         {
             if (!bSuccess)
@@ -47,10 +50,15 @@ public class ThirdInterFace
                 Debug.LogWarning("ThirdInterFace login failed");
                 return;
             }
-            AccountInfoMgr.Instance().LoginModel = GameDefine.LOGIN_TAG_PLATFORM;
             AccountInfoMgr.Instance().MemberID = strAccount;
-            ServerMsgMgr.Instance().RoleLogin(string.Empty, GameDefine.LOGIN_TAG_PLATFORM, strAccount, string.Empty, strToken);
+            LoginAuthMgr.Instance.VIVOSendToken(LuaFramework.NetworkManager.Instance(), m_strChannelID, strToken);
         });
+    }
+
+    void OnLoginAuth(string strAuth)
+    {
+        AccountInfoMgr.Instance().LoginModel = GameDefine.LOGIN_TAG_PLATFORM;
+        ServerMsgMgr.Instance().RoleLogin(string.Empty, GameDefine.LOGIN_TAG_PLATFORM, AccountInfoMgr.Instance().MemberID, string.Empty, strAuth);
     }
 
     public void LoginOut()

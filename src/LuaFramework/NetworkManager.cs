@@ -27,6 +27,12 @@ namespace LuaFramework
             return m_instance;
         }
 
+        /// <summary>A fresh start: answers still on their way to the earlier instance are never dispatched.</summary>
+        public static void Reset()
+        {
+            m_instance = new NetworkManager();
+        }
+
         public void AddMsg(ushort msgId, byte[] data)
         {
             lock (m_queue) { m_queue.Enqueue(new KeyValuePair<ushort, byte[]>(msgId, data)); }

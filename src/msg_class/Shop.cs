@@ -166,9 +166,23 @@ namespace msg_class
         public short result;
     }
     public class get_grade_score_s2c : S2C { public const ushort MSGID = 575; }
-    public class get_all_gameresult_s2c : S2C { public const ushort MSGID = 576; }
-    public class get_gameresult_s2c : S2C { public const ushort MSGID = 577; }
-    public class get_gamedata_s2c : S2C { public const ushort MSGID = 578; }
+    public class get_all_gameresult_s2c : S2C { public const ushort MSGID = 576;
+        public string logid;
+        public List<gamelog> logs;
+    }
+    public class get_gameresult_s2c : S2C { public const ushort MSGID = 577;
+        public ulong playerid;
+        public List<gamelog> logs;
+    }
+    public class get_gamedata_s2c : S2C { public const ushort MSGID = 578;
+        public ulong playerid;
+        public List<ushort> types;
+        public List<uint> times;
+        public List<uint> mvps;
+        public List<uint> eatnums;
+        public List<uint> eatroles;
+        public List<uint> maxweights;
+    }
     public class init_clothes_s2c : S2C { public const ushort MSGID = 579;
         public List<ushort> clothes;
         public List<ushort> usedclothes;

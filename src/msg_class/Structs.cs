@@ -182,4 +182,21 @@ namespace msg_class
         public uint time;
         public List<itemdata> gifts = new List<itemdata>();
     }
+
+    public class gamelog
+    {
+        public ulong playerid;
+        public string gameid;
+        public ushort rank;
+        public ushort icon;
+        public string name;
+        public string account;
+        public string area;
+        public uint weight;
+        public uint money;
+        public uint gametime;
+        public ushort type;
+        public ushort eat;
+        public ushort eatplayer;
+    }
 }

@@ -13,6 +13,7 @@ namespace GameServer
             On<update_roleinfo_c2s.Data>((c, d) =>
             {
                 Role r = c.S.Role;
+                if (string.IsNullOrWhiteSpace(d.name)) { c.Reply(new notice_value_s2c { noticeid = 6001, values = new List<string>() }); return; }
                 if (d.name != r.Name && RoleByName(d.name) != null) { c.Reply(new notice_value_s2c { noticeid = 6004, values = new List<string>() }); return; }
                 int cost = d.name != r.Name ? r.Num[1007] : 0;
                 if (cost > r.Gold) { c.Reply(new notice_value_s2c { noticeid = 102, values = new List<string>() }); return; }
@@ -25,14 +26,37 @@ namespace GameServer
             });
             On<set_icon_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(2001, d.icon)));
             On<set_signature_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(5003, d.signature ?? string.Empty)));
-            On<add_picture_c2s.Data>((c, d) => { if (!c.S.Role.Pictures.Contains(d.picture)) c.S.Role.Pictures.Add(d.picture); });
-            On<del_picture_c2s.Data>((c, d) => c.S.Role.Pictures.Remove(d.picture));
-            On<view_role_c2s.Data>((c, d) =>
+            On<add_picture_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                if (!r.Pictures.Contains(d.picture)) r.Pictures.Insert(0, d.picture);
+                c.Reply(new add_picture_s2c { result = 0, playerid = r.Id, pictures = r.Pictures.ToList(), states = r.Pictures.Select(x => (byte)0).ToList() });
+            });
+            On<del_picture_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                short result = r.Pictures.Remove(d.picture) ? (short)0 : (short)5003;
+                c.Reply(new del_picture_s2c { result = result, playerid = r.Id, pictures = r.Pictures.ToList(), states = r.Pictures.Select(x => (byte)0).ToList() });
+            });
+            On<view_picture_c2s.Data>((c, d) =>
             {
                 Role r;
                 if (m_roles.TryGetValue(d.playerid, out r))
-                    c.Reply(new view_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs(), carestate = CareState(c.S.Role, r) });
+                    c.Reply(new view_picture_s2c { playerid = r.Id, pictures = r.Pictures.ToList(), states = r.Pictures.Select(x => (byte)0).ToList() });
             });
+            On<view_role_c2s.Data>((c, d) =>
+            {
+                Role r;
+                if (!m_roles.TryGetValue(d.playerid, out r)) return;
+                List<IGrouping<ushort, gamelog>> byType = r.Logs.GroupBy(g => g.type).OrderBy(g => g.Key).ToList();
+                c.Reply(new get_gamedata_s2c { playerid = r.Id, types = byType.Select(g => g.Key).ToList(), times = byType.Select(g => (uint)g.Count()).ToList(),
+                    mvps = byType.Select(g => (uint)g.Count(x => x.rank == 1)).ToList(), eatnums = byType.Select(g => (uint)g.Sum(x => x.eat)).ToList(),
+                    eatroles = byType.Select(g => (uint)g.Sum(x => x.eatplayer)).ToList(), maxweights = byType.Select(g => g.Max(x => x.weight)).ToList() });
+                c.Reply(new get_gameresult_s2c { playerid = r.Id, logs = r.Logs.ToList() });
+                c.Reply(new view_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs(), carestate = CareState(c.S.Role, r) });
+            });
+            On<get_all_gameresult_c2s.Data>((c, d) =>
+                c.Reply(new get_all_gameresult_s2c { logid = d.logid ?? string.Empty, logs = m_roles.Values.SelectMany(r => r.Logs).Where(g => g.gameid == d.logid).OrderBy(g => g.rank).ToList() }));
 
             On<attention_c2s.Data>((c, d) =>
             {
@@ -145,17 +169,20 @@ namespace GameServer
             On<moneywar_time_c2s.Data>((c, d) =>
             {
                 moneywar_time_s2c m = new moneywar_time_s2c { ids = new List<ushort>(), starttimes = new List<uint>(), endtimes = new List<uint>(), models = new List<ushort>(), actives = new List<bool>() };
+                // Survival activities (model 0) from moneywar.txt, then the red-envelope rooms (model 1) from firehall.txt.
                 uint day = Now() / 86400 * 86400;
-                foreach (string[] row in Table(DataFile("moneywar.txt")))
-                {
-                    ushort id;
-                    if (!ushort.TryParse(row[0], out id)) continue;
-                    m.ids.Add(id);
-                    m.starttimes.Add(day);
-                    m.endtimes.Add(day + 86400);
-                    m.models.Add(row.Length > 1 ? ushort.Parse(row[1]) : (ushort)0);
-                    m.actives.Add(true);
-                }
+                for (ushort model = 0; model < 2; model++)
+                    foreach (string[] row in Table(DataFile(model == 0 ? "moneywar.txt" : "firehall.txt")))
+                    {
+                        ushort id;
+                        // A red-envelope room that is not open has no opening times.
+                        if (!ushort.TryParse(row[0], out id) || (model == 1 && (row.Length < 3 || row[2].Trim() != "1"))) continue;
+                        m.ids.Add(id);
+                        m.starttimes.Add(day + ActivityFrom);
+                        m.endtimes.Add(day + ActivityTo);
+                        m.models.Add(model);
+                        m.actives.Add(true);
+                    }
                 c.Reply(m);
             });
         }

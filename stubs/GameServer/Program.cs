@@ -26,6 +26,13 @@ namespace GameServer
             }
             server.Start(http, tcp);
             Console.WriteLine("game server stand-in: http://127.0.0.1:" + server.HttpPort + "/  rooms tcp 127.0.0.1:" + server.TcpPort + "  data " + server.DataDir);
+            // A console line "broadcast TEXT" sends the scrolling broadcast to every player online.
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                    if (line.StartsWith("broadcast ")) server.Broadcast(line.Substring(10), 1);
+            }) { IsBackground = true }.Start();
             ManualResetEvent quit = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
             quit.WaitOne();

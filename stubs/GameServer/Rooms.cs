@@ -11,8 +11,9 @@ namespace GameServer
         public Role Role;
         public Conn C;
         public ushort Faction;
-        public uint Weight = 10, EatNum, EatPlayNum;
+        public uint EatNum, EatPlayNum;
         public List<roomball> Balls = new List<roomball>();
+        public uint Weight { get { return (uint)Balls.Sum(b => (long)b.weight); } }
     }
 
     public class Room
@@ -37,7 +38,10 @@ namespace GameServer
     {
         public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300;
         public const float SCENE_SIZE = 250;
+        /// <summary>Weight of the ball a player enters a match with.</summary>
+        public uint BallWeight = 10;
         private readonly List<Room> m_rooms = new List<Room>();
+        public List<Room> Rooms { get { lock (m_lock) return m_rooms.ToList(); } }
         private uint m_nextGame;
 
         private bool InRoom(ulong roleId) { return m_rooms.Any(r => r.Players.ContainsKey(roleId)); }
@@ -78,7 +82,7 @@ namespace GameServer
                 foreach (ball_posinfo b in d.target)
                 {
                     roomball rb = p.Balls.FirstOrDefault(x => x.ballid == b.ballid);
-                    if (rb == null) p.Balls.Add(rb = new roomball { ballid = b.ballid, weight = 10 });
+                    if (rb == null) continue;
                     rb.posx = b.posx;
                     rb.posy = b.posy;
                 }
@@ -87,33 +91,62 @@ namespace GameServer
             On<role_stop_move_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new role_stop_move_s2c { playerid = p.Role.Id }, p.Role.Id)));
             On<eat_ball_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
-                if (Eat(room, p, new List<ushort> { d.elementid }).Count > 0)
-                    room.Send(new eat_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, elementid = d.elementid }, p.Role.Id);
+                roomball rb = p.Balls.FirstOrDefault(x => x.ballid == d.ballid);
+                if (rb != null && Eat(room, p, rb, new List<ushort> { d.elementid }).Count > 0)
+                    room.Send(new eat_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, elementid = d.elementid, weight = rb.weight });
             }));
             On<eat_more_balls_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
                 List<eatball> eaten = new List<eatball>();
                 foreach (eatball e in d.eatballs)
                 {
-                    List<ushort> ids = Eat(room, p, e.targetballids);
+                    roomball rb = p.Balls.FirstOrDefault(x => x.ballid == e.eatballid);
+                    List<ushort> ids = rb == null ? new List<ushort>() : Eat(room, p, rb, e.targetballids);
                     if (ids.Count > 0) eaten.Add(new eatball { eatballid = e.eatballid, targetballids = ids });
                 }
-                if (eaten.Count > 0) room.Send(new eat_more_balls_s2c { playerid = p.Role.Id, eatballs = eaten }, p.Role.Id);
+                if (eaten.Count > 0)
+                    room.Send(new eat_more_balls_s2c { playerid = p.Role.Id, eatballs = eaten, balls = p.Balls.Where(b => eaten.Any(e => e.eatballid == b.ballid)).ToList() });
             }));
             On<use_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
-                room.Send(new split_skill_s2c { playerid = p.Role.Id, skillid = d.skillid, skillballs = d.skillballs })));
+            {
+                // A split halves each ball heavy enough into a new ball at the asked place, up to the most balls a player may have.
+                List<roomball> changed = new List<roomball>();
+                foreach (skill_ball sb in d.skillballs)
+                {
+                    roomball rb = p.Balls.FirstOrDefault(x => x.ballid == sb.ballid);
+                    if (rb == null || rb.weight < GameDefine.SPLIT_WEIGHT || p.Balls.Count >= GameDefine.SPLIT_CHILDMAXCOUNT || sb.targetballpos.Count == 0) continue;
+                    roomball nb = new roomball { ballid = NewId(room), posx = sb.targetballpos[0].posx, posy = sb.targetballpos[0].posy, weight = rb.weight / 2 };
+                    rb.weight -= nb.weight;
+                    p.Balls.Add(nb);
+                    changed.Add(rb);
+                    changed.Add(nb);
+                }
+                if (changed.Count > 0) room.Send(new split_skill_s2c { playerid = p.Role.Id, skillid = d.skillid, skillballs = d.skillballs, balls = changed });
+            }));
             On<spit_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
+                // Each spore takes SPITSKILLBALLWEIGHT from its ball and lands SPIT_FLY_DISTANCE along the asked direction.
+                List<spit_ball> spat = new List<spit_ball>();
                 foreach (spit_ball b in d.spitballs)
                 {
+                    roomball rb = p.Balls.FirstOrDefault(x => x.ballid == b.ballid);
+                    if (rb == null || rb.weight < GameDefine.SPIT_WEIGHT) continue;
                     b.feedballid = NewId(room);
-                    uint w = Math.Min(15u, p.Weight > 10 ? p.Weight - 10 : 0);
-                    p.Weight -= w;
-                    room.Spores[b.feedballid] = w;
+                    rb.weight -= GameDefine.SPITSKILLBALLWEIGHT;
+                    room.Spores[b.feedballid] = GameDefine.SPITSKILLBALLWEIGHT;
+                    b.targetballpos = new pos { posx = Clamp(b.ballpos.posx + b.targetballpos.posx * GameDefine.SPIT_FLY_DISTANCE), posy = Clamp(b.ballpos.posy + b.targetballpos.posy * GameDefine.SPIT_FLY_DISTANCE) };
+                    spat.Add(b);
                 }
-                room.Send(new spit_skill_s2c { playerid = p.Role.Id, spitballs = d.spitballs });
+                if (spat.Count > 0) room.Send(new spit_skill_s2c { playerid = p.Role.Id, spitballs = spat });
             }));
-            On<merge_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new merge_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
+            On<merge_ball_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+            {
+                roomball rb = p.Balls.FirstOrDefault(x => x.ballid == d.ballid), target = p.Balls.FirstOrDefault(x => x.ballid == d.targetid);
+                if (rb == null || target == null || rb == target) return;
+                target.weight += rb.weight;
+                p.Balls.Remove(rb);
+                room.Send(new merge_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid, weight = target.weight });
+            }));
             On<before_merge_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new before_merge_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
             On<skill_main_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_main_ball_s2c { playerid = p.Role.Id, ballid = d.ballid })));
             On<add_speed_skill_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new add_speed_skill_s2c { playerid = p.Role.Id, skillid = (byte)d.skillid })));
@@ -156,6 +189,8 @@ namespace GameServer
             if (room != null) a(room, c.C.P);
         }
 
+        private static float Clamp(float v) { return Math.Max(0, Math.Min(SCENE_SIZE, v)); }
+
         private ushort NewId(Room room)
         {
             do room.NextId = (ushort)(room.NextId % 60000 + 1);
@@ -183,7 +218,8 @@ namespace GameServer
             return room;
         }
 
-        private uint Left(Room room) { return (uint)Math.Max(0, Math.Ceiling((room.End - DateTime.UtcNow).TotalSeconds)); }
+        /// <summary>Milliseconds left in the match.</summary>
+        private uint Left(Room room) { return (uint)Math.Max(0, Math.Ceiling((room.End - DateTime.UtcNow).TotalMilliseconds)); }
 
         private get_room_data_s2c RoomData(Room room)
         {
@@ -208,7 +244,7 @@ namespace GameServer
             if (!back)
             {
                 p = new RoomPlayer { Role = role, Faction = (ushort)(teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1) };
-                p.Balls.Add(new roomball { ballid = 1, posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = p.Weight });
+                p.Balls.Add(new roomball { ballid = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = BallWeight });
                 room.Players[role.Id] = p;
             }
             else if (p.C != null && p.C != c.C) p.C.Client.Close();
@@ -224,15 +260,15 @@ namespace GameServer
         }
 
         /// <summary>Removes what the player ate (food and spores), grows it, and puts new food on the map.</summary>
-        private List<ushort> Eat(Room room, RoomPlayer p, List<ushort> ids)
+        private List<ushort> Eat(Room room, RoomPlayer p, roomball ball, List<ushort> ids)
         {
             List<ushort> eaten = new List<ushort>();
             int food = 0;
             foreach (ushort id in ids)
             {
                 uint w;
-                if (room.Elements.Remove(id)) { p.Weight += 1; p.EatNum++; food++; eaten.Add(id); }
-                else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); p.Weight += w; eaten.Add(id); }
+                if (room.Elements.Remove(id)) { ball.weight += 1; p.EatNum++; food++; eaten.Add(id); }
+                else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); ball.weight += w; eaten.Add(id); }
             }
             if (food > 0) room.Send(new create_element_s2c { elements = Food(room, food) });
             return eaten;
@@ -268,6 +304,8 @@ namespace GameServer
                     uint reward = (uint)(p.EatNum / 10 + (order.Count - i) * 10);
                     results.Add(new result { rank = (ushort)(i + 1), mvp = (ushort)(i == 0 ? 1 : 0), playerid = p.Role.Id, factionid = p.Faction, gamename = room.Name ?? string.Empty,
                         rolename = p.Role.Name, weight = p.Weight, eatnum = p.EatNum, eatplaynum = p.EatPlayNum, reward = reward, selfout = 0, icon = (short)p.Role.Num[2001] });
+                    p.Role.Logs.Add(new gamelog { playerid = p.Role.Id, gameid = room.GameId, rank = (ushort)(i + 1), icon = (ushort)p.Role.Num[2001], name = p.Role.Name, account = p.Role.Id.ToString(),
+                        area = p.Role.Str[5004], weight = p.Weight, money = reward, gametime = Now(), type = (ushort)(room.Players.Values.Count(x => x.Faction == p.Faction) > 1 ? 2 : 1), eat = (ushort)p.EatNum, eatplayer = (ushort)p.EatPlayNum });
                     p.Role.EatTotal += p.EatNum;
                     p.Role.EatWeek += p.EatNum;
                     SetAttrs(null, p.Role, A(1001, p.Role.Money + (int)reward), A(1008, p.Role.Num[1008] + (int)p.Weight));

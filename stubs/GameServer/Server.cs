@@ -56,13 +56,18 @@ namespace GameServer
         /// <summary>Seconds a match lasts.</summary>
         public uint RoomTime = 180;
         public string Version = "1.0.0";
+        /// <summary>The server list sent at login: each name is a gate to this room port.</summary>
+        public string[] ServerNames = { "127.0.0.1", "localhost" };
+        /// <summary>Seconds of the (UTC) day during which the fire-hall activities are open.</summary>
+        public uint ActivityFrom = 0, ActivityTo = 86400;
 
         private readonly object m_lock = new object();
         private TcpListener m_httpListener, m_tcpListener;
         private Timer m_timer;
         private volatile bool m_running;
         private byte[] m_config;
-        private byte[] m_manifest;
+        private byte[] m_manifest, m_emptyBundle;
+        private SortedSet<string> m_art;
         private readonly Dictionary<string, byte[]> m_photos = new Dictionary<string, byte[]>();
         private readonly Dictionary<ushort, Action<Ctx, C2S>> m_handlers = new Dictionary<ushort, Action<Ctx, C2S>>();
         private static Dictionary<ushort, Type> s_c2s;
@@ -71,8 +76,10 @@ namespace GameServer
         {
             if (string.IsNullOrEmpty(DataDir)) DataDir = FindDataRoot();
             m_config = ZipTables();
-            // The art bundles are missing: the manifest bundle lists none, so the client's art stays blank.
-            m_manifest = Zip(new Dictionary<string, byte[]> { { "AssetBundleManifest", new byte[0] } });
+            // The art is missing: the manifest lists one bundle per art name the client loads, each an empty zip, so its assets are blank placeholders.
+            m_art = ArtBundles();
+            m_manifest = Zip(new Dictionary<string, byte[]> { { "AssetBundleManifest", Encoding.UTF8.GetBytes(string.Join("\n", m_art)) } });
+            m_emptyBundle = Zip(new Dictionary<string, byte[]>());
             LoadTables();
             RegisterHandlers();
             m_httpListener = new TcpListener(IPAddress.Loopback, httpPort);
@@ -117,6 +124,32 @@ namespace GameServer
             foreach (string f in Directory.GetFiles(Path.Combine(DataDir, "data"), "*.txt"))
                 files[Path.GetFileName(f)] = File.ReadAllBytes(f);
             return Zip(files);
+        }
+
+        // Prefabs the client loads by literal name; the elements and money icons come from the code's own values.
+        private static readonly string[] s_artPrefabs = { "focusnotice", "hotfuncnotice", "tips", "limitbuynotice", "discountnotice",
+            "hotselect1", "hotselect2", "hotselect3", "showeffect", "default_01", "zhizhen", "skinneedling", "blast_claw", "testscene", "spore" };
+        // The art columns of the tables: file, column, the suffix ResLoadMgr gives the bundle name for the type it is loaded as.
+        private static readonly (string file, int col, string suffix)[] s_artColumns = {
+            ("audio.txt", 1, ".audio"), ("boxrule.txt", 2, ".png"), ("bulletin.txt", 1, ".png"), ("charge.txt", 5, ".png"),
+            ("clienteffect.txt", 1, ".prefab"), ("clothes.txt", 3, ".prefab"), ("gift.txt", 2, ".png"), ("grade.txt", 4, ".png"),
+            ("headicon.txt", 1, ".png"), ("item.txt", 2, ".png"), ("skill.txt", 6, ".png"), ("skill.txt", 7, ".png"),
+            ("skin.txt", 4, ".png"), ("skin.txt", 7, ".prefab") };
+
+        private SortedSet<string> ArtBundles()
+        {
+            var art = new SortedSet<string>(StringComparer.Ordinal);
+            foreach (string s in s_artPrefabs) art.Add(s + ".prefab");
+            for (int i = 0; i < ElementMgr.m_elementTypeCount; i++) art.Add("element" + i + ".prefab");
+            foreach (string s in GameDefine.MoneyIcon) art.Add(s + ".png");
+            foreach (var a in s_artColumns)
+                foreach (string[] row in Table(DataFile(a.file)))
+                {
+                    string name = row.Length > a.col ? row[a.col].Trim() : "";
+                    // An audio bundle is the file name with its extension swapped for ".audio".
+                    if (name.Length > 0) art.Add(a.suffix == ".audio" ? Path.ChangeExtension(name, a.suffix) : name + a.suffix);
+                }
+            return art;
         }
 
         private static byte[] Zip(Dictionary<string, byte[]> files)
@@ -313,6 +346,7 @@ namespace GameServer
             }
             if (path == "config.unity3d") return m_config;
             if (path == "streamingassets") return m_manifest;
+            if (m_art.Contains(path)) return m_emptyBundle;
             string name = path.StartsWith("data/") ? path.Substring(5) : path;
             if (name.EndsWith(".txt") && name.IndexOfAny(new[] { '/', '\\' }) < 0 && File.Exists(DataFile(name)))
             {

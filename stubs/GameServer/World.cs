@@ -35,6 +35,7 @@ namespace GameServer
         public HashSet<ulong> Follows = new HashSet<ulong>();
         public HashSet<ulong> Fans = new HashSet<ulong>();
         public List<string> Pictures = new List<string>();
+        public List<gamelog> Logs = new List<gamelog>();
         public List<string> Orders = new List<string>();
         public uint EatTotal, EatWeek;
 
@@ -54,7 +55,8 @@ namespace GameServer
 
         public List<kv> Attrs()
         {
-            return Num.Keys.Concat(Str.Keys).OrderBy(k => k).Select(Kv).ToList();
+            // 1010 and 1011: how many the role follows and how many follow it.
+            return Num.Keys.Concat(Str.Keys).OrderBy(k => k).Select(Kv).Concat(new[] { new kv { key = 1010, _value_int = Follows.Count }, new kv { key = 1011, _value_int = Fans.Count } }).ToList();
         }
     }
 
@@ -165,6 +167,13 @@ namespace GameServer
             if (s != null) s.Outbox.Add(m);
         }
 
+        /// <summary>The operators' scrolling broadcast: every player online gets it with the next web answer.</summary>
+        public void Broadcast(string content, int repeat)
+        {
+            lock (m_lock)
+                foreach (Session s in m_sessions.Where(s => !s.Kicked)) s.Outbox.Add(new broadcast_chat_s2c { content = content, repeat = repeat });
+        }
+
         private int Online()
         {
             DateTime now = DateTime.UtcNow;
@@ -254,6 +263,7 @@ namespace GameServer
             if (m_handlers.Count > 0) return;
             On<role_login_c2s.Data>(OnRoleLogin);
             On<login_outqueque_c2s.Data>((c, d) => DropQueue(d.queueid));
+            On<role_login_auth_c2s.Data>(OnLoginAuth);
             On<role_logout_c2s.Data>((c, d) => { m_sessions.Remove(c.S); c.Reply(new role_logout_s2c { result = 0 }); });
             On<http_heart_beat_c2s.Data>((c, d) => c.Reply(new http_heart_beat_s2c { servertime = Now() }));
             On<request_smscode_c2s.Data>(OnSmsCode);
@@ -263,6 +273,7 @@ namespace GameServer
             On<change_passwd_c2s.Data>(OnChangePasswd);
             RegisterProfile();
             RegisterRoom();
+            RegisterSocial();
         }
 
         #region login / account
@@ -298,14 +309,27 @@ namespace GameServer
             Session ses = new Session { Role = r, AuthKey = Guid.NewGuid().ToString("N"), Last = DateTime.UtcNow };
             m_sessions.Add(ses);
             c.S = ses;
-            c.Reply(new game_serverlist_s2c { servers = new List<server> { new server { serverip = "127.0.0.1", port = (ushort)TcpPort, servername = "127.0.0.1", servergateid = 1 } } });
+            c.Reply(new game_serverlist_s2c { servers = ServerNames.Select((n, i) => new server { serverip = "127.0.0.1", port = (ushort)TcpPort, servername = n, servergateid = (ushort)(i + 1) }).ToList() });
             c.Reply(new init_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs() });
             c.Reply(new init_skin_s2c { skins = r.Skins.ToList(), usedskins = r.UsedSkins.ToList() });
             c.Reply(new init_clothes_s2c { clothes = r.Clothes.ToList(), usedclothes = r.UsedClothes.ToList() });
             c.Reply(new init_items_s2c { items = r.Items.ToList() });
-            c.Reply(new init_mail_s2c { mails = r.Mails.ToList() });
+            // The client reads deltime as the seconds left.
+            c.Reply(new init_mail_s2c { mails = r.Mails.Select(m => new mail { mailid = m.mailid, title = m.title, content = m.content, time = m.time, state = m.state,
+                items = m.items, deltime = m.deltime > Now() ? m.deltime - Now() : 0 }).ToList() });
             c.Reply(new init_box_s2c { boxes = r.Boxes.ToList() });
+            c.Reply(new http_heart_beat_s2c { servertime = Now() });
             c.Reply(new role_login_s2c { result = 0, playerid = r.Id, guestid = r.GuestId, authkey = ses.AuthKey });
+            c.Reply(new server_notice_s2c { notice = Notice });
+        }
+
+        /// <summary>A platform token (the stand-in SDK's token is the platform user itself) answers the user id: 5002 for one token, 5005 for HUAWEI's four keys.</summary>
+        private void OnLoginAuth(Ctx c, role_login_auth_c2s.Data d)
+        {
+            kv token = (d.platform ?? new List<kv>()).FirstOrDefault(k => k.key == 5001);
+            if (token == null || string.IsNullOrEmpty(token._value_string)) { c.Reply(new role_login_auth_s2c { result = 1, platform = new List<kv>() }); return; }
+            string user = d.channelid + ":" + (d.platform.Count > 1 ? d.platform.First(k => k.key == 5003)._value_string : token._value_string);
+            c.Reply(new role_login_auth_s2c { result = 0, platform = new List<kv> { new kv(d.platform.Count > 1 ? (short)5005 : (short)5002, user) } });
         }
 
         private void OnSmsCode(Ctx c, request_smscode_c2s.Data d)

@@ -22,7 +22,9 @@ namespace UnityPlayer
                     map[kv[0]] = kv[1];
                 }
                 else if (args[i] == "--server") map["*.example"] = args[i + 1];
-                else { Console.Error.WriteLine("usage: UnityPlayer [--data DIR] [--server 127.0.0.1:PORT] [--map HOST=127.0.0.1:PORT]"); return 2; }
+                else if (args[i] == "--channel") { ThirdInterFace.Instance().SelfPackage = false; ThirdInterFace.Instance().SetChannelID(args[i + 1]); }
+                else if (args[i] == "--platform-account") SdkCommonSelf.Instance.Account = args[i + 1];
+                else { Console.Error.WriteLine("usage: UnityPlayer [--data DIR] [--server 127.0.0.1:PORT] [--map HOST=127.0.0.1:PORT] [--channel ID] [--platform-account NAME]"); return 2; }
             }
             Player player = Player.Boot(data, map);
             var lines = new BlockingCollection<string>();

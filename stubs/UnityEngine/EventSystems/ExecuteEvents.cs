@@ -23,6 +23,8 @@ namespace UnityEngine.EventSystems
             foreach (Component c in target.m_components.ToArray())
             {
                 if (!IsHandler<T>(c)) continue;
+                // As in Unity, a disabled behaviour gets no events.
+                if (c is Behaviour b && !b.enabled) continue;
                 handled = true;
                 try { functor((T)(object)c, eventData); }
                 catch (Exception e) { Debug.LogException(e); }
