@@ -385,13 +385,11 @@ public class FireHallPanel: UIPanel
 			// Money labels follow balance changes only while the panel is enabled, because
 			// disabling removes the handler.
 			AccountInfoMgr.Instance().m_eventMoneyChange += RefreshMoney;
-			FireHallMgr.Instance().m_eventDataChange += Refresh;
 			RefreshMoney();
 		} 
 		else 
 		{
 			AccountInfoMgr.Instance().m_eventMoneyChange -= RefreshMoney;
-			FireHallMgr.Instance().m_eventDataChange -= Refresh;
 		}
 	}
 

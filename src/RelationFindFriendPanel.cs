@@ -58,6 +58,8 @@ public class RelationFindFriendPanel : UIPanel
 
     void ButtonInputPlayerName()
     {
+        if (string.IsNullOrEmpty(m_inputName))
+            return;
         ServerMsgMgr.Instance().RequestFindAttention(m_inputName);
     }
 

@@ -411,7 +411,7 @@ public class TeamMgr
         m_uMainRoomTeamID = uTeamID;
         AccountInfoMgr.Instance().JoinRoomKey = strRoomKey;
 
-        if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Disconnect)
+        if (NetManager.Instance().OnLineState == NetManager.eLineState.eLineState_Connected)
         {
             ServerMsgMgr.Instance().DisConnectActive(8);
         }

@@ -54,6 +54,11 @@ namespace GameServer
                 Room room = m_rooms.FirstOrDefault(r => r.Type == d.roomtype && r.Id == d.id && r.Players.Count < ROOM_PLAYERS && r.End > DateTime.UtcNow.AddSeconds(10));
                 if (room == null) room = NewRoom(d.roomtype, d.id, d.roomname);
                 Enter(c, room, d.teamid);
+                // A leader entering a team room brings the team: the members are told where to follow.
+                Team t = TeamOf(d.playerid);
+                if (d.roomtype == GameDefine.ROOMTYPE_TEAM && t != null && t.Id == d.playerid)
+                    foreach (teamplayer m in t.Players.Where(m => m.playerid != d.playerid))
+                        Push(m.playerid, new team_join_game_s2c { ip = "127.0.0.1", port = (uint)TcpPort, key = room.Key, roomtype = (byte)room.Type, teamid = t.Id });
             });
             On<reconnet_room_c2s.Data>((c, d) =>
             {
@@ -73,8 +78,9 @@ namespace GameServer
             {
                 if (!RoomAuth(c, c.S == null ? 0 : c.S.Role.Id, d.auth, team_follow_join_c2s.MSGID)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Key == d.teamkey);
+                Team t = TeamOf(c.S.Role.Id);
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
-                else Enter(c, room, 0);
+                else Enter(c, room, t == null ? 0 : t.Id);
             });
             On<heart_beat_c2s.Data>((c, d) => c.Reply(new heart_beat_s2c { servertime = Now(), time = d.time }));
             On<role_move_pos_c2s.Data>((c, d) => InRoom(c, (room, p) =>
@@ -167,10 +173,10 @@ namespace GameServer
             });
         }
 
-        /// <summary>Room requests carry md5(session key + msgid) and the player id; the socket is then bound to that session.</summary>
+        /// <summary>Room requests carry md5(session key + msgid) and mostly the player id; the socket is then bound to that session.</summary>
         private bool RoomAuth(Ctx c, ulong playerId, string auth, ushort msgid)
         {
-            Session s = c.S ?? SessionOf(playerId);
+            Session s = c.S ?? SessionOf(playerId) ?? m_sessions.FirstOrDefault(x => !x.Kicked && Md5(x.AuthKey + msgid) == auth);
             if (s == null || Md5(s.AuthKey + msgid) != auth)
             {
                 Console.WriteLine("room msg " + msgid + ": bad auth for " + playerId);

@@ -60,10 +60,11 @@ namespace GameServer
                 c.Reply(new get_message_s2c { playerid = d.playerid, total = (ulong)all.Count, messages = all.Skip((int)d.start).Take((int)d.num).ToList() });
             });
             On<write_message_c2s.Data>((c, d) => WriteMessage(c, d.playerid, d.isprivate, d.content, null, null));
+            // A reply goes on the board holding the message it answers (playerid names that message's author).
             On<reply_message_c2s.Data>((c, d) =>
             {
                 BoardMessage src = m_board.FirstOrDefault(b => b.M.id == d.replyid);
-                WriteMessage(c, d.playerid, d.isprivate, d.content, src, d);
+                WriteMessage(c, src != null ? src.Owner : d.playerid, d.isprivate, d.content, src, d);
             });
             On<like_message_c2s.Data>((c, d) =>
             {

@@ -207,7 +207,7 @@ namespace UnityPlayer
         {
             InputField input = Own<InputField>(go);
             input.text = text;
-            input.onEndEdit.Invoke(text);
+            input.onEndEdit.Invoke(input.text);
         }
 
         public void Drag(GameObject go, float dx, float dy)

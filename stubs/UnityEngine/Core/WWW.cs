@@ -56,7 +56,8 @@ namespace UnityEngine
                 if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) throw new ArgumentException("Invalid URL: " + url);
                 if (uri.IsFile)
                 {
-                    m_bytes = File.ReadAllBytes(uri.LocalPath);
+                    // "file:///" + an absolute path gives four slashes, which Unity reads as that path, not a network share.
+                    m_bytes = File.ReadAllBytes(uri.IsUnc && Path.DirectorySeparatorChar == '/' ? "/" + uri.Host + Uri.UnescapeDataString(uri.AbsolutePath) : uri.LocalPath);
                     return;
                 }
                 using (var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri))

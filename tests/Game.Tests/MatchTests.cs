@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MatchTests
+    {
+        static void JoinMatch(GameSession game)
+        {
+            if (!game.Shown("UIRoot/MainPanel")) game.GuestLogin();
+            game.Do("click one/JoinRoom");
+            game.WaitFor(() => game.Shown("UIRoot/GamePanel") && RoomPlayerMgr.Instance().GetMainRoomPlayer() != null
+                && MainBall() != null, "the match");
+        }
+
+        static RoomBall MainBall()
+        {
+            MainRoomPlayer me = RoomPlayerMgr.Instance().GetMainRoomPlayer();
+            return me == null ? null : RoomBallMgr.Instance().GetRoomBall(me.MainBallID);
+        }
+
+        static int Spores()
+        {
+            Transform tf = SporeMgr.Instance().transform;
+            return Enumerable.Range(0, tf.childCount).Count(i => tf.GetChild(i).gameObject.activeSelf && tf.GetChild(i).gameObject.tag == GameDefine.TAG_SPORE);
+        }
+
+        static GameServer.RoomPlayer ServerMe(GameSession game)
+        {
+            return game.Server.Rooms.SelectMany(r => r.Players.Values).Single();
+        }
+
+        [Fact]
+        public void JoystickDragMovesTheBallAndTheServerGetsTheMove()
+        {
+            using (var game = new GameSession())
+            {
+                JoinMatch(game);
+                Vector3 start = MainBall().transform.position;
+                game.Do("drag UIRoot/GamePanel 100 0");
+                game.Do("wait 1");
+                Assert.True(MainBall().transform.position.x > start.x + 1, "the ball moves right");
+                game.WaitFor(() => ServerMe(game).Balls.Any(b => b.posx > start.x + 1), "the server holds the move");
+            }
+        }
+
+        [Fact]
+        public void SplitDividesTheBallsUpToTheMost()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 1000))
+            {
+                JoinMatch(game);
+                for (int n = 2; n <= GameDefine.SPLIT_CHILDMAXCOUNT; n *= 2)
+                {
+                    game.Do("click GamePanel/Skills/Division");
+                    game.WaitFor(() => RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayerCount() == n, n + " balls");
+                }
+                Assert.Equal(1000u, ServerMe(game).Weight);
+                Assert.Equal(GameDefine.SPLIT_CHILDMAXCOUNT, ServerMe(game).Balls.Count);
+
+                // At the most balls a split sends nothing.
+                game.Do("click GamePanel/Skills/Division");
+                game.Do("wait 1");
+                Assert.Equal(GameDefine.SPLIT_CHILDMAXCOUNT, ServerMe(game).Balls.Count);
+            }
+        }
+
+        [Fact]
+        public void SplitOfALightBallSendsNothing()
+        {
+            using (var game = new GameSession())
+            {
+                JoinMatch(game);
+                game.Do("click GamePanel/Skills/Division");
+                game.Do("click GamePanel/Skills/Spit");
+                game.Do("wait 1");
+                Assert.Single(ServerMe(game).Balls);
+                Assert.Empty(game.Server.Rooms.Single().Spores);
+                Assert.Equal(1, RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayerCount());
+            }
+        }
+
+        [Fact]
+        public void SpitSporesSingleOrContinuousAsTheSettingSays()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 100))
+            {
+                game.GuestLogin();
+                AccountInfoMgr.Instance().ContinuitySpray = false;
+                JoinMatch(game);
+                game.Do("click GamePanel/Skills/Spit");
+                game.WaitFor(() => Spores() == 1, "the spore");
+                Assert.Equal(100u - GameDefine.SPITSKILLBALLWEIGHT, ServerMe(game).Weight);
+
+                // Continuous spraying: the held button spits again and again.
+                AccountInfoMgr.Instance().ContinuitySpray = true;
+                GamePanel.Instance().SetEnable(true);
+                var spit = UnityPlayer.Player.FindObject("GamePanel/Skills/Spit");
+                UnityEngine.EventSystems.ExecuteEvents.Execute(spit, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerDownHandler);
+                game.Do("wait 1");
+                UnityEngine.EventSystems.ExecuteEvents.Execute(spit, new UnityEngine.EventSystems.PointerEventData(null), UnityEngine.EventSystems.ExecuteEvents.pointerUpHandler);
+                game.WaitFor(() => Spores() >= 3, "the spores");
+            }
+        }
+
+        [Fact]
+        public void MatchEndShowsTheResultsAndReturnsToTheHall()
+        {
+            using (var game = new GameSession(s => s.RoomTime = 5))
+            {
+                JoinMatch(game);
+                var role = game.Server.Roles.Single();
+                int money = role.Money;
+                game.WaitFor(() => game.Shown("UIRoot/ShowRecordPanel/MVPFlag"), "the record badge");
+                game.Do("click UIRoot/ShowRecordPanel");
+                game.WaitFor(() => game.Shown("EndPanel/one/ContainerRank/PlayerSelf"), "the results");
+                Assert.Equal("1", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/RankNum"));
+                Assert.Equal("10", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Weight"));
+                Assert.Equal((role.Money - money).ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Gold"));
+                Assert.Empty(game.Server.Rooms);
+
+                game.Do("click EndPanel/ButtonReturn");
+                game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
+                Assert.Equal(role.Money.ToString(), game.TextAt("MainPanel/MoneyInfo/Money/Text"));
+            }
+        }
+    }
+}
