@@ -915,6 +915,7 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(add_skin_s2c.MSGID, OnAddSkin);
         mm.RegisterListener(buy_skin_s2c.MSGID, OnBuySkin);
         mm.RegisterListener(buymall_id_s2c.MSGID, OnBuyMall);
+        mm.RegisterListener(init_mall_s2c.MSGID, OnInitMall);
         mm.RegisterListener(del_skin_s2c.MSGID, OnDelSkin);
         mm.RegisterListener(use_skin_s2c.MSGID, OnUseSkin);
         mm.RegisterListener(add_clothes_s2c.MSGID, OnAddClothes);
@@ -1465,6 +1466,25 @@ public class ServerMsgMgr : MonoBehaviour
         if (m.result != 0)
         {
             NoticeMgr.Instance().Notice(m.result);
+        }
+    }
+
+    void OnInitMall(IProtocol p)
+    {
+        init_mall_s2c m = (init_mall_s2c)p;
+        MallMgr.Instance().CleanData();
+        for (int i = 0; i < m.ids.Count; i++)
+        {
+            SaleProduct sp = new SaleProduct();
+            sp.id = m.ids[i];
+            sp.type = m.types[i];
+            sp.itemID = m.itemids[i];
+            sp.lable = m.lables[i];
+            sp.timeStart = m.timestarts[i];
+            sp.timeEnd = m.timeends[i];
+            sp.moneyType = m.moneytypes[i];
+            sp.money = m.moneys[i];
+            MallMgr.Instance().AddProduct(sp.id, sp);
         }
     }
 

@@ -113,7 +113,16 @@ namespace msg_class
         public List<double> moneys;
         public List<string> codes;
     }
-    public class init_mall_s2c : S2C { public const ushort MSGID = 554; }
+    public class init_mall_s2c : S2C { public const ushort MSGID = 554;
+        public List<short> ids;
+        public List<short> types;
+        public List<int> itemids;
+        public List<short> lables;
+        public List<uint> timestarts;
+        public List<uint> timeends;
+        public List<short> moneytypes;
+        public List<int> moneys;
+    }
     public class buymall_id_s2c : S2C { public const ushort MSGID = 555;
         public short result;
     }

@@ -93,7 +93,13 @@ namespace GameServer
             });
 
             On<buy_skin_c2s.Data>((c, d) => BuySkin(c, d.skinid));
-            On<buymall_id_c2s.Data>((c, d) => c.Reply(new buymall_id_s2c { result = 5003 }));
+            On<buymall_id_c2s.Data>((c, d) =>
+            {
+                init_mall_s2c mall = Mall();
+                int i = mall.ids.IndexOf((short)d.mallid);
+                if (i < 0 || Now() < mall.timestarts[i] || Now() >= mall.timeends[i]) c.Reply(new buymall_id_s2c { result = 7006 });
+                else BuySkin(c, mall.itemids[i], mall.moneys[i], (r, result) => c.Reply(new buymall_id_s2c { result = result }));
+            });
             On<use_skin_c2s.Data>((c, d) =>
             {
                 Role r = c.S.Role;
@@ -115,9 +121,20 @@ namespace GameServer
             {
                 string order = "order" + (m_nextOrder++);
                 c.S.Role.Orders.Add(order);
+                m_orderCharge[order] = d.chargeid;
                 c.Reply(new charge_s2c { result = 0, orderid = order });
             });
-            On<chargeserver_c2s.Data>((c, d) => c.Reply(new chargeserver_s2c { result = -1, orderid = d.orderid }));
+            // Only a paid order is reported: its charge row's diamonds (and extra) are credited once.
+            On<chargeserver_c2s.Data>((c, d) =>
+            {
+                Role r = c.S.Role;
+                ushort chargeid;
+                if (!m_orderCharge.TryGetValue(d.orderid ?? string.Empty, out chargeid)) { c.Reply(new chargeserver_s2c { result = 5202, orderid = d.orderid }); return; }
+                string[] row = Table(DataFile("charge.txt")).FirstOrDefault(x => x[0] == chargeid.ToString());
+                if (r.Orders.Remove(d.orderid) && row != null)
+                    SetAttrs(c, r, A(1002, r.Gold + int.Parse(row[3]) + int.Parse(row[4])), A(1005, Math.Max(1, r.Num[1005])));
+                c.Reply(new chargeserver_s2c { result = 0, orderid = d.orderid });
+            });
             On<ischarge_ok_c2s.Data>((c, d) => c.Reply(new ischarge_ok_s2c { result = -1, orderid = d.orderid }));
             On<firstcharge_reward_c2s.Data>((c, d) => c.Reply(new firstcharge_reward_s2c { result = (short)(c.S.Role.Num[1005] == 1 ? 0 : 5003) }));
             On<use_cdkey_c2s.Data>((c, d) => c.Reply(new use_cdkey_s2c { result = 5003, items = new List<itemdata>() }));
@@ -187,6 +204,17 @@ namespace GameServer
             });
         }
 
+        private readonly Dictionary<string, ushort> m_orderCharge = new Dictionary<string, ushort>();
+
+        /// <summary>The pay web's answer to the posted order: respCode 0 and the order for the pay SDK.</summary>
+        private byte[] PayAnswer(string form)
+        {
+            string order = Uri.UnescapeDataString(form.Split('&').Select(f => f.Split('=')).Where(f => f[0] == "myform_action" && f.Length > 1).Select(f => f[1]).FirstOrDefault() ?? string.Empty);
+            ushort chargeid;
+            lock (m_lock) m_orderCharge.TryGetValue(order, out chargeid);
+            return System.Text.Encoding.UTF8.GetBytes("{\"respCode\":\"0\",\"orderid\":\"" + order + "\",\"chargeid\":\"" + chargeid + "\",\"platformid\":\"\"}");
+        }
+
         /// <summary>0 not following, 1 following, 2 following each other.</summary>
         private static ushort CareState(Role me, Role r)
         {
@@ -221,7 +249,23 @@ namespace GameServer
             c.Reply(new update_item_s2c { items = new List<itemdata> { it } });
         }
 
+        /// <summary>The mall sells each time-limited skin (limitsale) today only, at its list price.</summary>
+        private init_mall_s2c Mall()
+        {
+            uint day = Now() / 86400 * 86400;
+            List<string[]> rows = m_skins.Values.Where(row => row.Length > 13 && row[13] != "0").OrderBy(row => int.Parse(row[0])).ToList();
+            return new init_mall_s2c { ids = rows.Select((row, i) => (short)(i + 1)).ToList(), types = rows.Select(row => (short)1).ToList(), itemids = rows.Select(row => int.Parse(row[0])).ToList(),
+                lables = rows.Select(row => (short)2).ToList(), timestarts = rows.Select(row => day).ToList(), timeends = rows.Select(row => day + 86400).ToList(),
+                moneytypes = rows.Select(row => short.Parse(row[2])).ToList(), moneys = rows.Select(row => int.Parse(row[3])).ToList() };
+        }
+
         private void BuySkin(Ctx c, int skinid)
+        {
+            BuySkin(c, skinid, -1, (r, result) => c.Reply(new buy_skin_s2c { result = result, skinid = skinid }));
+        }
+
+        /// <summary>Pays the price (the table's when below 0) in the skin's money and adds the skin; answer tells the result first.</summary>
+        private void BuySkin(Ctx c, int skinid, int cost, Action<Role, short> answer)
         {
             Role r = c.S.Role;
             string[] row;
@@ -233,11 +277,11 @@ namespace GameServer
             else
             {
                 int type = int.Parse(row[2]);
-                price = int.Parse(row[3]);
+                price = cost < 0 ? int.Parse(row[3]) : cost;
                 key = (short)(type == 2 ? 1002 : type == 3 ? 1003 : 1001);
                 if (r.Num[key] < price) result = (short)(type == 2 ? 102 : type == 3 ? 104 : 103);
             }
-            c.Reply(new buy_skin_s2c { result = result, skinid = skinid });
+            answer(r, result);
             if (result != 0) return;
             SetAttrs(c, r, A(key, r.Num[key] - price));
             r.Skins.Add(skinid);

@@ -334,6 +334,7 @@ namespace GameServer
                 return c.Out.SelectMany(f => f).ToArray();
             }
             string first = path.Split('/')[0];
+            if (method == "POST" && path == "charge") return PayAnswer(Encoding.UTF8.GetString(body));
             if (method == "PUT" || method == "POST")
             {
                 lock (m_photos) m_photos[first] = body;

@@ -312,6 +312,7 @@ namespace GameServer
             c.Reply(new game_serverlist_s2c { servers = ServerNames.Select((n, i) => new server { serverip = "127.0.0.1", port = (ushort)TcpPort, servername = n, servergateid = (ushort)(i + 1) }).ToList() });
             c.Reply(new init_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs() });
             c.Reply(new init_skin_s2c { skins = r.Skins.ToList(), usedskins = r.UsedSkins.ToList() });
+            c.Reply(Mall());
             c.Reply(new init_clothes_s2c { clothes = r.Clothes.ToList(), usedclothes = r.UsedClothes.ToList() });
             c.Reply(new init_items_s2c { items = r.Items.ToList() });
             // The client reads deltime as the seconds left.

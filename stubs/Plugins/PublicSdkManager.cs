@@ -34,7 +34,7 @@ public class PublicSdkManager
     public event System.Action<string, bool> OnShareResult;
 
     // With no callback the answer goes where the native SDK sends it: OSInterface.OnOsCallback.
-    public void Buy(string platformid, string orderid, int chargeid, string ext, string payType, BuyCallBack cb)
+    public virtual void Buy(string platformid, string orderid, int chargeid, string ext, string payType, BuyCallBack cb)
     {
         m_listOrders.Add(orderid);
         UnityEngine.Debug.Log("[PublicSdk] Buy order " + orderid + " charge " + chargeid + " via " + payType + ": unpaid");

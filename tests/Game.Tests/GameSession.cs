@@ -85,7 +85,8 @@ namespace Game.Tests
         public void GuestLogin()
         {
             ToLogin();
-            Do("click LoginPanel/SelfModel/BeginGame");
+            // A saved guest logs in by itself (FastLogin); a second login would kick the first.
+            if (AccountInfoMgr.Instance().GuestID == string.Empty) Do("click LoginPanel/SelfModel/BeginGame");
             WaitFor(() => Shown("UIRoot/MainPanel"), "the hall");
         }
 
