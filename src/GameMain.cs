@@ -68,10 +68,27 @@ public class GameMain : MonoBehaviour
             GameObject panel = (GameObject)Instantiate(Resources.Load("UI/" + type.Name));
             panel.name = type.Name;
             panel.transform.SetParent(uiRoot, false);
+            if (type == typeof(ImageShowPanel) || type == typeof(VestmentShowPanel))
+            {
+                ShowcasePrefab(panel.transform);
+            }
             panel.AddComponent(type);
             panel.SetActive(false);
         }
 
+    }
+
+    // The showcases' prefab parts that the scripts take from a wired field or by index, not by name:
+    // the pager with its content, and the page dots, each with its tick.
+    const int ShowcasePageDots = 5;
+    static void ShowcasePrefab(Transform panel)
+    {
+        Transform scroll = panel.Find("ScrollCamera/Scroll");
+        scroll.gameObject.AddComponent<UIHorScroll>().m_rtfContent = (RectTransform)scroll.Find("Content");
+        for (int i = 0; i < ShowcasePageDots; i++)
+        {
+            panel.Find("PagNum/Dot" + i + "/Check");
+        }
     }
 
     void Start()

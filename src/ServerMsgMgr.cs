@@ -1194,6 +1194,7 @@ public class ServerMsgMgr : MonoBehaviour
         SceneMgr.Instance().SetTrackPlayer(mrp);
         CameraMgr.Instance().SetTrackMainPlayer(true, mrp);
         GamePanel.Instance().SetRoomTime(m.roomtime);
+        HeartBeat();
         TestDelayMgr.Instance().ResetCallBack();
         TestDelayMgr.Instance().InitCallBack();
         TestDelayMgr.Instance().StartTest();
@@ -1316,6 +1317,7 @@ public class ServerMsgMgr : MonoBehaviour
 
     void OnHeartBeat(IProtocol p)
     {
+        TimeSynchronization.ServerTime = ((heart_beat_s2c)p).servertime / 1000f;
         if (TimeSynchronization.m_eventRoomDelay != null)
         {
             TimeSynchronization.m_eventRoomDelay((Time.realtimeSinceStartup * 1000 - ((heart_beat_s2c)p).time) / 1000f);

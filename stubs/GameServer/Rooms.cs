@@ -12,6 +12,10 @@ namespace GameServer
         public Conn C;
         public ushort Faction;
         public uint EatNum, EatPlayNum;
+        public DateTime SkillReady, HideEnd;
+        public uint HideBuff;
+        public byte HideSkill;
+        public string[] Blast;
         public List<roomball> Balls = new List<roomball>();
         public uint Weight { get { return (uint)Balls.Sum(b => (long)b.weight); } }
     }
@@ -82,7 +86,12 @@ namespace GameServer
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
                 else Enter(c, room, t == null ? 0 : t.Id);
             });
-            On<heart_beat_c2s.Data>((c, d) => c.Reply(new heart_beat_s2c { servertime = Now(), time = d.time }));
+            // servertime: ms gone on the client's match clock, which counts 720 s down from it (GamePanel.RefreshRoomLeftTime), so the clock shows the time left.
+            On<heart_beat_c2s.Data>((c, d) =>
+            {
+                Room room = c.C == null || c.C.P == null ? null : m_rooms.FirstOrDefault(r => r.Players.ContainsKey(c.C.P.Role.Id));
+                c.Reply(new heart_beat_s2c { servertime = room == null ? 0 : 720000 - Math.Min(720000, Left(room)), time = d.time });
+            });
             On<role_move_pos_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
                 foreach (ball_posinfo b in d.target)
@@ -155,11 +164,7 @@ namespace GameServer
             }));
             On<before_merge_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new before_merge_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
             On<skill_main_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_main_ball_s2c { playerid = p.Role.Id, ballid = d.ballid })));
-            On<add_speed_skill_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new add_speed_skill_s2c { playerid = p.Role.Id, skillid = (byte)d.skillid })));
-            On<skill_sing_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_sing_s2c { playerid = p.Role.Id, ballid = d.ballid, skillid = d.skillid })));
-            On<hiding_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
-                room.Send(new hiding_skill_s2c { playerid = p.Role.Id, skillid = 0, state = d.hide ? (byte)1 : (byte)0, hidingtime = d.hide ? 10u : 0u, weaken = 1, speedoperate = 1 })));
-            On<spit_bullet_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new spit_bullet_s2c())));
+            RegisterSkills();
             On<eat_skinneedling_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new eat_skinneedling_s2c { playerid = p.Role.Id, ballid = d.ballid, needlingid = d.needlingid })));
             On<recover_life_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new recover_life_s2c { playerid = p.Role.Id })));
             On<request_voice_chat_c2s.Data>((c, d) => c.Reply(new request_voice_chat_s2c { result = 0 }));
@@ -300,6 +305,7 @@ namespace GameServer
         /// <summary>Every 200 ms: ends the matches whose time is up.</summary>
         private void Tick()
         {
+            foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.HideBuff != 0 && p.HideEnd <= DateTime.UtcNow).ToList()) Unhide(room, p);
             foreach (Room room in m_rooms.Where(r => r.End <= DateTime.UtcNow).ToList())
             {
                 List<RoomPlayer> order = room.Players.Values.OrderByDescending(p => p.Weight).ThenByDescending(p => p.EatNum).ToList();

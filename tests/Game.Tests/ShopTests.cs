@@ -1,0 +1,181 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityPlayer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ShopTests
+    {
+        const string Cards = "PiFuPanel/Scroll View/Viewport/Content";
+
+        /// <summary>The pay platform's part in a test: every purchase is paid (the stand-in itself never pays).</summary>
+        class PaidSdk : PublicSdkManager
+        {
+            public override void Buy(string platformid, string orderid, int chargeid, string ext, string payType, BuyCallBack cb)
+            {
+                Orders.Add(orderid);
+                SdkAnswerRunner.Post(() =>
+                {
+                    if (cb != null) cb(orderid, PayResult.PAID, "receipt-" + orderid);
+                    else OSInterface.OnOsCallback(OSMsgType.OSMsgType_BuyResultComplete, orderid, "receipt-" + orderid);
+                });
+            }
+        }
+
+        static void SetSdk(PublicSdkManager sdk)
+        {
+            typeof(PublicSdkManager).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, sdk);
+        }
+
+        static bool ShowsNotice(int id)
+        {
+            return Player.Show("").Contains("text=\"" + Singleton<ProtoManager>.instance.ProtoNoticeTable.get(id).content + "\"");
+        }
+
+        static GameServer.Role Me(GameSession game)
+        {
+            return game.Server.Roles.Single();
+        }
+
+        static string[] CardNames()
+        {
+            Transform content = Player.FindObject(Cards).transform;
+            return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i)).Where(t => t.gameObject.activeSelf)
+                .Select(t => t.Find("Name").GetComponent<Text>().text).ToArray();
+        }
+
+        /// <summary>Clicks the buy button of the card with this name (the cards share one object name).</summary>
+        static void ClickCard(GameSession game, string name)
+        {
+            Transform content = Player.FindObject(Cards).transform;
+            Transform card = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
+                .First(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == name);
+            Player.Click(card.Find("Button").gameObject);
+            game.Player.Frame();
+        }
+
+        static void OpenShop(GameSession game)
+        {
+            game.Do("click MainPanel/ButtonShop");
+            game.WaitFor(() => game.Shown(Cards), "the skin shop");
+        }
+
+        [Fact]
+        public void SkinTabsListTheirSkins()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OpenShop(game);
+                Assert.Contains("Ocean Ball", CardNames());
+                game.Do("click PiFuPanel/BaoZi");
+                Assert.Equal(new[] { "Star Spore" }, CardNames());
+                game.Do("click PiFuPanel/CanYing");
+                Assert.Equal(new[] { "Comet Trail" }, CardNames());
+            }
+        }
+
+        [Fact]
+        public void SkinIsBoughtDirectAndFromTheMall()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                Me(game).Gold = 300;
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+
+                game.Do("click PiFuPanel/BaoZi");
+                ClickCard(game, "Star Spore");
+                game.Do("click ChildPifuPanel/TypeNotBuyContainer/Buy");
+                Assert.Equal(Singleton<ProtoManager>.instance.ProtoNoticeTable.get(7002).content, game.TextAt("SurePanel/bg/Text"));
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => game.Shown("ChildPifuPanel/TypeBuyContainer/ButtonUse"), "the bought skin");
+                Assert.Contains(1020, Me(game).Skins);
+                Assert.Equal("200", game.TextAt("ExtendPanel/MoneyInfo/Gold/Text"));
+                game.Do("click ChildPifuPanel/ButtonClose");
+
+                // The festival ball is sold only through the mall, today.
+                game.Do("click PiFuPanel/GuangHuan");
+                ClickCard(game, "Festival Ball");
+                game.Do("click ChildPifuPanel/TypeNotBuyContainer/Buy");
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1030), "the mall skin");
+                Assert.Contains(1030, Me(game).Skins);
+                Assert.Equal(50, Me(game).Gold);
+                Assert.Equal("50", game.TextAt("ExtendPanel/MoneyInfo/Gold/Text"));
+            }
+        }
+
+        [Fact]
+        public void TooLittleMoneyShowsItsNoticeAndSendsNothing()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OpenShop(game);
+                ClickCard(game, "Ocean Ball");
+                Assert.True(ShowsNotice(102));
+                Assert.False(game.Shown("ChildPifuPanel"));
+                game.Player.Wait(1);
+                Assert.DoesNotContain(1002, Me(game).Skins);
+                Assert.Equal(100, Me(game).Gold);
+            }
+        }
+
+        [Fact]
+        public void SkinIsEquippedAndTakenOff()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OpenShop(game);
+                game.Do("click PiFuPanel/BaoZi");
+                ClickCard(game, "Star Spore");
+                game.Do("click ChildPifuPanel/TypeNotBuyContainer/Buy");
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => game.Shown("ChildPifuPanel/TypeBuyContainer/ButtonUse"), "the bought skin");
+
+                game.Do("click ChildPifuPanel/TypeBuyContainer/ButtonUse");
+                game.WaitFor(() => AccountInfoMgr.Instance().IsUsedSkin(1020), "the skin in use");
+                Assert.Contains(1020, Me(game).UsedSkins);
+
+                Player.Click(Player.FindObject(Cards).transform.GetChild(0).gameObject);
+                game.Player.Frame();
+                game.Do("click ChildPifuPanel/TypeBuyContainer/ButtonUnUse");
+                game.WaitFor(() => !AccountInfoMgr.Instance().IsUsedSkin(1020), "the skin taken off");
+                Assert.DoesNotContain(1020, Me(game).UsedSkins);
+            }
+        }
+
+        [Fact]
+        public void UnpaidTopUpFailsAndPaidTopUpBringsTheDiamonds()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/MoneyInfo/Gold/AddButton");
+                game.Do("click BuyGoldContainer(Clone)/Button");
+                game.WaitFor(() => ShowsNotice(8004), "the failed purchase");
+                game.Player.Wait(1);
+                Assert.Equal(100, Me(game).Gold);
+                Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
+
+                SetSdk(new PaidSdk());
+                try
+                {
+                    game.Do("click BuyGoldContainer(Clone)/Button");
+                    game.WaitFor(() => Me(game).Gold == 160, "the diamonds");
+                    game.WaitFor(() => AccountInfoMgr.Instance().Gold == 160, "the diamonds on screen");
+                    Assert.Equal(1, Me(game).Num[1005]);
+                }
+                finally { SetSdk(null); }
+            }
+        }
+    }
+}
