@@ -24,6 +24,10 @@ public class ExchangePanel : UIPanel
         btnOK.onClick.AddListener(() =>
         {
             string strCode = m_input.text;
+            if (string.IsNullOrEmpty(strCode.Trim()))
+            {
+                return;
+            }
 
             Task task = new Task();
             task.inputFunc = ServerMsgMgr.Instance().RequestUseCdkResult;

@@ -839,6 +839,10 @@ public class MainPanel : UIPanel {
         }
 
         List<ushort> listSlot = AccountInfoMgr.Instance().GetActivityBoxSlotList();
+        if (listSlot.Count > 0)
+        {
+            OnAddActivityBox(listSlot[0]);
+        }
         
         // The first-charge button is hidden when the state is 2. UpdateAttr applies the same rule
         // on key 1005.
@@ -871,10 +875,20 @@ public class MainPanel : UIPanel {
 
     void OnAddActivityBox(ushort uSlot)
     {
+        if (m_btnActivty == null)
+        {
+            m_btnActivty = transform.Find("ButtonActivity").GetComponent<Button>();
+            m_btnActivty.onClick.AddListener(OnClickActivty);
+        }
+        m_btnActivty.gameObject.SetActive(true);
     }
 
     void OnDelActivityBox(ushort uSlot)
     {
+        if (m_btnActivty != null && AccountInfoMgr.Instance().GetActivityBoxSlotList().Count == 0)
+        {
+            m_btnActivty.gameObject.SetActive(false);
+        }
     }
 
     /// <summary>

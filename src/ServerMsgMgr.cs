@@ -416,6 +416,14 @@ public class ServerMsgMgr : MonoBehaviour
     {
         Send(request_voice_chat_c2s.MSGID, MessageSender.Request_voice_chat_c2s_data.ToBytes());
     }
+
+    // The own talk is uploaded: the room is told where to play it.
+    public void SendTalk(string strUrl)
+    {
+        voice_chat_c2s.Data data = MessageSender.Voice_chat_c2s_data;
+        data.url = strUrl;
+        Send(voice_chat_c2s.MSGID, data.ToBytes());
+    }
     #endregion
 
     #region profile
@@ -921,6 +929,9 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(add_clothes_s2c.MSGID, OnAddClothes);
         mm.RegisterListener(use_clothes_s2c.MSGID, OnUseClothes);
         mm.RegisterListener(del_clothes_s2c.MSGID, OnDelClothes);
+        mm.RegisterListener(evolution_s2c.MSGID, p => ResultNotice(((evolution_s2c)p).result));
+        mm.RegisterListener(synthesis_s2c.MSGID, p => ResultNotice(((synthesis_s2c)p).result));
+        mm.RegisterListener(firstcharge_reward_s2c.MSGID, p => ResultNotice(((firstcharge_reward_s2c)p).result));
         mm.RegisterListener(rank_grade_s2c.MSGID, OnRankGrade);
         mm.RegisterListener(rank_eatnum_s2c.MSGID, OnRankEat);
         RegisterMatch(mm);
@@ -946,7 +957,7 @@ public class ServerMsgMgr : MonoBehaviour
             case 1002: attr.nGold = k._value_int; break;
             case 1003: attr.nTokey = k._value_int; break;
             case 1004: attr.nHongBao = k._value_int; break;
-            case 1005: attr.sFirstChargeState = k._value_short; break;
+            case 1005: attr.sFirstChargeState = (short)k._value_int; break;
             case 1006: attr.nExchangeTimes = k._value_int; break;
             case 1007: attr.nCurModifyCost = k._value_int; break;
             case 1008: attr.nExp = k._value_int; break;
@@ -1313,6 +1324,8 @@ public class ServerMsgMgr : MonoBehaviour
             DisConnectActive(0);
         }
         GameStateMgr.Instance().ChangeGameState(eGameState.eGameState_Hall);
+        // Back in the hall, the settlement goes on from the results to the grade, chest and season popups.
+        ProceduresSettlementMgr.Instance().GoNext();
     }
 
     void OnHeartBeat(IProtocol p)
@@ -2176,6 +2189,10 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(share_web_s2c.MSGID, p => SharePanel.Instance().RefreshInViteDate(((share_web_s2c)p).url));
         mm.RegisterListener(exchange_hb_log_s2c.MSGID, OnExchangeLog);
         mm.RegisterListener(exchange_hb_s2c.MSGID, p => ResultNotice(((exchange_hb_s2c)p).result));
+        mm.RegisterListener(exchange_hbb_news_s2c.MSGID, OnExchangeHBNews);
+        mm.RegisterListener(special_box_s2c.MSGID, OnSpecialBox);
+        mm.RegisterListener(friendly_reward_s2c.MSGID, p => { friendly_reward_s2c m = (friendly_reward_s2c)p; GiftActivityPanel.Instance().SetData(m.contribution, m.gets, m.starttime, m.endtime); });
+        mm.RegisterListener(get_friendly_reward_s2c.MSGID, OnGetFriendlyReward);
         mm.RegisterListener(init_picture_s2c.MSGID, p => { init_picture_s2c m = (init_picture_s2c)p; SetPictures(m.playerid, m.pictures, m.states); });
         mm.RegisterListener(view_picture_s2c.MSGID, p => { view_picture_s2c m = (view_picture_s2c)p; SetPictures(m.playerid, m.pictures, m.states); });
         mm.RegisterListener(add_picture_s2c.MSGID, p => { add_picture_s2c m = (add_picture_s2c)p; if (ResultNotice(m.result)) SetPictures(m.playerid, m.pictures, m.states); });
@@ -2539,7 +2556,10 @@ public class ServerMsgMgr : MonoBehaviour
         {
             return;
         }
-        ChestPanel.Instance().DelBox(m.slot);
+        if (m.slot != GameDefine.ACTIVITY_BOX_SLOT)
+        {
+            ChestPanel.Instance().DelBox(m.slot);
+        }
         ShowGetitemPanel.Instance().SetReward(ToShowItems(m.items));
     }
 
@@ -2570,6 +2590,53 @@ public class ServerMsgMgr : MonoBehaviour
         }
         AccountInfoMgr.Instance().DelOrder(strOrderID);
         OSInterface.Instance().OnOrderComplete();
+    }
+
+    void OnExchangeHBNews(IProtocol p)
+    {
+        exchange_hbb_news_s2c m = (exchange_hbb_news_s2c)p;
+        List<ExchangeHongBaoNew> list = new List<ExchangeHongBaoNew>();
+        for (int i = 0; i < m.ids.Count; i++)
+        {
+            ExchangeHongBaoNew n = new ExchangeHongBaoNew();
+            n.id = m.ids[i];
+            n.roleName = m.names[i];
+            n.exchangermb = m.rmbs[i];
+            n.exchangetime = m.times[i];
+            list.Add(n);
+        }
+        ExchangeHongBaoNewMgr.Instance().AddHBNews(list);
+    }
+
+    /// <summary>
+    /// The activity box with its id as the one item; without items it is gone.
+    /// </summary>
+    void OnSpecialBox(IProtocol p)
+    {
+        special_box_s2c m = (special_box_s2c)p;
+        if (!ResultNotice(m.result))
+        {
+            return;
+        }
+        if (m.items.Count > 0)
+        {
+            AccountInfoMgr.Instance().AddActivityBox(m.items[0].protoid, m.slot);
+        }
+        else
+        {
+            AccountInfoMgr.Instance().DelActivityBox(m.slot);
+        }
+    }
+
+    void OnGetFriendlyReward(IProtocol p)
+    {
+        get_friendly_reward_s2c m = (get_friendly_reward_s2c)p;
+        if (!ResultNotice(m.result))
+        {
+            return;
+        }
+        GiftActivityPanel.Instance().SetHasGet(new List<uint> { m.step });
+        ShowGetitemPanel.Instance().SetReward(ToShowItems(m.items));
     }
 
     void OnExchangeLog(IProtocol p)

@@ -56,6 +56,7 @@ public class YWSoundMgr
             if (upload.result == 0)
             {
                 SetTalkUrl(uSelf, upload.fileurl);
+                ServerMsgMgr.Instance().SendTalk(upload.fileurl);
             }
         });
     }

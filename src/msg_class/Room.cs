@@ -49,7 +49,9 @@ namespace msg_class
         public ushort skillid;
         public ushort ballid;
     } }
-    public class voice_chat_c2s { public const ushort MSGID = 2114; public class Data : C2S { public Data() : base(MSGID) { } } }
+    public class voice_chat_c2s { public const ushort MSGID = 2114; public class Data : C2S { public Data() : base(MSGID) { }
+        public string url;
+    } }
     public class eat_skinneedling_c2s { public const ushort MSGID = 2115; public class Data : C2S { public Data() : base(MSGID) { }
         public ushort ballid;
         public ushort needlingid;

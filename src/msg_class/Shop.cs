@@ -96,7 +96,12 @@ namespace msg_class
         public int repeat;
         public ulong playerid;
     }
-    public class exchange_hbb_news_s2c : S2C { public const ushort MSGID = 539; }
+    public class exchange_hbb_news_s2c : S2C { public const ushort MSGID = 539;
+        public List<uint> ids;
+        public List<string> names;
+        public List<ushort> rmbs;
+        public List<uint> times;
+    }
     public class new_grade_match_s2c : S2C { public const ushort MSGID = 542;
         public ushort hisgrade;
         public ushort hisstar;

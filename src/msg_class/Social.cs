@@ -172,8 +172,17 @@ namespace msg_class
         public uint charm;
         public uint friendly;
     }
-    public class friendly_reward_s2c : S2C { public const ushort MSGID = 512; }
-    public class get_friendly_reward_s2c : S2C { public const ushort MSGID = 513; }
+    public class friendly_reward_s2c : S2C { public const ushort MSGID = 512;
+        public uint contribution;
+        public List<uint> gets;
+        public ulong starttime;
+        public ulong endtime;
+    }
+    public class get_friendly_reward_s2c : S2C { public const ushort MSGID = 513;
+        public short result;
+        public uint step;
+        public List<itemdata> items;
+    }
     public class week_rank_update_s2c : S2C { public const ushort MSGID = 514; }
     public class get_message_s2c : S2C { public const ushort MSGID = 515;
         public ulong playerid;

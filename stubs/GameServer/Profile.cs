@@ -136,8 +136,6 @@ namespace GameServer
                 c.Reply(new chargeserver_s2c { result = 0, orderid = d.orderid });
             });
             On<ischarge_ok_c2s.Data>((c, d) => c.Reply(new ischarge_ok_s2c { result = -1, orderid = d.orderid }));
-            On<firstcharge_reward_c2s.Data>((c, d) => c.Reply(new firstcharge_reward_s2c { result = (short)(c.S.Role.Num[1005] == 1 ? 0 : 5003) }));
-            On<use_cdkey_c2s.Data>((c, d) => c.Reply(new use_cdkey_s2c { result = 5003, items = new List<itemdata>() }));
 
             On<op_mail_c2s.Data>((c, d) =>
             {

@@ -12,7 +12,8 @@ namespace GameServer
         public Conn C;
         public ushort Faction;
         public uint EatNum, EatPlayNum;
-        public DateTime SkillReady, HideEnd;
+        public DateTime Joined = DateTime.UtcNow, SkillReady, HideEnd;
+        public short Lifes = 1;
         public uint HideBuff;
         public byte HideSkill;
         public string[] Blast;
@@ -168,7 +169,7 @@ namespace GameServer
             On<eat_skinneedling_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new eat_skinneedling_s2c { playerid = p.Role.Id, ballid = d.ballid, needlingid = d.needlingid })));
             On<recover_life_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new recover_life_s2c { playerid = p.Role.Id })));
             On<request_voice_chat_c2s.Data>((c, d) => c.Reply(new request_voice_chat_s2c { result = 0 }));
-            On<voice_chat_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new voice_chat_s2c { playerid = p.Role.Id }, p.Role.Id)));
+            On<voice_chat_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new voice_chat_s2c { playerid = p.Role.Id, url = d.url }, p.Role.Id)));
             On<get_room_data_c2s.Data>((c, d) => InRoom(c, (room, p) => c.Reply(RoomData(room))));
             On<leave_room_c2s.Data>((c, d) => InRoom(c, (room, p) => Leave(room, p)));
             On<out_room_c2s.Data>((c, d) => c.Reply(new out_room_s2c()));
@@ -241,8 +242,9 @@ namespace GameServer
         private static roomplayer Info(RoomPlayer p)
         {
             Role r = p.Role;
+            // defaultskin numbers the look of a ball with no base-image skin (default_NN); the art holds default_01.
             return new roomplayer { playerid = r.Id, name = r.Name, icon = (short)r.Num[2001], factionid = p.Faction, clothesid = (short)r.UsedClothes.FirstOrDefault(),
-                defaultskin = r.UsedSkins.FirstOrDefault(), skins = r.UsedSkins.ToList(), lifes = 1, mainballid = p.Balls.Count > 0 ? p.Balls[0].ballid : (ushort)0,
+                defaultskin = 1, skins = r.UsedSkins.ToList(), lifes = p.Lifes, mainballid = p.Balls.Count > 0 ? p.Balls[0].ballid : (ushort)0,
                 hide = false, offline = p.C == null, balls = p.Balls };
         }
 
@@ -321,9 +323,10 @@ namespace GameServer
                     p.Role.EatTotal += p.EatNum;
                     p.Role.EatWeek += p.EatNum;
                     SetAttrs(null, p.Role, A(1001, p.Role.Money + (int)reward), A(1008, p.Role.Num[1008] + (int)p.Weight));
+                    GiveBox(p.Role, i + 1);
                 }
                 room.Send(new over_athletics_s2c());
-                room.Send(new game_result_s2c { results = results });
+                SendResults(room, order, results);
                 m_rooms.Remove(room);
             }
         }

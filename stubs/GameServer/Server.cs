@@ -100,6 +100,7 @@ namespace GameServer
             if (m_timer != null) m_timer.Dispose();
             try { m_httpListener.Stop(); } catch (Exception) { }
             try { m_tcpListener.Stop(); } catch (Exception) { }
+            lock (m_clients) foreach (TcpClient c in m_clients) c.Close();
             lock (m_lock)
             {
                 foreach (Room r in m_rooms.ToList())
@@ -247,6 +248,8 @@ namespace GameServer
         #endregion
 
         #region transports
+        private readonly List<TcpClient> m_clients = new List<TcpClient>();
+
         private async Task AcceptLoop(TcpListener l, Action<TcpClient> serve)
         {
             while (m_running)
@@ -254,7 +257,8 @@ namespace GameServer
                 TcpClient c;
                 try { c = await l.AcceptTcpClientAsync(); }
                 catch (Exception) { return; }
-                Thread t = new Thread(() => { try { serve(c); } catch (Exception) { } finally { c.Close(); } });
+                lock (m_clients) m_clients.Add(c);
+                Thread t = new Thread(() => { try { serve(c); } catch (Exception) { } finally { c.Close(); lock (m_clients) m_clients.Remove(c); } });
                 t.IsBackground = true;
                 t.Start();
             }

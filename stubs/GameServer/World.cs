@@ -38,6 +38,8 @@ namespace GameServer
         public List<gamelog> Logs = new List<gamelog>();
         public List<string> Orders = new List<string>();
         public uint EatTotal, EatWeek;
+        /// <summary>The season of the role's last match (0: none yet).</summary>
+        public int Season;
 
         public string Name { get { return Str[5001]; } set { Str[5001] = value; } }
         public int Money { get { return Num[1001]; } set { Num[1001] = value; } }
@@ -274,6 +276,8 @@ namespace GameServer
             RegisterProfile();
             RegisterRoom();
             RegisterSocial();
+            RegisterItems();
+            RegisterActivity();
         }
 
         #region login / account
@@ -319,6 +323,7 @@ namespace GameServer
             c.Reply(new init_mail_s2c { mails = r.Mails.Select(m => new mail { mailid = m.mailid, title = m.title, content = m.content, time = m.time, state = m.state,
                 items = m.items, deltime = m.deltime > Now() ? m.deltime - Now() : 0 }).ToList() });
             c.Reply(new init_box_s2c { boxes = r.Boxes.ToList() });
+            SendActivityBox(c, r);
             c.Reply(new http_heart_beat_s2c { servertime = Now() });
             c.Reply(new role_login_s2c { result = 0, playerid = r.Id, guestid = r.GuestId, authkey = ses.AuthKey });
             c.Reply(new server_notice_s2c { notice = Notice });

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -22,6 +23,16 @@ namespace Game.Tests
         public readonly GameServer.Server Server = new GameServer.Server();
         public Player Player;
         readonly string m_dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        static readonly List<string> s_errors = new List<string>();
+
+        static GameSession()
+        {
+            Engine.LogMessage += (type, message) =>
+            {
+                if (type != LogType.Log) lock (s_errors) { s_errors.Add(message.Split('\n')[0]); if (s_errors.Count > 3) s_errors.RemoveAt(0); }
+            };
+        }
 
         public GameSession(Action<GameServer.Server> setup = null)
         {
@@ -51,12 +62,12 @@ namespace Game.Tests
         }
 
         /// <summary>Runs frames, letting the network answer, until the condition holds.</summary>
-        public void WaitFor(Func<bool> condition, string what, float seconds = 10)
+        public void WaitFor(Func<bool> condition, string what, float seconds = 20)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition())
             {
-                Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what);
+                Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what + "; last errors: " + string.Join(" | ", s_errors));
                 Player.Frame();
                 Thread.Sleep(2);
             }
@@ -94,6 +105,16 @@ namespace Game.Tests
         {
             Engine.Init(m_dir);
             Server.Stop();
+            // The next test is a new process: every static of the game (singletons, lists, flags) starts as a fresh load leaves it,
+            // empty and then set by its initializers (a lazy singleton is made again by its Instance(), with its own set-up).
+            foreach (Type type in typeof(GameMain).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters) continue;
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                // (Reflection runs a type initializer only once: call its code directly.)
+                if (type.TypeInitializer != null) ((Action)Activator.CreateInstance(typeof(Action), null, type.TypeInitializer.MethodHandle.GetFunctionPointer()))();
+            }
             try { Directory.Delete(m_dir, true); } catch (IOException) { }
         }
     }

@@ -23,7 +23,7 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient s_http = new HttpClient(new SocketsHttpHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
+        static readonly HttpClient s_http = new HttpClient(new SocketsHttpHandler { UseProxy = false, MaxConnectionsPerServer = 8, PooledConnectionIdleTimeout = TimeSpan.FromSeconds(5) }) { Timeout = TimeSpan.FromSeconds(30) };
 
         readonly string m_url;
         volatile bool m_done;

@@ -1,0 +1,45 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityPlayer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PreviewTests
+    {
+        [Fact]
+        public void SkinPreviewPagesThroughTheEvolutionLevels()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/ButtonShop");
+                game.WaitFor(() => game.Shown("PiFuPanel/Scroll View/Viewport/Content/PiFuContainer(Clone)"), "the skin shop");
+                // The tiles share one name: tap the one showing the Ocean Ball.
+                Transform content = Player.FindObject("PiFuPanel/Scroll View/Viewport/Content").transform;
+                Transform tile = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
+                    .First(t => t.Find("Name").GetComponent<Text>().text == "Ocean Ball");
+                Player.Click(tile.gameObject);
+                game.WaitFor(() => game.Shown("ChildPifuPanel/RawImagebg/Image"), "the skin's page");
+                game.Do("click ChildPifuPanel/RawImagebg/Image");
+                game.WaitFor(() => game.Shown("ImageShowPanel/Name"), "the preview");
+
+                Assert.Equal("Ocean Ball", game.TextAt("ImageShowPanel/Name"));
+                Assert.Equal(2, game.Player.Execute("show ImageShowPanel/ScrollCamera/Scroll/Content").Split('\n').Count(l => l.Trim() == "ImageItemContainer(Clone)"));
+                Assert.True(game.Shown("ImageShowPanel/PagNum/Dot0/Check"));
+
+                game.Do("drag ImageShowPanel/ScrollCamera/Scroll -300 0");
+                Assert.False(game.Shown("ImageShowPanel/Name"));
+                game.WaitFor(() => game.Shown("ImageShowPanel/Name"), "the second page", 30);
+                Assert.Equal("Deep Ocean Ball", game.TextAt("ImageShowPanel/Name"));
+                Assert.True(game.Shown("ImageShowPanel/PagNum/Dot1/Check"));
+                Assert.False(game.Shown("ImageShowPanel/PagNum/Dot0/Check"));
+                Assert.False(game.Shown("ImageShowPanel/PagNum/Dot2"));
+
+                game.Do("click ImageShowPanel/ButtonClose");
+                Assert.False(game.Shown("ImageShowPanel"));
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using msg_class;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RankTests
+    {
+        static List<string> Notices()
+        {
+            return UICamera.Instance().GetComponentsInChildren<Notice>().Select(n => n.transform.Find("Text").GetComponent<Text>().text).ToList();
+        }
+
+        static ulong MyId(GameSession game, OtherPlayer other)
+        {
+            return game.Server.Roles.Single(r => r.Id != other.Id).Id;
+        }
+
+        /// <summary>Opens the other player's profile from the find-friend panel, then its charm tab.</summary>
+        static void OtherCharm(GameSession game, OtherPlayer other)
+        {
+            game.Do("click MainPanel/ButtonRelation");
+            game.Do("click RelationPanel/ButtonFindFriend");
+            game.Do("type RelationFindFriendPanel/BackImage/InputField " + other.Name);
+            game.Do("click BackImage/InputField/BtnSearch");
+            game.WaitFor(() => game.Shown("BackImage/PlayerIcon"), "the found player");
+            game.Do("click BackImage/PlayerIcon");
+            game.WaitFor(() => game.Shown("RankInfoPanel/one/Select/ToggleCharm"), "the profile");
+            game.Do("click RankInfoPanel/one/Select/ToggleCharm");
+        }
+
+        [Fact]
+        public void H1_TheRankListsShowEveryRole()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                game.Server.Roles.Single(r => r.Id == other.Id).Num[2005] = 3;
+                game.Do("click MainPanel/ButtonRank");
+                game.WaitFor(() => game.Shown("RankPanel/one/Scroll View/Viewport/Content/Template(Clone)/Name"), "the grade list");
+                Assert.Equal(other.Name, game.TextAt("Content/Template(Clone)/Name"));
+                Assert.Equal(2, RankPanel.Instance().transform.Find("one/Scroll View/Viewport/Content").GetComponentsInChildren<RankItem>().Length);
+                // Clicking another role's row opens its profile.
+                game.Do("click Content/Template(Clone)");
+                game.WaitFor(() => game.Shown("RankInfoPanel/one/RankPersonPanel(Clone)"), "the profile");
+                Assert.Equal(other.Name, game.TextAt("RankPersonPanel(Clone)/Name"));
+            }
+        }
+
+        [Fact]
+        public void H2_H3_H4_SendAGiftThenSeeTheCharmAndTheLeaderboard()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                OtherCharm(game, other);
+                game.Do("click RankCharmPanel(Clone)/Bottom/Give");
+                game.WaitFor(() => game.Shown("GiveGiftPanel/Scroll View/Viewport/Content/GiftSingleNode(Clone)"), "the gifts");
+                int gold = game.Server.Roles.Single(r => r.Id != other.Id).Gold;
+                game.Do("click GiftSingleNode(Clone)/Gift");
+                game.WaitFor(() => game.Server.Gifts.Count == 1, "the gift");
+                Assert.Equal(other.Id, game.Server.Gifts[0].To);
+                game.WaitFor(() => AccountInfoMgr.Instance().Gold == gold - 10, "the price");
+                game.WaitFor(() => game.TextAt("RankCharmPanel(Clone)/TitleBK/CharmValue") == "1", "the receiver's charm");
+                Assert.Single(other.Send(new http_heart_beat_c2s.Data()).OfType<receive_gift_s2c>());
+
+                game.Do("click GiveGiftPanel/ButtonClose");
+                game.Do("click RankInfoPanel/ButtonReturn");
+                game.Do("click RelationFindFriendPanel/BackImage/BtnClose");
+                game.Do("click RelationPanel/ButtonClose");
+                game.Do("click MainPanel/ButtonCharm");
+                game.Do("click GiftRankingPanel/TabGroup/ToggleThisWeek");
+                game.WaitFor(() => game.Shown("Content/Player0/Name") && game.TextAt("Content/Player0/Name") == other.Name, "this week's charm");
+                Assert.Equal("1", game.TextAt("Content/Player0/CharmN"));
+            }
+        }
+
+        [Fact]
+        public void H4_TooLittleMoneyShowsItsNotice()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                game.Server.Roles.Single(r => r.Id != other.Id).Gold = 5;
+                OtherCharm(game, other);
+                game.Do("click RankCharmPanel(Clone)/Bottom/Give");
+                game.WaitFor(() => game.Shown("GiftSingleNode(Clone)"), "the gifts");
+                game.Do("click GiftSingleNode(Clone)/Gift");
+                game.WaitFor(() => Notices().Contains(NoticeMgr.Instance().GetNoticeString(102)), "the notice");
+                Assert.Empty(game.Server.Gifts);
+            }
+        }
+
+        [Fact]
+        public void H5_TheGiftRecord()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                Assert.Equal(0, other.Send(new send_gift_c2s.Data { playerid = MyId(game, other), giftid = 2, num = 1 }).OfType<send_gift_s2c>().Single().result);
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleCharm");
+                game.Do("click TitleBK/CharmDetails");
+                game.WaitFor(() => game.Shown("GiftRecordPanel/Scroll View/Viewport/Content/GiftRecordNode(Clone)/Name")
+                    && game.TextAt("GiftRecordNode(Clone)/Name") == other.Name, "the record");
+            }
+        }
+    }
+}
