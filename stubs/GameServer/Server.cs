@@ -127,9 +127,9 @@ namespace GameServer
             return Zip(files);
         }
 
-        // Prefabs the client loads by literal name; the elements and money icons come from the code's own values.
+        // Prefabs the client loads by literal name; the elements, money icons and the custom head icon come from the code's own values.
         private static readonly string[] s_artPrefabs = { "focusnotice", "hotfuncnotice", "tips", "limitbuynotice", "discountnotice",
-            "hotselect1", "hotselect2", "hotselect3", "showeffect", "default_01", "zhizhen", "skinneedling", "blast_claw", "testscene", "spore" };
+            "hotselect1", "hotselect2", "hotselect3", "showeffect", "default_01", "zhizhen", "skinneedling", "blast_claw", "testscene", "spore", "surprise" };
         // The art columns of the tables: file, column, the suffix ResLoadMgr gives the bundle name for the type it is loaded as.
         private static readonly (string file, int col, string suffix)[] s_artColumns = {
             ("audio.txt", 1, ".audio"), ("boxrule.txt", 2, ".png"), ("bulletin.txt", 1, ".png"), ("charge.txt", 5, ".png"),
@@ -143,6 +143,7 @@ namespace GameServer
             foreach (string s in s_artPrefabs) art.Add(s + ".prefab");
             for (int i = 0; i < ElementMgr.m_elementTypeCount; i++) art.Add("element" + i + ".prefab");
             foreach (string s in GameDefine.MoneyIcon) art.Add(s + ".png");
+            art.Add("touxiang_custom.png");
             foreach (var a in s_artColumns)
                 foreach (string[] row in Table(DataFile(a.file)))
                 {
