@@ -338,5 +338,18 @@ namespace Game.Tests
                 Assert.Equal(other.Id, TeamMgr.Instance().GetTeamID());
             }
         }
+
+        [Fact]
+        public void E9_TheInviteShareShowsTheServersLink()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/ExCtrl/ButtonDown");
+                game.Do("click MainPanel/ExCtrl/parent/bg/ButtonExtend0");
+                game.WaitFor(() => game.Shown("SharePanel/InviteShare/TextLink/Text"), "the share link");
+                Assert.EndsWith("from=" + game.Server.Roles.Single().Id, game.TextAt("SharePanel/InviteShare/TextLink/Text"));
+            }
+        }
     }
 }
