@@ -111,5 +111,25 @@ namespace Game.Tests
                     && game.TextAt("GiftRecordNode(Clone)/Name") == other.Name, "the record");
             }
         }
+
+        [Fact]
+        public void H2_LastWeekAndHallOfFameShowLastWeeksCharm()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                ulong me = MyId(game, other);
+                Assert.Equal(0, other.Send(new send_gift_c2s.Data { playerid = me, giftid = 2, num = 1 }).OfType<send_gift_s2c>().Single().result);
+                game.Server.Gifts[0].Time -= 7 * 86400;
+                string name = game.Server.Roles.Single(r => r.Id == me).Name;
+                game.Do("click MainPanel/ButtonCharm");
+                game.WaitFor(() => game.Shown("CharmLastWeek(Clone)/Player0/Name") && game.TextAt("CharmLastWeek(Clone)/Player0/Name") == name, "last week's charm");
+                game.Do("click GiftRankingPanel/TabGroup/ToggleHallOfFame");
+                game.WaitFor(() => game.Shown("CharmHallOfFame(Clone)/Scroll View/Viewport/Content/CharmHallOfFameNode(Clone)/Name"), "the hall of fame");
+                Assert.Equal(name, game.TextAt("CharmHallOfFameNode(Clone)/Name"));
+                Assert.Equal("5", game.TextAt("CharmHallOfFameNode(Clone)/CharmValue"));
+            }
+        }
     }
 }
