@@ -13,6 +13,7 @@ public class MainRoomBall : RoomBall
     Dictionary<ushort, ushort> m_dicPhysicEnterBalls = new Dictionary<ushort, ushort>();
     List<ushort> m_listElementCache = new List<ushort>();
     HashSet<ushort> m_setElementSent = new HashSet<ushort>();
+    HashSet<ushort> m_setNeedlingSent = new HashSet<ushort>();
 
     // The ball is kept inside the scene on every side.
     public bool BoundLeft { get { return true; } }
@@ -73,6 +74,30 @@ public class MainRoomBall : RoomBall
         }
         UpdatePhysicEnterBalls();
         UpdateElements();
+        UpdateSkinNeedlings();
+    }
+
+    // A spike under the ball is reported once; the server bursts the ball.
+    void UpdateSkinNeedlings()
+    {
+        if (SkinNeedlingMgr.Instance() == null)
+        {
+            return;
+        }
+        Transform tfNeedlings = SkinNeedlingMgr.Instance().transform;
+        for (int i = 0; i < tfNeedlings.childCount; i++)
+        {
+            Transform tf = tfNeedlings.GetChild(i);
+            if (!tf.gameObject.activeSelf || tf.gameObject.tag != GameDefine.TAG_SKINNEEDLING)
+            {
+                continue;
+            }
+            SkinNeedling s = tf.GetComponent<SkinNeedling>();
+            if (Vector2.Distance(transform.position, tf.position) <= Radius && m_setNeedlingSent.Add(s.BallID))
+            {
+                ServerMsgMgr.Instance().EatSkinNeedling(BallID, s.BallID);
+            }
+        }
     }
 
     void UpdatePhysicEnterBalls()
@@ -97,38 +122,55 @@ public class MainRoomBall : RoomBall
         }
     }
 
-    // Food under the ball goes to the cache once.
+    // Food and surprises under the ball go to the cache once.
     void UpdateElements()
     {
         if (ElementMgr.Instance() == null)
         {
             return;
         }
-        Transform tfElements = ElementMgr.Instance().transform;
         HashSet<ushort> setAlive = new HashSet<ushort>();
-        for (int i = 0; i < tfElements.childCount; i++)
+        CollectUnder(ElementMgr.Instance().transform, setAlive);
+        if (SurpriseMgr.Instance() != null && SurpriseMgr.Instance().transform != ElementMgr.Instance().transform)
         {
-            Transform tf = tfElements.GetChild(i);
+            CollectUnder(SurpriseMgr.Instance().transform, setAlive);
+        }
+        m_setElementSent.RemoveWhere(id => !setAlive.Contains(id));
+    }
+
+    void CollectUnder(Transform tfParent, HashSet<ushort> setAlive)
+    {
+        for (int i = 0; i < tfParent.childCount; i++)
+        {
+            Transform tf = tfParent.GetChild(i);
+            // The managers may share one object: the tag tells food from surprises.
+            ushort id;
             if (!tf.gameObject.activeSelf)
             {
                 continue;
             }
-            Element e = tf.GetComponent<Element>();
-            if (e == null)
+            if (tf.gameObject.tag == GameDefine.TAG_ELEMENT)
+            {
+                id = tf.GetComponent<Element>().BallID;
+            }
+            else if (tf.gameObject.tag == GameDefine.TAG_SURPRISE)
+            {
+                id = tf.GetComponent<Surprise>().BallID;
+            }
+            else
             {
                 continue;
             }
-            setAlive.Add(e.BallID);
-            if (m_setElementSent.Contains(e.BallID) || m_listElementCache.Contains(e.BallID))
+            setAlive.Add(id);
+            if (m_setElementSent.Contains(id) || m_listElementCache.Contains(id))
             {
                 continue;
             }
             if (Vector2.Distance(transform.position, tf.position) <= Radius)
             {
-                m_listElementCache.Add(e.BallID);
+                m_listElementCache.Add(id);
             }
         }
-        m_setElementSent.RemoveWhere(id => !setAlive.Contains(id));
     }
 
     public List<ushort> GetElementCache()

@@ -404,6 +404,14 @@ public class ServerMsgMgr : MonoBehaviour
         Send(eat_more_balls_c2s.MSGID, data.ToBytes());
     }
 
+    public void EatSkinNeedling(ushort uBallID, ushort uNeedlingID)
+    {
+        eat_skinneedling_c2s.Data data = MessageSender.Eat_skinneedling_c2s_data;
+        data.ballid = uBallID;
+        data.needlingid = uNeedlingID;
+        Send(eat_skinneedling_c2s.MSGID, data.ToBytes());
+    }
+
     public void Merge(ushort uTargetBallID, ushort uBallID)
     {
         merge_ball_c2s.Data data = MessageSender.Merge_ball_c2s_data;

@@ -30,6 +30,7 @@ namespace GameServer
         public Dictionary<ulong, RoomPlayer> Players = new Dictionary<ulong, RoomPlayer>();
         public Dictionary<ushort, element> Elements = new Dictionary<ushort, element>();
         public Dictionary<ushort, uint> Spores = new Dictionary<ushort, uint>();
+        public Dictionary<ushort, element> Surprises = new Dictionary<ushort, element>(), Needlings = new Dictionary<ushort, element>();
         public ushort NextId;
 
         public void Send(S2C m, ulong except = 0)
@@ -41,7 +42,9 @@ namespace GameServer
 
     public partial class Server
     {
-        public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300;
+        public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300, ROOM_SURPRISES = 5, ROOM_NEEDLINGS = 5, NEEDLING_PIECES = 4;
+        /// <summary>What a surprise adds to its eater (Surprise.Weight's default).</summary>
+        public const uint SURPRISE_WEIGHT = 10;
         public const float SCENE_SIZE = 250;
         /// <summary>Weight of the ball a player enters a match with.</summary>
         public uint BallWeight = 10;
@@ -166,7 +169,25 @@ namespace GameServer
             On<before_merge_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new before_merge_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
             On<skill_main_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_main_ball_s2c { playerid = p.Role.Id, ballid = d.ballid })));
             RegisterSkills();
-            On<eat_skinneedling_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new eat_skinneedling_s2c { playerid = p.Role.Id, ballid = d.ballid, needlingid = d.needlingid })));
+            On<eat_skinneedling_c2s.Data>((c, d) => InRoom(c, (room, p) =>
+            {
+                // A spike bursts its eater: pieces fly out around it, up to the most balls a player may have; a new spike appears elsewhere.
+                roomball rb = p.Balls.FirstOrDefault(x => x.ballid == d.ballid);
+                if (rb == null || !room.Needlings.Remove(d.needlingid)) return;
+                List<roomball> changed = new List<roomball> { rb };
+                int n = Math.Min(NEEDLING_PIECES, GameDefine.SPLIT_CHILDMAXCOUNT - p.Balls.Count);
+                uint piece = n <= 0 ? 0 : rb.weight / (uint)(n + 1);
+                for (int i = 0; i < n && piece > 0; i++)
+                {
+                    float a = (float)(2 * Math.PI * i / n), dist = GameDefine.ComputeDiameter(rb.weight);
+                    roomball nb = new roomball { ballid = NewId(room), posx = Clamp(rb.posx + (float)Math.Cos(a) * dist), posy = Clamp(rb.posy + (float)Math.Sin(a) * dist), weight = piece };
+                    rb.weight -= piece;
+                    p.Balls.Add(nb);
+                    changed.Add(nb);
+                }
+                room.Send(new eat_skinneedling_s2c { playerid = p.Role.Id, ballid = d.ballid, needlingid = d.needlingid, balls = changed });
+                room.Send(new create_element_s2c { elements = new List<element>(), surprises = new List<element>(), skinneedlings = Place(room, room.Needlings, 1) });
+            }));
             On<recover_life_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new recover_life_s2c { playerid = p.Role.Id })));
             On<request_voice_chat_c2s.Data>((c, d) => c.Reply(new request_voice_chat_s2c { result = 0 }));
             On<voice_chat_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new voice_chat_s2c { playerid = p.Role.Id, url = d.url }, p.Role.Id)));
@@ -206,17 +227,19 @@ namespace GameServer
         private ushort NewId(Room room)
         {
             do room.NextId = (ushort)(room.NextId % 60000 + 1);
-            while (room.Elements.ContainsKey(room.NextId) || room.Spores.ContainsKey(room.NextId));
+            while (room.Elements.ContainsKey(room.NextId) || room.Spores.ContainsKey(room.NextId) || room.Surprises.ContainsKey(room.NextId) || room.Needlings.ContainsKey(room.NextId));
             return room.NextId;
         }
 
-        private List<element> Food(Room room, int n)
+        private List<element> Food(Room room, int n) { return Place(room, room.Elements, n); }
+
+        private List<element> Place(Room room, Dictionary<ushort, element> into, int n)
         {
             List<element> list = new List<element>();
             for (int i = 0; i < n; i++)
             {
                 element e = new element { id = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE };
-                room.Elements[e.id] = e;
+                into[e.id] = e;
                 list.Add(e);
             }
             return list;
@@ -226,6 +249,8 @@ namespace GameServer
         {
             Room room = new Room { Type = type, Id = id, Name = name, Key = Guid.NewGuid().ToString("N"), GameId = "g" + (++m_nextGame), End = DateTime.UtcNow.AddSeconds(RoomTime) };
             Food(room, ROOM_FOOD);
+            Place(room, room.Surprises, ROOM_SURPRISES);
+            Place(room, room.Needlings, ROOM_NEEDLINGS);
             m_rooms.Add(room);
             return room;
         }
@@ -236,7 +261,8 @@ namespace GameServer
         private get_room_data_s2c RoomData(Room room)
         {
             return new get_room_data_s2c { roomtime = Left(room), elements = room.Elements.Values.ToList(), players = room.Players.Values.Select(Info).ToList(),
-                spores = room.Spores.Keys.Select(id => new element { id = id }).ToList(), sporeowners = room.Spores.Keys.Select(id => 0UL).ToList() };
+                spores = room.Spores.Keys.Select(id => new element { id = id }).ToList(), sporeowners = room.Spores.Keys.Select(id => 0UL).ToList(),
+                surprises = room.Surprises.Values.ToList(), skinneedlings = room.Needlings.Values.ToList() };
         }
 
         private static roomplayer Info(RoomPlayer p)
@@ -272,18 +298,19 @@ namespace GameServer
                 skins = i.skins, lifes = i.lifes, mainballid = i.mainballid, charmrankno = 0, hide = false, offline = false, balls = i.balls }, role.Id);
         }
 
-        /// <summary>Removes what the player ate (food and spores), grows it, and puts new food on the map.</summary>
+        /// <summary>Removes what the player ate (food, spores and surprises), grows it, and puts new food on the map.</summary>
         private List<ushort> Eat(Room room, RoomPlayer p, roomball ball, List<ushort> ids)
         {
             List<ushort> eaten = new List<ushort>();
-            int food = 0;
+            int food = 0, surprises = 0;
             foreach (ushort id in ids)
             {
                 uint w;
                 if (room.Elements.Remove(id)) { ball.weight += 1; p.EatNum++; food++; eaten.Add(id); }
                 else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); ball.weight += w; eaten.Add(id); }
+                else if (room.Surprises.Remove(id)) { ball.weight += SURPRISE_WEIGHT; surprises++; eaten.Add(id); }
             }
-            if (food > 0) room.Send(new create_element_s2c { elements = Food(room, food) });
+            if (food + surprises > 0) room.Send(new create_element_s2c { elements = Food(room, food), surprises = Place(room, room.Surprises, surprises), skinneedlings = new List<element>() });
             return eaten;
         }
 

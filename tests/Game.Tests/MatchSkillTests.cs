@@ -265,5 +265,30 @@ namespace Game.Tests
                 Assert.NotEqual(0u, ServerMe(game).HideBuff);
             }
         }
+
+        [Fact]
+        public void SurpriseGrowsSpikeBurstsAndHeavierPieceBecomesMain()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 100))
+            {
+                game.GuestLogin();
+                game.Do("click one/JoinRoom");
+                game.WaitFor(() => MainBall() != null && SurpriseMgr.Instance().GetSurprise(game.Server.Rooms.Single().Surprises.Keys.First()) != null, "the match with surprises");
+                var room = game.Server.Rooms.Single();
+                MainRoomPlayer me = RoomPlayerMgr.Instance().GetMainRoomPlayer();
+                ushort surprise = room.Surprises.Keys.First(), spike = room.Needlings.Keys.First();
+                MainBall().transform.position = SurpriseMgr.Instance().GetSurprise(surprise).transform.position;
+                game.WaitFor(() => MainBall().GetWeight() == 110 && !room.Surprises.ContainsKey(surprise), "the surprise eaten");
+                MainBall().transform.position = SkinNeedlingMgr.Instance().GetSkinNeeding(spike).transform.position;
+                game.WaitFor(() => me.GetPlayers().Count == 5, "the spike burst");
+                Assert.Equal(5, ServerMe(game).Balls.Count);
+                Assert.Equal(110u, ServerMe(game).Weight);
+                // The pieces are equal; one eating a surprise outweighs the main ball by 30% and becomes the main ball.
+                ushort piece = me.GetPlayers().First(id => id != me.MainBallID);
+                surprise = room.Surprises.Keys.First();
+                RoomBallMgr.Instance().GetRoomBall(piece).transform.position = SurpriseMgr.Instance().GetSurprise(surprise).transform.position;
+                game.WaitFor(() => me.MainBallID == piece, "the main-ball switch");
+            }
+        }
     }
 }
