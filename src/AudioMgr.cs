@@ -14,8 +14,6 @@ public class AudioMgr : MonoBehaviour
 
     AudioSource m_musicSource;
     AudioSource m_soundSource;
-    bool m_bSoundMute;
-    bool m_bMusicMute;
     float m_fVolumeSound = 1f;
     float m_fVolumeMusic = 1f;
 
@@ -25,17 +23,16 @@ public class AudioMgr : MonoBehaviour
         m_musicSource = gameObject.AddComponent<AudioSource>();
         m_musicSource.loop = true;
         m_soundSource = gameObject.AddComponent<AudioSource>();
-        m_bSoundMute = PlayerPrefs.GetInt(GameDefine.KEY_SET_SOUNDMUTE, 0) == 1;
-        m_bMusicMute = PlayerPrefs.GetInt(GameDefine.KEY_SET_MUSICMUTE, 0) == 1;
+        m_soundSource.mute = PlayerPrefs.GetInt(GameDefine.KEY_SET_SOUNDMUTE, 0) == 1;
+        m_musicSource.mute = PlayerPrefs.GetInt(GameDefine.KEY_SET_MUSICMUTE, 0) == 1;
         PlayerSettingMgr.Instance().Init();
     }
 
     public bool SoundMute
     {
-        get { return m_bSoundMute; }
+        get { return m_soundSource.mute; }
         set
         {
-            m_bSoundMute = value;
             m_soundSource.mute = value;
             PlayerPrefs.SetInt(GameDefine.KEY_SET_SOUNDMUTE, value ? 1 : 0);
         }
@@ -43,10 +40,9 @@ public class AudioMgr : MonoBehaviour
 
     public bool MusicMute
     {
-        get { return m_bMusicMute; }
+        get { return m_musicSource.mute; }
         set
         {
-            m_bMusicMute = value;
             m_musicSource.mute = value;
             PlayerPrefs.SetInt(GameDefine.KEY_SET_MUSICMUTE, value ? 1 : 0);
         }
@@ -80,7 +76,7 @@ public class AudioMgr : MonoBehaviour
             return;
         }
         bool bMusic = proto.loop == 1;
-        if (bMusic ? m_bMusicMute : m_bSoundMute)
+        if (bMusic ? MusicMute : SoundMute)
         {
             return;
         }
@@ -95,10 +91,9 @@ public class AudioMgr : MonoBehaviour
             {
                 m_musicSource.clip = clip;
                 m_musicSource.volume = m_fVolumeMusic;
-                m_musicSource.mute = m_bMusicMute;
                 m_musicSource.Play();
             }
-            else if (!m_bSoundMute)
+            else if (!SoundMute)
             {
                 m_soundSource.PlayOneShot(clip, m_fVolumeSound);
             }
