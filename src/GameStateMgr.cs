@@ -95,15 +95,26 @@ public class GameStateMgr : MonoBehaviour
         BulletinMgr.Instance().ResetRes();
         BulletinMgr.Instance().Init();
         // Once the manifest is loaded the art loaders start (the pellets' before any match; the notices
-        // load theirs anew: a restart passes here again); login waits for the hall's badge art, queued
-        // behind FocusMgr's last load.
+        // load theirs anew: a restart passes here again); login waits for all of the hall's badge art,
+        // queued behind FocusMgr's loads, which may finish in any order.
         ResLoadMgr.Instance().m_eventInitOk = () =>
         {
             FocusMgr.Instance().InitRes();
             ElementMgr.Instance().InitRes();
             NoticeMgr.Instance().ResetRes();
             NoticeMgr.Instance().InitRes();
-            ResLoadMgr.Instance().LoadRes("showeffect", BundleResType.BundleResType_Prefab, (BundleRes br) => ShowServerNotice());
+            string[] hallArt = { "focusnotice", "hotfuncnotice", "tips", "limitbuynotice", "discountnotice", "hotselect1", "hotselect2", "hotselect3", "showeffect" };
+            int nLeft = hallArt.Length;
+            foreach (string strName in hallArt)
+            {
+                ResLoadMgr.Instance().LoadRes(strName, BundleResType.BundleResType_Prefab, (BundleRes br) =>
+                {
+                    if (--nLeft == 0)
+                    {
+                        ShowServerNotice();
+                    }
+                });
+            }
         };
         ResLoadMgr.Instance().Init();
     }

@@ -55,6 +55,8 @@ namespace GameServer
                 c.Reply(new get_gameresult_s2c { playerid = r.Id, logs = r.Logs.ToList() });
                 c.Reply(new view_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs(), carestate = CareState(c.S.Role, r) });
             });
+            // The season was settled with the match (Settlement.cs); its popup being seen needs no answer.
+            On<view_grade_match_c2s.Data>((c, d) => { });
             On<get_all_gameresult_c2s.Data>((c, d) =>
                 c.Reply(new get_all_gameresult_s2c { logid = d.logid ?? string.Empty, logs = m_roles.Values.SelectMany(r => r.Logs).Where(g => g.gameid == d.logid).OrderBy(g => g.rank).ToList() }));
 

@@ -231,6 +231,7 @@ namespace Game.Tests
 
                 // Each food pellet eaten on the way adds one.
                 uint eaten = ServerMe(game).EatNum;
+                MainBall().transform.position = ElementMgr.Instance().GetComponentsInChildren<Element>().First(e => e.BallID != 0).transform.position;
                 game.Do("drag UIRoot/GamePanel 100 0");
                 game.WaitFor(() => ServerMe(game).EatNum > eaten, "food eaten");
                 game.WaitFor(() => (uint)MainBall().GetWeight() == ServerMe(game).Weight && ServerMe(game).Weight == 200u + ServerMe(game).EatNum, "the weight grown");

@@ -37,7 +37,8 @@ namespace Game.Tests
             using (var game = new GameSession())
             {
                 JoinMatch(game);
-                Vector3 start = MainBall().transform.position;
+                // From the middle, so a ball placed at the right edge still has room to move.
+                Vector3 start = MainBall().transform.position = new Vector3(GameServer.Server.SCENE_SIZE / 2, MainBall().transform.position.y, MainBall().transform.position.z);
                 game.Do("drag UIRoot/GamePanel 100 0");
                 game.Do("wait 1");
                 Assert.True(MainBall().transform.position.x > start.x + 1, "the ball moves right");
