@@ -21,6 +21,7 @@ namespace LuaFramework
         private static HttpClient m_http = new HttpClient();
         private Queue<KeyValuePair<ushort, byte[]>> m_queue = new Queue<KeyValuePair<ushort, byte[]>>();
         private SocketBuffer m_socketBuff = new SocketBuffer();
+        private System.Threading.Tasks.Task m_lastPost = System.Threading.Tasks.Task.CompletedTask;
 
         public static NetworkManager Instance()
         {
@@ -66,11 +67,12 @@ namespace LuaFramework
             byte[] frame = m_socketBuff.EncodePacketHead(SocketBuffer.Payload(msgid, body));
             string url = Engine.MapUrl(WebUrl);
             ByteArrayContent content = new ByteArrayContent(frame);
-            m_http.PostAsync(url, content).ContinueWith(t =>
+            // One request at a time, so the answers are queued in the order the requests were sent.
+            m_lastPost = m_lastPost.ContinueWith(t =>
             {
                 try
                 {
-                    ReadFrames(t.Result.Content.ReadAsByteArrayAsync().Result);
+                    ReadFrames(m_http.PostAsync(url, content).Result.Content.ReadAsByteArrayAsync().Result);
                 }
                 catch (Exception ex)
                 {

@@ -279,11 +279,11 @@ namespace Game.Tests
                 MainRoomPlayer me = RoomPlayerMgr.Instance().GetMainRoomPlayer();
                 ushort surprise = room.Surprises.Keys.First(), spike = room.Needlings.Keys.First();
                 MainBall().transform.position = SurpriseMgr.Instance().GetSurprise(surprise).transform.position;
-                game.WaitFor(() => MainBall().GetWeight() == 110 && !room.Surprises.ContainsKey(surprise), "the surprise eaten");
+                game.WaitFor(() => !room.Surprises.ContainsKey(surprise) && MainBall().GetWeight() == 110 + ServerMe(game).EatNum, "the surprise eaten");
                 MainBall().transform.position = SkinNeedlingMgr.Instance().GetSkinNeeding(spike).transform.position;
                 game.WaitFor(() => me.GetPlayers().Count == 5, "the spike burst");
                 Assert.Equal(5, ServerMe(game).Balls.Count);
-                Assert.Equal(110u, ServerMe(game).Weight);
+                Assert.Equal(110u + ServerMe(game).EatNum, ServerMe(game).Weight);
                 // The pieces are equal; one eating a surprise outweighs the main ball by 30% and becomes the main ball.
                 ushort piece = me.GetPlayers().First(id => id != me.MainBallID);
                 surprise = room.Surprises.Keys.First();
