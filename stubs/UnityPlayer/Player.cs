@@ -111,7 +111,14 @@ namespace UnityPlayer
 
         static string PathOf(Transform t)
         {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + NameOf(t);
+        }
+
+        // The second and later active siblings of one name are told apart as Name#2, Name#3...
+        static string NameOf(Transform t)
+        {
+            int n = t.parent == null ? 1 : Children(t.parent).Where(c => c.gameObject.activeSelf && c.name == t.name).TakeWhile(c => c != t).Count() + 1;
+            return n > 1 ? t.name + "#" + n : t.name;
         }
 
         /// <summary>Finds an active object by its full path, or by the end of its path; never creates one.</summary>
@@ -124,14 +131,15 @@ namespace UnityPlayer
                 if (t.name == names[0])
                 {
                     for (int i = 1; i < names.Length && t != null; i++)
-                        t = Children(t).FirstOrDefault(c => c.name == names[i] && c.gameObject.activeSelf);
+                        t = Children(t).FirstOrDefault(c => c.gameObject.activeSelf && NameOf(c) == names[i]);
                     if (t != null) return t.gameObject;
                 }
             }
             string tail = "/" + path.Trim('/');
+            string last = names[names.Length - 1].Split('#')[0];
             foreach (GameObject root in Engine.Roots.Where(r => r != null && r.activeInHierarchy))
             {
-                Transform hit = Active(root.transform).FirstOrDefault(c => PathOf(c).EndsWith(tail, StringComparison.Ordinal));
+                Transform hit = Active(root.transform).FirstOrDefault(c => c.name == last && PathOf(c).EndsWith(tail, StringComparison.Ordinal));
                 if (hit != null) return hit.gameObject;
             }
             return null;
@@ -156,7 +164,7 @@ namespace UnityPlayer
 
         static void Show(Transform t, int depth, StringBuilder sb)
         {
-            sb.Append(' ', depth * 2).Append(t.name).Append(Describe(t.gameObject)).Append('\n');
+            sb.Append(' ', depth * 2).Append(NameOf(t)).Append(Describe(t.gameObject)).Append('\n');
             foreach (Transform c in Children(t).Where(c => c.gameObject.activeSelf)) Show(c, depth + 1, sb);
         }
 

@@ -26,7 +26,7 @@ namespace Game.Tests
                 game.WaitFor(() => game.Shown("ImageShowPanel/Name"), "the preview");
 
                 Assert.Equal("Ocean Ball", game.TextAt("ImageShowPanel/Name"));
-                Assert.Equal(2, game.Player.Execute("show ImageShowPanel/ScrollCamera/Scroll/Content").Split('\n').Count(l => l.Trim() == "ImageItemContainer(Clone)"));
+                Assert.Equal(2, game.Player.Execute("show ImageShowPanel/ScrollCamera/Scroll/Content").Split('\n').Count(l => l.Trim().StartsWith("ImageItemContainer(Clone)")));
                 Assert.True(game.Shown("ImageShowPanel/PagNum/Dot0/Check"));
 
                 game.Do("drag ImageShowPanel/ScrollCamera/Scroll -300 0");

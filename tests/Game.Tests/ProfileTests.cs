@@ -63,13 +63,14 @@ namespace Game.Tests
             {
                 OpenProfile(game);
                 game.Do("click " + Person + "/HeadContainer");
-                Transform content = Player.FindObject("SelectHeadIconPanel/Scroll View/Viewport/Content").transform;
-                int id = Singleton<ProtoManager>.instance.ProtoHeadIconTable.get().Keys.ElementAt(2);
-                Player.Click(content.GetChild(2).gameObject);
+                Assert.Contains("HeadContainer(Clone)#3", game.Do("show SelectHeadIconPanel"));
+                game.Do("click SelectHeadIconPanel/Scroll View/Viewport/Content/HeadContainer(Clone)#3");
                 game.Do("click SelectHeadIconPanel/ButtonOK");
-                game.WaitFor(() => AccountInfoMgr.Instance().m_attr.sIconID == id, "the new icon");
-                Assert.Equal(id, Me(game).Num[2001]);
+                game.WaitFor(() => AccountInfoMgr.Instance().m_attr.sIconID == 3, "the new icon");
+                Assert.Equal(3, Me(game).Num[2001]);
                 Assert.False(game.Shown("SelectHeadIconPanel"));
+                game.Do("click " + Person + "/HeadContainer");
+                Assert.Contains("HeadContainer(Clone)#3 [on]", game.Do("show SelectHeadIconPanel"));
             }
         }
 

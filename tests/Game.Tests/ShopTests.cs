@@ -160,8 +160,9 @@ namespace Game.Tests
             {
                 game.GuestLogin();
                 game.Do("click MainPanel/MoneyInfo/Gold/AddButton");
-                game.Do("click BuyGoldContainer(Clone)/Button");
+                game.Do("click BuyGoldContainer(Clone)#2/Button");
                 game.WaitFor(() => ShowsNotice(8004), "the failed purchase");
+                Assert.Equal(2, AccountInfoMgr.Instance().GetOrder(Me(game).Orders.Single()).chargeid);
                 game.Player.Wait(1);
                 Assert.Equal(100, Me(game).Gold);
                 Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
