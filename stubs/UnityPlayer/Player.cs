@@ -203,12 +203,13 @@ namespace UnityPlayer
             return data;
         }
 
+        // As Unity's event system: each pointer event goes to the nearest object up the hierarchy that handles it.
         public static void Click(GameObject go)
         {
             PointerEventData data = Pointer(go);
-            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
-            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
-            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
         }
 
         public static void Type(GameObject go, string text)

@@ -1,7 +1,4 @@
 using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
-using UnityPlayer;
 using Xunit;
 
 namespace Game.Tests
@@ -16,11 +13,8 @@ namespace Game.Tests
                 game.GuestLogin();
                 game.Do("click MainPanel/ButtonShop");
                 game.WaitFor(() => game.Shown("PiFuPanel/Scroll View/Viewport/Content/PiFuContainer(Clone)"), "the skin shop");
-                // The tiles share one name: tap the one showing the Ocean Ball.
-                Transform content = Player.FindObject("PiFuPanel/Scroll View/Viewport/Content").transform;
-                Transform tile = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
-                    .First(t => t.Find("Name").GetComponent<Text>().text == "Ocean Ball");
-                Player.Click(tile.gameObject);
+                // The second tile is the Ocean Ball: a tap on its name reaches the tile.
+                game.Do("click PiFuPanel/Scroll View/Viewport/Content/PiFuContainer(Clone)#2/Name");
                 game.WaitFor(() => game.Shown("ChildPifuPanel/RawImagebg/Image"), "the skin's page");
                 game.Do("click ChildPifuPanel/RawImagebg/Image");
                 game.WaitFor(() => game.Shown("ImageShowPanel/Name"), "the preview");
