@@ -7,11 +7,6 @@ public static class AndroidInterface
 {
     static string m_strClipboard = string.Empty;
 
-    public static string Clipboard
-    {
-        get { return m_strClipboard; }
-    }
-
     public static void CopyToClipboard(string strText)
     {
         m_strClipboard = strText;

@@ -237,11 +237,6 @@ public class ServerMsgMgr : MonoBehaviour
         NetManager.Instance().RemoteControl(NetManager.RemoteControlCommand.RemoteControlCommand_CloseServer, new NetManager.RCDisconnectServer());
     }
 
-    public void DisConnectActive(DisConnect_Reason eReason)
-    {
-        DisConnectActive((int)eReason);
-    }
-
     public void DisConnectRoom()
     {
         disconnnet_room_c2s.Data data = MessageSender.Disconnnet_room_c2s_data;

@@ -12,18 +12,7 @@ public static class Debugger
     }
 }
 
+// Only the namespace is used: the files that import it call the global Debugger above.
 namespace LuaInterface
 {
-    public static class Debugger
-    {
-        public static void LogError(string str)
-        {
-            global::Debugger.LogError(str);
-        }
-
-        public static void LogWarning(string str)
-        {
-            global::Debugger.LogWarning(str);
-        }
-    }
 }

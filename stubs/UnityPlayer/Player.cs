@@ -44,17 +44,6 @@ namespace UnityPlayer
             for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / FrameTime)); i++) Frame();
         }
 
-        /// <summary>Runs frames until the condition holds or the time runs out; returns the condition.</summary>
-        public bool WaitUntil(Func<bool> condition, float seconds)
-        {
-            for (int i = 0; i < (int)(seconds / FrameTime); i++)
-            {
-                if (condition()) return true;
-                Frame();
-            }
-            return condition();
-        }
-
         /// <summary>Runs one command line and returns what it prints.</summary>
         public string Execute(string line)
         {

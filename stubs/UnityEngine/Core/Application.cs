@@ -17,11 +17,10 @@ namespace UnityEngine
 
     public static class Application
     {
-        internal static string s_persistentDataPath = "persistent", s_dataPath = "data", s_streamingAssetsPath = "StreamingAssets", s_temporaryCachePath = "cache";
+        internal static string s_persistentDataPath = "persistent", s_dataPath = "data", s_temporaryCachePath = "cache";
 
         public static string persistentDataPath => s_persistentDataPath;
         public static string dataPath => s_dataPath;
-        public static string streamingAssetsPath => s_streamingAssetsPath;
         public static string temporaryCachePath => s_temporaryCachePath;
 
         // The host runs as a desktop player on the loopback network.

@@ -26,18 +26,6 @@ namespace UnityEngine
             }
         }
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            if (!File.Exists(path))
-            {
-                Debug.LogError("Unable to open archive file: " + path);
-                return null;
-            }
-            AssetBundle ab = LoadFromMemory(File.ReadAllBytes(path));
-            if (ab != null) ab.name = Path.GetFileName(path);
-            return ab;
-        }
-
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;

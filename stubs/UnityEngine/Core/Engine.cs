@@ -53,7 +53,6 @@ namespace UnityEngine
             string data = Path.GetFullPath(dataFolder);
             Application.s_persistentDataPath = Dir(Path.Combine(data, "persistent"));
             Application.s_dataPath = Dir(Path.Combine(data, "data"));
-            Application.s_streamingAssetsPath = Dir(Path.Combine(data, "StreamingAssets"));
             Application.s_temporaryCachePath = Dir(Path.Combine(data, "cache"));
             PlayerPrefs.Reset();
             Resources.Reset();

@@ -36,7 +36,6 @@ namespace UnityEngine.UI
         public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = Math.Max(0, value); }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public bool isFocused => m_AllowInput;
 
         // Focuses the field (and selects it in the event system) when it is active and interactable.
         public void ActivateInputField()
