@@ -46,11 +46,20 @@ public class ExtendPanel : UIPanel
     void OnEnable()
     {
         AccountInfoMgr.Instance().m_eventMoneyChange += RefreshMoney;
+        AccountInfoMgr.Instance().m_eventUseSkin += m_piFuPanel.RefreshUsedFlag;
+        AccountInfoMgr.Instance().m_eventAddSkin += OnAddSkin;
     }
 
     void OnDisable()
     {
         AccountInfoMgr.Instance().m_eventMoneyChange -= RefreshMoney;
+        AccountInfoMgr.Instance().m_eventUseSkin -= m_piFuPanel.RefreshUsedFlag;
+        AccountInfoMgr.Instance().m_eventAddSkin -= OnAddSkin;
+    }
+
+    void OnAddSkin(ushort uID)
+    {
+        m_piFuPanel.RefreshUsedFlag();
     }
 
     public override void SetEnable(bool bEnable)

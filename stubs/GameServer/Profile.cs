@@ -107,6 +107,7 @@ namespace GameServer
                 Role r = c.S.Role;
                 if (!r.Skins.Contains(d.skinid)) { c.Reply(new notice_value_s2c { noticeid = 4001, values = new List<string>() }); return; }
                 r.UsedSkins.Remove(d.skinid);
+                if (d.use) r.UsedSkins.RemoveAll(id => m_skins[id][1] == m_skins[d.skinid][1]);
                 if (d.use) r.UsedSkins.Add(d.skinid);
                 c.Reply(new use_skin_s2c { skinid = d.skinid, use = d.use });
             });

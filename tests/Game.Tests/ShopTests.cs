@@ -154,6 +154,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EquippedSkinShowsOnItsCardAtOnceAndReplacesTheOneOfItsKind()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                Me(game).Skins.Add(1002);
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+                Transform content = Player.FindObject(Cards).transform;
+                Transform card = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i)).First(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "Ocean Ball");
+                Player.Click(card.gameObject);
+                game.WaitFor(() => game.Shown("ChildPifuPanel/TypeEvolutionContainer /ButtonUse"), "the skin's detail");
+                game.Do("click ChildPifuPanel/TypeEvolutionContainer /ButtonUse");
+                game.WaitFor(() => AccountInfoMgr.Instance().IsUsedSkin(1002), "the skin in use");
+                Assert.True(card.Find("UseFlag").gameObject.activeSelf);
+                Assert.Equal(new[] { 1002 }, Me(game).UsedSkins);
+            }
+        }
+
+        [Fact]
         public void UnpaidTopUpFailsAndPaidTopUpBringsTheDiamonds()
         {
             using (var game = new GameSession())
