@@ -123,7 +123,7 @@ namespace GameServer
         {
             Role r = c.S.Role;
             string[] row = Table(DataFile("synthesis.txt")).FirstOrDefault(x => x[0].Trim() == id.ToString());
-            if (row == null) return 4002;
+            if (row == null) return 4003;
             int type = int.Parse(row[3]);
             if (Owns(r, type, id)) return 5003;
             short result = TakeMaterials(c, r, row);

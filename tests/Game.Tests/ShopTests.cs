@@ -98,6 +98,7 @@ namespace Game.Tests
                 game.WaitFor(() => game.Shown("ChildPifuPanel/TypeBuyContainer/ButtonUse"), "the bought skin");
                 Assert.Contains(1020, Me(game).Skins);
                 Assert.Equal("200", game.TextAt("ExtendPanel/MoneyInfo/Gold/Text"));
+                Assert.Contains("text=\"Purchase complete: the skin is yours.\"", Player.Show(""));
                 game.Do("click ChildPifuPanel/ButtonClose");
 
                 // The festival ball is sold only through the mall, today.
