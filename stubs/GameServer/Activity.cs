@@ -18,6 +18,9 @@ namespace GameServer
         /// <summary>The gift activity's steps (the panel's thresholds of charm received this week) and the steps each role claimed.</summary>
         public static readonly uint[] GiftSteps = { 100, 300, 500, 1000, 2000, 5000, 10000 };
         public readonly Dictionary<ulong, List<uint>> GiftStepsGot = new Dictionary<ulong, List<uint>>();
+        /// <summary>Seconds a red envelope takes to open in a red-envelope room, and when each player's next one opens (by room key and role).</summary>
+        public int HongBaoSeconds = 20;
+        private readonly Dictionary<string, DateTime> m_hongBaoDue = new Dictionary<string, DateTime>();
 
         private void RegisterActivity()
         {
@@ -60,6 +63,28 @@ namespace GameServer
                 GiveItem(c, r, 2, GiftSteps[d.step] / 10);
                 c.Reply(new get_friendly_reward_s2c { result = 0, step = d.step, items = new List<itemdata> { new itemdata { protoid = 2, num = GiftSteps[d.step] / 10 } } });
             });
+        }
+
+        /// <summary>In a red-envelope room each player's envelope counts down, then opens with 1 to 10 coins credited to the balance (1004); one of 8 or more is broadcast.</summary>
+        private void OpenHongBao(Room room)
+        {
+            foreach (RoomPlayer p in room.Players.Values.Where(x => x.C != null))
+            {
+                string key = room.Key + p.Role.Id;
+                DateTime due;
+                bool open = m_hongBaoDue.TryGetValue(key, out due);
+                if (open && due > DateTime.UtcNow) continue;
+                m_hongBaoDue[key] = DateTime.UtcNow.AddSeconds(HongBaoSeconds);
+                if (open)
+                {
+                    uint coins = (uint)m_rand.Next(1, 11);
+                    SetAttrs(null, p.Role, A(1004, p.Role.Num[1004] + (int)coins));
+                    if (coins >= 8)
+                        foreach (Session s in m_sessions.Where(s => !s.Kicked)) s.Outbox.Add(new broadcast_bighb_s2c { content = p.Role.Name + " opened a big red envelope: " + coins, repeat = 1, playerid = p.Role.Id });
+                    p.C.Send(new open_hongbao_s2c { level = (ushort)(coins >= 8 ? 3 : coins >= 4 ? 2 : 1), hongbao = coins });
+                }
+                p.C.Send(new open_hongbao_s2c { lefttime = (uint)HongBaoSeconds * 1000 });
+            }
         }
 
         /// <summary>The activity runs for the current week: its contribution is the charm received this week.</summary>

@@ -335,6 +335,7 @@ namespace GameServer
         private void Tick()
         {
             foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.HideBuff != 0 && p.HideEnd <= DateTime.UtcNow).ToList()) Unhide(room, p);
+            foreach (Room room in m_rooms.Where(r => r.Type == GameDefine.ROOMTYPE_HONGBAO)) OpenHongBao(room);
             foreach (Room room in m_rooms.Where(r => r.End <= DateTime.UtcNow).ToList())
             {
                 List<RoomPlayer> order = room.Players.Values.OrderByDescending(p => p.Weight).ThenByDescending(p => p.EatNum).ToList();

@@ -54,6 +54,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RedEnvelopeMatchOpensEnvelopesIntoTheBalance()
+        {
+            using (var game = new GameSession(s => s.HongBaoSeconds = 1))
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/one/ButtonFireHall");
+                game.WaitFor(() => game.Shown("FireHallMode/EnterPoint0/Button"), "the fire hall");
+                game.Do("click FireHallMode/EnterPoint0/Button");
+                game.WaitFor(() => AccountInfoMgr.Instance().CurHongBao > 0, "an opened envelope");
+                Assert.InRange(Me(game).Num[1004], (int)AccountInfoMgr.Instance().CurHongBao, 1000);
+            }
+        }
+
+        [Fact]
         public void GiftActivityClaimsAReachedStepOnce()
         {
             using (var game = new GameSession())
