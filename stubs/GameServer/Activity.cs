@@ -87,6 +87,26 @@ namespace GameServer
             }
         }
 
+        /// <summary>The entry of a survival room (moneywar.txt: cost type, cost) or a red-envelope room (firehall.txt: its vouchers when held, else its gold); false, with the notice, when short.</summary>
+        private bool PayEntry(Ctx c, ushort type, uint id)
+        {
+            if (type != GameDefine.ROOMTYPE_HONGBAO && type != GameDefine.ROOMTYPE_SHENGCUN) return true;
+            Role r = c.S.Role;
+            string[] row = Table(DataFile(type == GameDefine.ROOMTYPE_HONGBAO ? "firehall.txt" : "moneywar.txt")).First(x => x[0].Trim() == id.ToString());
+            itemdata vouchers = r.Items.FirstOrDefault(x => x.protoid == (uint)ITEM.ITEM_HB_VOUCHER);
+            if (type == GameDefine.ROOMTYPE_HONGBAO && int.Parse(row[3]) > 0 && vouchers != null && vouchers.num >= int.Parse(row[3]))
+            {
+                vouchers.num -= uint.Parse(row[3]);
+                c.Reply(new update_item_s2c { items = new List<itemdata> { vouchers } });
+                return true;
+            }
+            short key = (short)(type == GameDefine.ROOMTYPE_HONGBAO ? 1002 : 1000 + int.Parse(row[1]));
+            int cost = int.Parse(row[type == GameDefine.ROOMTYPE_HONGBAO ? 1 : 2]);
+            if (r.Num[key] < cost) { c.Reply(new join_room_s2c { result = (short)(key == 1002 ? 102 : key == 1001 ? 103 : 104) }); return false; }
+            SetAttrs(c, r, A(key, r.Num[key] - cost));
+            return true;
+        }
+
         /// <summary>The activity runs for the current week: its contribution is the charm received this week.</summary>
         private friendly_reward_s2c GiftActivity(Role r)
         {

@@ -193,13 +193,13 @@ namespace GameServer
                     foreach (string[] row in Table(DataFile(model == 0 ? "moneywar.txt" : "firehall.txt")))
                     {
                         ushort id;
-                        // A red-envelope room that is not open has no opening times.
-                        if (!ushort.TryParse(row[0], out id) || (model == 1 && (row.Length < 3 || row[2].Trim() != "1"))) continue;
+                        // A red-envelope room that is not open is listed as not active.
+                        if (!ushort.TryParse(row[0], out id)) continue;
                         m.ids.Add(id);
                         m.starttimes.Add(day + ActivityFrom);
                         m.endtimes.Add(day + ActivityTo);
                         m.models.Add(model);
-                        m.actives.Add(true);
+                        m.actives.Add(model == 0 || row[2].Trim() == "1");
                     }
                 c.Reply(m);
             });

@@ -58,7 +58,7 @@ namespace GameServer
         {
             On<join_room_c2s.Data>((c, d) =>
             {
-                if (!RoomAuth(c, d.playerid, d.auth, join_room_c2s.MSGID)) return;
+                if (!RoomAuth(c, d.playerid, d.auth, join_room_c2s.MSGID) || !PayEntry(c, d.roomtype, d.id)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Type == d.roomtype && r.Id == d.id && r.Players.Count < ROOM_PLAYERS && r.End > DateTime.UtcNow.AddSeconds(10));
                 if (room == null) room = NewRoom(d.roomtype, d.id, d.roomname);
                 Enter(c, room, d.teamid);

@@ -150,6 +150,7 @@ namespace Game.Tests
                 Room room = WaitInRoom(game);
                 Assert.Equal(GameDefine.ROOMTYPE_SHENGCUN, room.Type);
                 Assert.Equal(0u, room.Id);
+                Assert.Equal(80, game.Server.Roles.Single().Gold);
             }
         }
 
@@ -189,10 +190,12 @@ namespace Game.Tests
                 game.GuestLogin();
                 game.Do("click MainPanel/one/ButtonFireHall");
                 game.WaitFor(() => FireHallMgr.Instance().GetDataWithModel(1, 2) != null, "the room times");
+                game.WaitFor(() => game.TextAt("FireHallMode/TiYan/Text") == "0", "the voucher count");
                 game.Do("click Containers/FireHallMode/EnterPoint1/Button");
                 Room room = WaitInRoom(game);
                 Assert.Equal(GameDefine.ROOMTYPE_HONGBAO, room.Type);
                 Assert.Equal(2u, room.Id);
+                Assert.Equal(50, game.Server.Roles.Single().Gold);
             }
         }
 
@@ -204,7 +207,10 @@ namespace Game.Tests
                 game.GuestLogin();
                 game.Do("click MainPanel/one/ButtonFireHall");
                 game.WaitFor(() => FireHallMgr.Instance().GetDataWithModel(1, 1) != null, "the room times");
-                game.Do("click Containers/FireHallMode/EnterPoint3/Button");
+                // The closed room's button is locked; a click that slips through is refused.
+                Button enter = UnityPlayer.Player.FindObject("Containers/FireHallMode/EnterPoint3/Button").GetComponent<Button>();
+                Assert.False(enter.interactable);
+                enter.onClick.Invoke();
                 AssertNotice(5004);
                 Assert.Empty(game.Server.Rooms);
             }
