@@ -127,12 +127,13 @@ namespace GameServer
                 m_orderCharge[order] = d.chargeid;
                 c.Reply(new charge_s2c { result = 0, orderid = order });
             });
-            // Only a paid order is reported: its charge row's diamonds (and extra) are credited once.
+            // An order the pay side confirmed is credited once with its charge row's diamonds (and extra); any other is refused as unpaid.
             On<chargeserver_c2s.Data>((c, d) =>
             {
                 Role r = c.S.Role;
                 ushort chargeid;
                 if (!m_orderCharge.TryGetValue(d.orderid ?? string.Empty, out chargeid)) { c.Reply(new chargeserver_s2c { result = 5202, orderid = d.orderid }); return; }
+                if (!PaidOrders.Contains(d.orderid)) { c.Reply(new chargeserver_s2c { result = 8004, orderid = d.orderid }); return; }
                 string[] row = Table(DataFile("charge.txt")).FirstOrDefault(x => x[0] == chargeid.ToString());
                 if (r.Orders.Remove(d.orderid) && row != null)
                     SetAttrs(c, r, A(1002, r.Gold + int.Parse(row[3]) + int.Parse(row[4])), A(1005, Math.Max(1, r.Num[1005])));
@@ -206,6 +207,8 @@ namespace GameServer
         }
 
         private readonly Dictionary<string, ushort> m_orderCharge = new Dictionary<string, ushort>();
+        /// <summary>Orders the pay side confirmed as paid; the pay stand-in confirms none, only a test adds one.</summary>
+        public readonly HashSet<string> PaidOrders = new HashSet<string>();
 
         /// <summary>The pay web's answer to the posted order: respCode 0 and the order for the pay SDK.</summary>
         private byte[] PayAnswer(string form)

@@ -14,9 +14,12 @@ namespace Game.Tests
         /// <summary>The pay platform's part in a test: every purchase is paid (the stand-in itself never pays).</summary>
         class PaidSdk : PublicSdkManager
         {
+            public GameServer.Server Server;
+
             public override void Buy(string platformid, string orderid, int chargeid, string ext, string payType, BuyCallBack cb)
             {
                 Orders.Add(orderid);
+                Server.PaidOrders.Add(orderid);
                 SdkAnswerRunner.Post(() =>
                 {
                     if (cb != null) cb(orderid, PayResult.PAID, "receipt-" + orderid);
@@ -188,8 +191,12 @@ namespace Game.Tests
                 game.Player.Wait(1);
                 Assert.Equal(100, Me(game).Gold);
                 Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
+                // A report of the unpaid order as paid brings nothing.
+                ServerMsgMgr.Instance().RequestChargetoServer(new ChargeOrder { orderid = Me(game).Orders.Single() }, "forged");
+                game.Player.Wait(1);
+                Assert.Equal(100, Me(game).Gold);
 
-                SetSdk(new PaidSdk());
+                SetSdk(new PaidSdk { Server = game.Server });
                 try
                 {
                     game.Do("click BuyGoldContainer(Clone)/Button");
