@@ -969,7 +969,7 @@ public class ServerMsgMgr : MonoBehaviour
             case 1006: attr.nExchangeTimes = k._value_int; break;
             case 1007: attr.nCurModifyCost = k._value_int; break;
             case 1008: attr.nExp = k._value_int; break;
-            case 1009: attr.bVIP = k._value_short != 0; break;
+            case 1009: attr.bVIP = k._value_int != 0; break;
             case 1010: attr.nAttention = k._value_int; break;
             case 1011: attr.nFans = k._value_int; break;
             case 2001: attr.sIconID = k._value_short; break;

@@ -154,6 +154,14 @@ namespace Game.Tests
                 Assert.False(game.Shown("MainPanel/ButtonExtend2"));
             }
         }
+        [Fact]
+        public void VipStateFromTheServerIsKept()
+        {
+            using (var game = LoginWith(r => r.Num[1009] = 1))
+            {
+                Assert.True(AccountInfoMgr.Instance().m_attr.bVIP);
+            }
+        }
         /// <summary>Taps the outfit card with this name until its detail opens (a card off centre first scrolls the carousel).</summary>
         static void OpenOutfit(GameSession game, string name)
         {
