@@ -107,6 +107,7 @@ namespace GameServer
                 Role r = c.S.Role;
                 if (!r.Skins.Contains(d.skinid)) { c.Reply(new notice_value_s2c { noticeid = 4001, values = new List<string>() }); return; }
                 r.UsedSkins.Remove(d.skinid);
+                if (d.use) r.UsedSkins.RemoveAll(id => m_skins[id][1] == m_skins[d.skinid][1]);
                 if (d.use) r.UsedSkins.Add(d.skinid);
                 c.Reply(new use_skin_s2c { skinid = d.skinid, use = d.use });
             });
@@ -126,12 +127,13 @@ namespace GameServer
                 m_orderCharge[order] = d.chargeid;
                 c.Reply(new charge_s2c { result = 0, orderid = order });
             });
-            // Only a paid order is reported: its charge row's diamonds (and extra) are credited once.
+            // An order the pay side confirmed is credited once with its charge row's diamonds (and extra); any other is refused as unpaid.
             On<chargeserver_c2s.Data>((c, d) =>
             {
                 Role r = c.S.Role;
                 ushort chargeid;
                 if (!m_orderCharge.TryGetValue(d.orderid ?? string.Empty, out chargeid)) { c.Reply(new chargeserver_s2c { result = 5202, orderid = d.orderid }); return; }
+                if (!PaidOrders.Contains(d.orderid)) { c.Reply(new chargeserver_s2c { result = 8004, orderid = d.orderid }); return; }
                 string[] row = Table(DataFile("charge.txt")).FirstOrDefault(x => x[0] == chargeid.ToString());
                 if (r.Orders.Remove(d.orderid) && row != null)
                     SetAttrs(c, r, A(1002, r.Gold + int.Parse(row[3]) + int.Parse(row[4])), A(1005, Math.Max(1, r.Num[1005])));
@@ -192,19 +194,21 @@ namespace GameServer
                     foreach (string[] row in Table(DataFile(model == 0 ? "moneywar.txt" : "firehall.txt")))
                     {
                         ushort id;
-                        // A red-envelope room that is not open has no opening times.
-                        if (!ushort.TryParse(row[0], out id) || (model == 1 && (row.Length < 3 || row[2].Trim() != "1"))) continue;
+                        // A red-envelope room that is not open is listed as not active.
+                        if (!ushort.TryParse(row[0], out id)) continue;
                         m.ids.Add(id);
                         m.starttimes.Add(day + ActivityFrom);
                         m.endtimes.Add(day + ActivityTo);
                         m.models.Add(model);
-                        m.actives.Add(true);
+                        m.actives.Add(model == 0 || row[2].Trim() == "1");
                     }
                 c.Reply(m);
             });
         }
 
         private readonly Dictionary<string, ushort> m_orderCharge = new Dictionary<string, ushort>();
+        /// <summary>Orders the pay side confirmed as paid; the pay stand-in confirms none, only a test adds one.</summary>
+        public readonly HashSet<string> PaidOrders = new HashSet<string>();
 
         /// <summary>The pay web's answer to the posted order: respCode 0 and the order for the pay SDK.</summary>
         private byte[] PayAnswer(string form)

@@ -14,9 +14,12 @@ namespace Game.Tests
         /// <summary>The pay platform's part in a test: every purchase is paid (the stand-in itself never pays).</summary>
         class PaidSdk : PublicSdkManager
         {
+            public GameServer.Server Server;
+
             public override void Buy(string platformid, string orderid, int chargeid, string ext, string payType, BuyCallBack cb)
             {
                 Orders.Add(orderid);
+                Server.PaidOrders.Add(orderid);
                 SdkAnswerRunner.Post(() =>
                 {
                     if (cb != null) cb(orderid, PayResult.PAID, "receipt-" + orderid);
@@ -98,6 +101,7 @@ namespace Game.Tests
                 game.WaitFor(() => game.Shown("ChildPifuPanel/TypeBuyContainer/ButtonUse"), "the bought skin");
                 Assert.Contains(1020, Me(game).Skins);
                 Assert.Equal("200", game.TextAt("ExtendPanel/MoneyInfo/Gold/Text"));
+                Assert.Contains("text=\"Purchase complete: the skin is yours.\"", Player.Show(""));
                 game.Do("click ChildPifuPanel/ButtonClose");
 
                 // The festival ball is sold only through the mall, today.
@@ -154,6 +158,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EquippedSkinShowsOnItsCardAtOnceAndReplacesTheOneOfItsKind()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                Me(game).Skins.Add(1002);
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+                Transform content = Player.FindObject(Cards).transform;
+                Transform card = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i)).First(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "Ocean Ball");
+                Player.Click(card.gameObject);
+                game.WaitFor(() => game.Shown("ChildPifuPanel/TypeEvolutionContainer /ButtonUse"), "the skin's detail");
+                game.Do("click ChildPifuPanel/TypeEvolutionContainer /ButtonUse");
+                game.WaitFor(() => AccountInfoMgr.Instance().IsUsedSkin(1002), "the skin in use");
+                Assert.True(card.Find("UseFlag").gameObject.activeSelf);
+                Assert.Equal(new[] { 1002 }, Me(game).UsedSkins);
+            }
+        }
+
+        [Fact]
         public void UnpaidTopUpFailsAndPaidTopUpBringsTheDiamonds()
         {
             using (var game = new GameSession())
@@ -166,8 +192,12 @@ namespace Game.Tests
                 game.Player.Wait(1);
                 Assert.Equal(100, Me(game).Gold);
                 Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
+                // A report of the unpaid order as paid brings nothing.
+                ServerMsgMgr.Instance().RequestChargetoServer(new ChargeOrder { orderid = Me(game).Orders.Single() }, "forged");
+                game.Player.Wait(1);
+                Assert.Equal(100, Me(game).Gold);
 
-                SetSdk(new PaidSdk());
+                SetSdk(new PaidSdk { Server = game.Server });
                 try
                 {
                     game.Do("click BuyGoldContainer(Clone)/Button");
