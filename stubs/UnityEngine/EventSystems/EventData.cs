@@ -12,8 +12,6 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
-        private GameObject m_PointerPress;
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public Vector2 position { get; set; }
@@ -24,18 +22,6 @@ namespace UnityEngine.EventSystems
         public bool eligibleForClick { get; set; }
         public Camera enterEventCamera { get; set; }
 
-        // Setting a new pressed object keeps the previous one as lastPress, as Unity does.
-        public GameObject pointerPress
-        {
-            get => m_PointerPress;
-            set
-            {
-                if (m_PointerPress == value) return;
-                lastPress = m_PointerPress;
-                m_PointerPress = value;
-            }
-        }
-
-        public GameObject lastPress { get; private set; }
+        public GameObject lastPress { get; }
     }
 }
