@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The start. In Unity the first scene holds the object that boots the game; here this component
@@ -63,6 +64,17 @@ public class GameMain : MonoBehaviour
         Transform uiRoot = ((GameObject)Instantiate(Resources.Load("UIRoot"))).transform;
         uiRoot.name = "UIRoot";
         uiRoot.gameObject.AddComponent<UIMgr>();
+        TabRow("UI/RankPanel", "one/CtrlRank", "Toggle0", "Toggle1", "Toggle2");
+        TabRow("UI/RankPanel", "one/CtrlChild", "Child0", "Child1", "Child2");
+        TabRow("UI/PersonCharmPanel", "InfoBK", "Weak", "Sum");
+        TabRow("UI/RankCharmPanel", "InfoBK", "Weak", "LastWeak");
+        TabRow("UI/RankInfoPanel", "one/Select", "TogglePerson", "ToggleGame", "ToggleMessage", "TogglePhoto", "ToggleCharm");
+        TabRow("UI/RelationPanel", "Select", "ToggleFollow", "ToggleFans", "ToggleBlack");
+        // The gift ranking's tab contents start hidden: its toggles show one at a time.
+        foreach (string tab in new[] { "UI/CharmLastWeek", "UI/CharmThisWeek", "UI/CharmHallOfFame" })
+        {
+            ((GameObject)Resources.Load(tab)).SetActive(false);
+        }
         foreach (Type type in Panels)
         {
             GameObject panel = (GameObject)Instantiate(Resources.Load("UI/" + type.Name));
@@ -78,13 +90,28 @@ public class GameMain : MonoBehaviour
 
     }
 
+    // A tab row of a prefab: its toggles in the one ToggleGroup the prefab holds them in.
+    static void TabRow(string prefab, string row, params string[] tabs)
+    {
+        Transform panel = ((GameObject)Resources.Load(prefab)).transform;
+        ToggleGroup group = panel.Find(row).GetComponent<ToggleGroup>();
+        foreach (string tab in tabs)
+        {
+            panel.Find(row + "/" + tab).GetComponent<Toggle>().group = group;
+        }
+    }
+
     // The showcases' prefab parts that the scripts take from a wired field or by index, not by name:
-    // the pager with its content, and the page dots, each with its tick.
+    // the pager with its content and its return speed (a 3000-wide page in half a second), and the
+    // page dots, each with its tick.
     const int ShowcasePageDots = 5;
+    const float ShowcaseReboundSpeed = 6000f;
     static void ShowcasePrefab(Transform panel)
     {
         Transform scroll = panel.Find("ScrollCamera/Scroll");
-        scroll.gameObject.AddComponent<UIHorScroll>().m_rtfContent = (RectTransform)scroll.Find("Content");
+        UIHorScroll pager = scroll.gameObject.AddComponent<UIHorScroll>();
+        pager.m_rtfContent = (RectTransform)scroll.Find("Content");
+        pager.m_fReboundSpeed = ShowcaseReboundSpeed;
         for (int i = 0; i < ShowcasePageDots; i++)
         {
             panel.Find("PagNum/Dot" + i + "/Check");

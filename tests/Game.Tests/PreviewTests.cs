@@ -31,7 +31,7 @@ namespace Game.Tests
 
                 game.Do("drag ImageShowPanel/ScrollCamera/Scroll -300 0");
                 Assert.False(game.Shown("ImageShowPanel/Name"));
-                game.WaitFor(() => game.Shown("ImageShowPanel/Name"), "the second page", 30);
+                game.Do("wait 1");
                 Assert.Equal("Deep Ocean Ball", game.TextAt("ImageShowPanel/Name"));
                 Assert.True(game.Shown("ImageShowPanel/PagNum/Dot1/Check"));
                 Assert.False(game.Shown("ImageShowPanel/PagNum/Dot0/Check"));

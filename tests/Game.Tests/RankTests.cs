@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using msg_class;
 using UnityEngine.UI;
+using UnityPlayer;
 using Xunit;
 
 namespace Game.Tests
@@ -47,6 +48,30 @@ namespace Game.Tests
                 game.Do("click Content/Template(Clone)");
                 game.WaitFor(() => game.Shown("RankInfoPanel/one/RankPersonPanel(Clone)"), "the profile");
                 Assert.Equal(other.Name, game.TextAt("RankPersonPanel(Clone)/Name"));
+            }
+        }
+
+        static bool On(string path)
+        {
+            return Player.FindObject(path).GetComponent<Toggle>().isOn;
+        }
+
+        [Fact]
+        public void H1_H2_TabRowsHaveOneTabOnAndTheGiftRankingDrawsOneBoard()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/ButtonRank");
+                game.Do("click RankPanel/one/CtrlRank/Toggle1");
+                Assert.False(On("RankPanel/one/CtrlRank/Toggle0"));
+                game.Do("click RankPanel/one/CtrlRank/Toggle0");
+                Assert.True(On("RankPanel/one/CtrlRank/Toggle0"));
+                Assert.False(On("RankPanel/one/CtrlRank/Toggle1"));
+                game.Do("click RankPanel/ButtonBack");
+                game.Do("click MainPanel/ButtonCharm");
+                Assert.True(game.Shown("GiftRankingPanel/Subject/CharmLastWeek(Clone)"));
+                Assert.False(game.Shown("GiftRankingPanel/Subject/CharmThisWeek(Clone)"));
             }
         }
 
