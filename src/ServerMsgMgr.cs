@@ -1395,7 +1395,6 @@ public class ServerMsgMgr : MonoBehaviour
     {
         view_role_s2c m = (view_role_s2c)p;
         RankPersonInfoMgr rp = RankPersonInfoMgr.Instance();
-        rp.Clear();
         rp.PlayerID = m.playerid;
         for (int i = 0; i < m.attrs.Count; i++)
         {

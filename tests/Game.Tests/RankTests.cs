@@ -105,6 +105,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void H3_TheSecondProfileShowsItsOwnCharm()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer first = new OtherPlayer(game.Server, "first-guest");
+                OtherPlayer second = new OtherPlayer(game.Server, "second-guest");
+                Assert.Equal(0, second.Send(new send_gift_c2s.Data { playerid = first.Id, giftid = 2, num = 1 }).OfType<send_gift_s2c>().Single().result);
+                OtherCharm(game, first);
+                game.WaitFor(() => game.TextAt("RankCharmPanel(Clone)/TitleBK/CharmValue") == "5", "the first player's charm");
+                game.Do("click RankInfoPanel/ButtonReturn");
+                game.Do("click RelationFindFriendPanel/BackImage/BtnClose");
+                game.Do("click RelationPanel/ButtonClose");
+                OtherCharm(game, second);
+                game.WaitFor(() => game.TextAt("RankCharmPanel(Clone)/TitleBK/CharmValue") == "0", "the second player's charm");
+            }
+        }
+
+        [Fact]
         public void H4_TooLittleMoneyShowsItsNotice()
         {
             using (var game = new GameSession())
