@@ -77,17 +77,35 @@ public class GameMain : MonoBehaviour
         }
         foreach (Type type in Panels)
         {
-            GameObject panel = (GameObject)Instantiate(Resources.Load("UI/" + type.Name));
-            panel.name = type.Name;
-            panel.transform.SetParent(uiRoot, false);
-            if (type == typeof(ImageShowPanel) || type == typeof(VestmentShowPanel))
-            {
-                ShowcasePrefab(panel.transform);
-            }
-            panel.AddComponent(type);
-            panel.SetActive(false);
+            AddPanel(uiRoot, type);
         }
 
+    }
+
+    static void AddPanel(Transform uiRoot, Type type)
+    {
+        GameObject panel = (GameObject)Instantiate(Resources.Load("UI/" + type.Name));
+        panel.name = type.Name;
+        panel.transform.SetParent(uiRoot, false);
+        if (type == typeof(ImageShowPanel) || type == typeof(VestmentShowPanel))
+        {
+            ShowcasePrefab(panel.transform);
+        }
+        panel.AddComponent(type);
+        panel.SetActive(false);
+    }
+
+    // The panels whose tabs subscribe once, in Start, to events that AccountInfoMgr.LogOut clears:
+    // made anew at log out, so that the next login finds them as the first one does.
+    static readonly Type[] SessionPanels = { typeof(AccountInfoPanel), typeof(RankInfoPanel), typeof(GiftRankingPanel), typeof(GiftRecordPanel) };
+    public static void RenewSessionPanels()
+    {
+        Transform uiRoot = UIMgr.Instance().transform;
+        foreach (Type type in SessionPanels)
+        {
+            Destroy(uiRoot.Find(type.Name).gameObject);
+            AddPanel(uiRoot, type);
+        }
     }
 
     // A tab row of a prefab: its toggles in the one ToggleGroup the prefab holds them in.

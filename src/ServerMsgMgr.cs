@@ -1147,6 +1147,7 @@ public class ServerMsgMgr : MonoBehaviour
     void OnRoleLogout(IProtocol p)
     {
         AccountInfoMgr.Instance().LogOut();
+        GameMain.RenewSessionPanels();
         HttpAuth = string.Empty;
         AccountInfoMgr.Instance().HttpAuthKey = string.Empty;
         HallPanel.Instance().SetEnable(false);

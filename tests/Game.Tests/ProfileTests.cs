@@ -57,6 +57,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CharmTabFollowsTheGiftsAfterLogOutAndLogIn()
+        {
+            using (var game = new GameSession())
+            {
+                const string Charm = "PersonCharmPanel(Clone)/TitleBK/CharmValue";
+                OpenProfile(game);
+                msg_class.send_gift_c2s.Data gift = new msg_class.send_gift_c2s.Data { playerid = Me(game).Id, giftid = 2, num = 1 };
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                other.Send(gift);
+                game.Do("click AccountInfoPanel/one/Select/ToggleCharm");
+                game.WaitFor(() => game.TextAt(Charm) == "5", "the charm");
+                game.Do("click AccountInfoPanel/ButtonReturn");
+                game.Do("click MainPanel/ExCtrl/ButtonDown");
+                game.Do("click MainPanel/ExCtrl/parent/bg/SetUp");
+                game.Do("click SetUpPanel/SelectSet/ToggleAccount");
+                game.Do("click SetUpPanel/Account/ButtonLogOff");
+                game.WaitFor(() => game.Shown("LoginPanel/SelfModel"), "the login screen");
+                game.Do("click LoginPanel/SelfModel/BeginGame");
+                game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
+                other.Send(gift);
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleCharm");
+                game.WaitFor(() => game.TextAt(Charm) == "10", "the charm after a new login");
+            }
+        }
+
+        [Fact]
         public void PickedAvatarIsSavedByTheServer()
         {
             using (var game = new GameSession())
