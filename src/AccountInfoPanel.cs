@@ -90,6 +90,17 @@ public class AccountInfoPanel : UIPanel
         _initOpen();
     }
 
+    // The money bar follows the balances while the profile is open.
+    void OnEnable()
+    {
+        AccountInfoMgr.Instance().m_eventMoneyChange += RefreshMoney;
+    }
+
+    void OnDisable()
+    {
+        AccountInfoMgr.Instance().m_eventMoneyChange -= RefreshMoney;
+    }
+
     void _initOpen()
     {
         m_togPerson.isOn = false;

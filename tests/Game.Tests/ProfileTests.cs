@@ -124,6 +124,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MoneyBarFollowsAPaidRename()
+        {
+            using (var game = new GameSession())
+            {
+                OpenProfile(game);
+                Me(game).Num[1007] = 50;
+                game.Do("click " + Person + "/ButtonSet");
+                game.Do("type SetPersonInfoPanel/Name Hero_2");
+                game.Do("click SetPersonInfoPanel/ButtonOK");
+                game.Do("click PersonChildInfoPanel/Button");
+                game.WaitFor(() => game.TextAt(Person + "/Name") == "Hero_2", "the new name");
+                Assert.Equal("50", game.TextAt("AccountInfoPanel/MoneyInfo/Gold/Text"));
+            }
+        }
+
+        [Fact]
         public void MaskedOrEmptyNameIsRefusedWithItsNotice()
         {
             using (var game = new GameSession())
