@@ -13,15 +13,15 @@ namespace GameServer
             On<update_roleinfo_c2s.Data>((c, d) =>
             {
                 Role r = c.S.Role;
-                if (string.IsNullOrWhiteSpace(d.name)) { c.Reply(new notice_value_s2c { noticeid = 6001, values = new List<string>() }); return; }
-                if (d.name != r.Name && RoleByName(d.name) != null) { c.Reply(new notice_value_s2c { noticeid = 6004, values = new List<string>() }); return; }
+                if (string.IsNullOrWhiteSpace(d.name)) { c.Reply(new notice_value_s2c { noticeid = 6020, values = new List<string>() }); return; }
+                if (d.name != r.Name && RoleByName(d.name) != null) { c.Reply(new notice_value_s2c { noticeid = 6021, values = new List<string>() }); return; }
                 int cost = d.name != r.Name ? r.Num[1007] : 0;
                 if (cost > r.Gold) { c.Reply(new notice_value_s2c { noticeid = 102, values = new List<string>() }); return; }
                 SetAttrs(c, r, A(5001, d.name), A(2002, d.sex), A(2003, d.age), A(1002, r.Gold - cost), A(1007, d.name != r.Name ? Math.Max(50, cost * 2) : cost));
             });
             On<set_name_c2s.Data>((c, d) =>
             {
-                if (RoleByName(d.name) != null) c.Reply(new notice_value_s2c { noticeid = 6004, values = new List<string>() });
+                if (RoleByName(d.name) != null) c.Reply(new notice_value_s2c { noticeid = 6021, values = new List<string>() });
                 else SetAttrs(c, c.S.Role, A(5001, d.name));
             });
             On<set_icon_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(2001, d.icon)));
@@ -166,13 +166,18 @@ namespace GameServer
             {
                 if (d.type % 100 / 10 == 1)
                 {
-                    List<Role> list = m_roles.Values.OrderByDescending(r => r.Num[2005]).ThenByDescending(r => r.Num[2006]).Take(50).ToList();
+                    // Child 2 ("历史赛季"): the grades that the roles' last settled seasons ended at.
+                    Func<Role, int> grade = r => d.type % 10 == 2 ? r.HisGrade : r.Num[2005];
+                    Func<Role, int> star = r => d.type % 10 == 2 ? r.HisStar : r.Num[2006];
+                    List<Role> list = m_roles.Values.Where(r => grade(r) > 0).OrderByDescending(grade).ThenByDescending(star).Take(50).ToList();
                     c.Reply(new rank_grade_s2c { type = d.type, order = d.order, start = 0, roleids = list.Select(r => r.Id).ToList(), iconids = list.Select(r => (ushort)r.Num[2001]).ToList(),
-                        names = list.Select(r => r.Name).ToList(), grades = list.Select(r => (ushort)r.Num[2005]).ToList(), stars = list.Select(r => (ushort)r.Num[2006]).ToList() });
+                        names = list.Select(r => r.Name).ToList(), grades = list.Select(r => (ushort)grade(r)).ToList(), stars = list.Select(r => (ushort)star(r)).ToList() });
                 }
                 else
                 {
-                    Func<Role, uint> add = r => d.type % 10 == 3 ? r.EatTotal : r.EatWeek;
+                    // Child 1 today's food, 2 this week's (from the match log), 3 all of it.
+                    Func<gamelog, bool> period = g => d.type % 10 == 1 ? g.gametime / 86400 == Now() / 86400 : Week(g.gametime) == Week(Now());
+                    Func<Role, uint> add = r => d.type % 10 == 3 ? r.EatTotal : (uint)r.Logs.Where(period).Sum(g => g.eat);
                     List<Role> list = m_roles.Values.OrderByDescending(add).Take(50).ToList();
                     c.Reply(new rank_eatnum_s2c { type = d.type, order = d.order, start = 0, roleids = list.Select(r => r.Id).ToList(), iconids = list.Select(r => (ushort)r.Num[2001]).ToList(),
                         names = list.Select(r => r.Name).ToList(), addnums = list.Select(r => (ushort)Math.Min(65535u, add(r))).ToList(), totalnums = list.Select(r => (ushort)Math.Min(65535u, r.EatTotal)).ToList() });

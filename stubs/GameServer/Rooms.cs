@@ -348,7 +348,6 @@ namespace GameServer
                     p.Role.Logs.Add(new gamelog { playerid = p.Role.Id, gameid = room.GameId, rank = (ushort)(i + 1), icon = (ushort)p.Role.Num[2001], name = p.Role.Name, account = p.Role.Id.ToString(),
                         area = p.Role.Str[5004], weight = p.Weight, money = reward, gametime = Now(), type = (ushort)(room.Players.Values.Count(x => x.Faction == p.Faction) > 1 ? 2 : 1), eat = (ushort)p.EatNum, eatplayer = (ushort)p.EatPlayNum });
                     p.Role.EatTotal += p.EatNum;
-                    p.Role.EatWeek += p.EatNum;
                     SetAttrs(null, p.Role, A(1001, p.Role.Money + (int)reward), A(1008, p.Role.Num[1008] + (int)p.Weight));
                     GiveBox(p.Role, i + 1);
                 }

@@ -52,6 +52,8 @@ namespace GameServer
                 c.Send(new new_grade_match_s2c { hisgrade = (ushort)grade, hisstar = (ushort)star, nowgrade = (ushort)now, nowstar = 0, hisrankno = (ushort)rank,
                     items = new List<itemdata> { new itemdata { protoid = 1, num = (uint)(100 * grade) } } });
                 SetAttrs(null, r, A(2005, now), A(2006, 0), A(1001, r.Money + 100 * grade));
+                r.HisGrade = grade;
+                r.HisStar = star;
             }
             r.Season = Season;
         }

@@ -37,7 +37,9 @@ namespace GameServer
         public List<string> Pictures = new List<string>();
         public List<gamelog> Logs = new List<gamelog>();
         public List<string> Orders = new List<string>();
-        public uint EatTotal, EatWeek;
+        public uint EatTotal;
+        /// <summary>The grade and star that the role's last settled season ended at (0: none yet).</summary>
+        public int HisGrade, HisStar;
         /// <summary>The season of the role's last match (0: none yet).</summary>
         public int Season;
 

@@ -155,7 +155,7 @@ namespace Game.Tests
                 game.Do("type SetPersonInfoPanel/Name ");
                 game.Do("click SetPersonInfoPanel/ButtonOK");
                 game.Do("click PersonChildInfoPanel/Button");
-                game.WaitFor(() => ShowsNotice(6001), "the empty-name notice");
+                game.WaitFor(() => ShowsNotice(6020), "the empty-name notice");
                 Assert.Equal(name, Me(game).Name);
                 Assert.Equal(name, game.TextAt(Person + "/Name"));
             }

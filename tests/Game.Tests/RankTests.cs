@@ -76,6 +76,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void H1_TheServerListsEachPeriodAndRefusesNamesWithFittingCodes()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                GameServer.Role role = game.Server.Roles.Single(r => r.Id == other.Id);
+                uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                role.Logs.Add(new gamelog { eat = 5, gametime = now });
+                role.Logs.Add(new gamelog { eat = 7, gametime = now - 8 * 86400 });
+                role.HisGrade = 4;
+                foreach (ushort type in new ushort[] { 121, 122 })
+                {
+                    rank_eatnum_s2c eat = other.Send(new get_rank_c2s.Data { type = type }).OfType<rank_eatnum_s2c>().Single();
+                    Assert.Equal(5, eat.addnums[eat.roleids.IndexOf(other.Id)]);
+                }
+                rank_grade_s2c his = other.Send(new get_rank_c2s.Data { type = 112 }).OfType<rank_grade_s2c>().Single();
+                Assert.Equal(new List<ulong> { other.Id }, his.roleids);
+                Assert.Equal(4, his.grades[0]);
+                Assert.Equal(6020, other.Send(new update_roleinfo_c2s.Data { name = "" }).OfType<notice_value_s2c>().Single().noticeid);
+                Assert.Equal(6021, other.Send(new update_roleinfo_c2s.Data { name = game.Server.Roles.Single(r => r.Id != other.Id).Name }).OfType<notice_value_s2c>().Single().noticeid);
+            }
+        }
+
+        [Fact]
         public void H2_H3_H4_SendAGiftThenSeeTheCharmAndTheLeaderboard()
         {
             using (var game = new GameSession())
