@@ -1142,6 +1142,7 @@ public class ServerMsgMgr : MonoBehaviour
     void OnRoleLogout(IProtocol p)
     {
         AccountInfoMgr.Instance().LogOut();
+        GameMain.RenewSessionPanels();
         HttpAuth = string.Empty;
         AccountInfoMgr.Instance().HttpAuthKey = string.Empty;
         HallPanel.Instance().SetEnable(false);
@@ -1390,7 +1391,6 @@ public class ServerMsgMgr : MonoBehaviour
     {
         view_role_s2c m = (view_role_s2c)p;
         RankPersonInfoMgr rp = RankPersonInfoMgr.Instance();
-        rp.Clear();
         rp.PlayerID = m.playerid;
         for (int i = 0; i < m.attrs.Count; i++)
         {

@@ -57,6 +57,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CharmTabFollowsTheGiftsAfterLogOutAndLogIn()
+        {
+            using (var game = new GameSession())
+            {
+                const string Charm = "PersonCharmPanel(Clone)/TitleBK/CharmValue";
+                OpenProfile(game);
+                msg_class.send_gift_c2s.Data gift = new msg_class.send_gift_c2s.Data { playerid = Me(game).Id, giftid = 2, num = 1 };
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                other.Send(gift);
+                game.Do("click AccountInfoPanel/one/Select/ToggleCharm");
+                game.WaitFor(() => game.TextAt(Charm) == "5", "the charm");
+                game.Do("click AccountInfoPanel/ButtonReturn");
+                game.Do("click MainPanel/ExCtrl/ButtonDown");
+                game.Do("click MainPanel/ExCtrl/parent/bg/SetUp");
+                game.Do("click SetUpPanel/SelectSet/ToggleAccount");
+                game.Do("click SetUpPanel/Account/ButtonLogOff");
+                game.WaitFor(() => game.Shown("LoginPanel/SelfModel"), "the login screen");
+                game.Do("click LoginPanel/SelfModel/BeginGame");
+                game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
+                other.Send(gift);
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleCharm");
+                game.WaitFor(() => game.TextAt(Charm) == "10", "the charm after a new login");
+            }
+        }
+
+        [Fact]
         public void PickedAvatarIsSavedByTheServer()
         {
             using (var game = new GameSession())
@@ -98,6 +125,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MoneyBarFollowsAPaidRename()
+        {
+            using (var game = new GameSession())
+            {
+                OpenProfile(game);
+                Me(game).Num[1007] = 50;
+                game.Do("click " + Person + "/ButtonSet");
+                game.Do("type SetPersonInfoPanel/Name Hero_2");
+                game.Do("click SetPersonInfoPanel/ButtonOK");
+                game.Do("click PersonChildInfoPanel/Button");
+                game.WaitFor(() => game.TextAt(Person + "/Name") == "Hero_2", "the new name");
+                Assert.Equal("50", game.TextAt("AccountInfoPanel/MoneyInfo/Gold/Text"));
+            }
+        }
+
+        [Fact]
         public void MaskedOrEmptyNameIsRefusedWithItsNotice()
         {
             using (var game = new GameSession())
@@ -113,7 +156,7 @@ namespace Game.Tests
                 game.Do("type SetPersonInfoPanel/Name ");
                 game.Do("click SetPersonInfoPanel/ButtonOK");
                 game.Do("click PersonChildInfoPanel/Button");
-                game.WaitFor(() => ShowsNotice(6001), "the empty-name notice");
+                game.WaitFor(() => ShowsNotice(6020), "the empty-name notice");
                 Assert.Equal(name, Me(game).Name);
                 Assert.Equal(name, game.TextAt(Person + "/Name"));
             }

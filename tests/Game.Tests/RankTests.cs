@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using msg_class;
 using UnityEngine.UI;
+using UnityPlayer;
 using Xunit;
 
 namespace Game.Tests
@@ -50,6 +51,55 @@ namespace Game.Tests
             }
         }
 
+        static bool On(string path)
+        {
+            return Player.FindObject(path).GetComponent<Toggle>().isOn;
+        }
+
+        [Fact]
+        public void H1_H2_TabRowsHaveOneTabOnAndTheGiftRankingDrawsOneBoard()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/ButtonRank");
+                game.Do("click RankPanel/one/CtrlRank/Toggle1");
+                Assert.False(On("RankPanel/one/CtrlRank/Toggle0"));
+                game.Do("click RankPanel/one/CtrlRank/Toggle0");
+                Assert.True(On("RankPanel/one/CtrlRank/Toggle0"));
+                Assert.False(On("RankPanel/one/CtrlRank/Toggle1"));
+                game.Do("click RankPanel/ButtonBack");
+                game.Do("click MainPanel/ButtonCharm");
+                Assert.True(game.Shown("GiftRankingPanel/Subject/CharmLastWeek(Clone)"));
+                Assert.False(game.Shown("GiftRankingPanel/Subject/CharmThisWeek(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void H1_TheServerListsEachPeriodAndRefusesNamesWithFittingCodes()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer other = new OtherPlayer(game.Server, "other-guest");
+                GameServer.Role role = game.Server.Roles.Single(r => r.Id == other.Id);
+                uint now = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                role.Logs.Add(new gamelog { eat = 5, gametime = now });
+                role.Logs.Add(new gamelog { eat = 7, gametime = now - 8 * 86400 });
+                role.HisGrade = 4;
+                foreach (ushort type in new ushort[] { 121, 122 })
+                {
+                    rank_eatnum_s2c eat = other.Send(new get_rank_c2s.Data { type = type }).OfType<rank_eatnum_s2c>().Single();
+                    Assert.Equal(5, eat.addnums[eat.roleids.IndexOf(other.Id)]);
+                }
+                rank_grade_s2c his = other.Send(new get_rank_c2s.Data { type = 112 }).OfType<rank_grade_s2c>().Single();
+                Assert.Equal(new List<ulong> { other.Id }, his.roleids);
+                Assert.Equal(4, his.grades[0]);
+                Assert.Equal(6020, other.Send(new update_roleinfo_c2s.Data { name = "" }).OfType<notice_value_s2c>().Single().noticeid);
+                Assert.Equal(6021, other.Send(new update_roleinfo_c2s.Data { name = game.Server.Roles.Single(r => r.Id != other.Id).Name }).OfType<notice_value_s2c>().Single().noticeid);
+            }
+        }
+
         [Fact]
         public void H2_H3_H4_SendAGiftThenSeeTheCharmAndTheLeaderboard()
         {
@@ -76,6 +126,25 @@ namespace Game.Tests
                 game.Do("click GiftRankingPanel/TabGroup/ToggleThisWeek");
                 game.WaitFor(() => game.Shown("Content/Player0/Name") && game.TextAt("Content/Player0/Name") == other.Name, "this week's charm");
                 Assert.Equal("1", game.TextAt("Content/Player0/CharmN"));
+            }
+        }
+
+        [Fact]
+        public void H3_TheSecondProfileShowsItsOwnCharm()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer first = new OtherPlayer(game.Server, "first-guest");
+                OtherPlayer second = new OtherPlayer(game.Server, "second-guest");
+                Assert.Equal(0, second.Send(new send_gift_c2s.Data { playerid = first.Id, giftid = 2, num = 1 }).OfType<send_gift_s2c>().Single().result);
+                OtherCharm(game, first);
+                game.WaitFor(() => game.TextAt("RankCharmPanel(Clone)/TitleBK/CharmValue") == "5", "the first player's charm");
+                game.Do("click RankInfoPanel/ButtonReturn");
+                game.Do("click RelationFindFriendPanel/BackImage/BtnClose");
+                game.Do("click RelationPanel/ButtonClose");
+                OtherCharm(game, second);
+                game.WaitFor(() => game.TextAt("RankCharmPanel(Clone)/TitleBK/CharmValue") == "0", "the second player's charm");
             }
         }
 
