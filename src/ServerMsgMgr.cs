@@ -2583,8 +2583,14 @@ public class ServerMsgMgr : MonoBehaviour
         ChargeOrder order = new ChargeOrder();
         order.orderid = m.orderid;
         order.chargeid = m_uChargeID;
-        AccountInfoMgr.Instance().AddChargeOrder(order);
-        BuyGoldPanel.Instance().StartDownDataToWeb(m.orderid);
+        if (!ThirdInterFace.Instance().SelfPackage)
+        {
+            AccountInfoMgr.Instance().AddChargeOrder(order);
+        }
+        else
+        {
+            BuyGoldPanel.Instance().StartDownDataToWeb(m.orderid);
+        }
     }
 
     /// <summary>

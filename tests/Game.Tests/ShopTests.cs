@@ -189,6 +189,9 @@ namespace Game.Tests
                 game.Do("click BuyGoldContainer(Clone)/Button");
                 game.WaitFor(() => ShowsNotice(8004), "the failed purchase");
                 game.Player.Wait(1);
+                // The self package pays through the web path alone: one call of the pay SDK, one notice.
+                Assert.Single(PublicSdkManager.Instance.Orders);
+                Assert.Equal(2, Player.Show("").Split(new[] { "text=\"" + Singleton<ProtoManager>.instance.ProtoNoticeTable.get(8004).content + "\"" }, System.StringSplitOptions.None).Length);
                 Assert.Equal(100, Me(game).Gold);
                 Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
                 // A report of the unpaid order as paid brings nothing.
@@ -196,6 +199,8 @@ namespace Game.Tests
                 game.Player.Wait(1);
                 Assert.Equal(100, Me(game).Gold);
 
+                // The paid top-up goes through the platform build's SDK path, which keeps the order for the pay answer.
+                ThirdInterFace.Instance().SelfPackage = false;
                 SetSdk(new PaidSdk { Server = game.Server });
                 try
                 {
