@@ -253,14 +253,15 @@ namespace GameServer
             c.Reply(new update_item_s2c { items = new List<itemdata> { it } });
         }
 
-        /// <summary>The mall sells each time-limited skin (limitsale) today only, at its list price.</summary>
+        /// <summary>The mall sells each time-limited skin (limitsale) today only, at its list price, but for the Spring Ball, whose sale ended yesterday;
+        /// the Ocean Ball is discounted to 150 today.</summary>
         private init_mall_s2c Mall()
         {
             uint day = Now() / 86400 * 86400;
-            List<string[]> rows = m_skins.Values.Where(row => row.Length > 13 && row[13] != "0").OrderBy(row => int.Parse(row[0])).ToList();
+            List<string[]> rows = m_skins.Values.Where(row => row.Length > 13 && row[13] != "0" || row[0] == "1002").OrderBy(row => int.Parse(row[0])).ToList();
             return new init_mall_s2c { ids = rows.Select((row, i) => (short)(i + 1)).ToList(), types = rows.Select(row => (short)1).ToList(), itemids = rows.Select(row => int.Parse(row[0])).ToList(),
-                lables = rows.Select(row => (short)2).ToList(), timestarts = rows.Select(row => day).ToList(), timeends = rows.Select(row => day + 86400).ToList(),
-                moneytypes = rows.Select(row => short.Parse(row[2])).ToList(), moneys = rows.Select(row => int.Parse(row[3])).ToList() };
+                lables = rows.Select(row => row[0] == "1002" ? (short)1 : (short)2).ToList(), timestarts = rows.Select(row => row[0] == "1031" ? day - 86400 : day).ToList(), timeends = rows.Select(row => row[0] == "1031" ? day : day + 86400).ToList(),
+                moneytypes = rows.Select(row => short.Parse(row[2])).ToList(), moneys = rows.Select(row => row[0] == "1002" ? 150 : int.Parse(row[3])).ToList() };
         }
 
         private void BuySkin(Ctx c, int skinid)

@@ -50,13 +50,18 @@ namespace Game.Tests
                 .Select(t => t.Find("Name").GetComponent<Text>().text).ToArray();
         }
 
-        /// <summary>Clicks the buy button of the card with this name (the cards share one object name).</summary>
-        static void ClickCard(GameSession game, string name)
+        /// <summary>The shown card with this name (the cards share one object name).</summary>
+        static Transform Card(string name)
         {
             Transform content = Player.FindObject(Cards).transform;
-            Transform card = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
+            return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
                 .First(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == name);
-            Player.Click(card.Find("Button").gameObject);
+        }
+
+        /// <summary>Clicks the buy button of the card with this name.</summary>
+        static void ClickCard(GameSession game, string name)
+        {
+            Player.Click(Card(name).Find("Button").gameObject);
             game.Player.Frame();
         }
 
@@ -113,6 +118,30 @@ namespace Game.Tests
                 Assert.Contains(1030, Me(game).Skins);
                 Assert.Equal(50, Me(game).Gold);
                 Assert.Equal("50", game.TextAt("ExtendPanel/MoneyInfo/Gold/Text"));
+            }
+        }
+
+        [Fact]
+        public void MallDiscountIsPaidAndAnEndedSaleIsOutOfPrint()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                Me(game).Gold = 200;
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+                Assert.True(Card("Spring Ball").Find("OutPrintCtrl").gameObject.activeSelf);
+                Assert.False(Card("Spring Ball").Find("Button").gameObject.activeSelf);
+                Assert.Equal("150", Card("Ocean Ball").Find("DiscountCtrl/Text").GetComponent<Text>().text);
+
+                ClickCard(game, "Ocean Ball");
+                Assert.Equal("150", game.TextAt("ChildPifuPanel/TypeNotBuyContainer/Buy/Price"));
+                game.Do("click ChildPifuPanel/TypeNotBuyContainer/Buy");
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1002), "the discounted skin");
+                Assert.Equal(50, Me(game).Gold);
             }
         }
 
