@@ -933,6 +933,7 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(buymall_id_s2c.MSGID, OnBuyMall);
         mm.RegisterListener(init_mall_s2c.MSGID, OnInitMall);
         mm.RegisterListener(del_skin_s2c.MSGID, OnDelSkin);
+        mm.RegisterListener(up_timerskin_s2c.MSGID, p => { up_timerskin_s2c m = (up_timerskin_s2c)p; TimerSkinMgr.Instance().UpdateTimerSkin(m.skinid, m.time); });
         mm.RegisterListener(use_skin_s2c.MSGID, OnUseSkin);
         mm.RegisterListener(add_clothes_s2c.MSGID, OnAddClothes);
         mm.RegisterListener(use_clothes_s2c.MSGID, OnUseClothes);
@@ -1071,6 +1072,7 @@ public class ServerMsgMgr : MonoBehaviour
     void OnInitSkin(IProtocol p)
     {
         init_skin_s2c m = (init_skin_s2c)p;
+        TimerSkinMgr.Instance().CleanData();
         AccountInfoMgr.Instance().SetAllSkins(m.skins);
         AccountInfoMgr.Instance().SetUsedSkins(m.usedskins);
     }
@@ -1522,6 +1524,7 @@ public class ServerMsgMgr : MonoBehaviour
 
     void OnDelSkin(IProtocol p)
     {
+        TimerSkinMgr.Instance().DelSkin(((del_skin_s2c)p).skinid);
         AccountInfoMgr.Instance().DelSkin(((del_skin_s2c)p).skinid);
     }
 

@@ -289,8 +289,27 @@ namespace GameServer
             answer(r, result);
             if (result != 0) return;
             SetAttrs(c, r, A(key, r.Num[key] - price));
+            // A timed skin's clock starts now; the client hears it before the skin, so the shop shows the time left.
+            if (row[10] != "0")
+            {
+                r.TimerSkins[skinid] = Now();
+                c.Reply(new up_timerskin_s2c { skinid = skinid, time = Now() });
+            }
             r.Skins.Add(skinid);
             c.Reply(new add_skin_s2c { skinid = skinid });
+        }
+
+        /// <summary>A timed skin whose limit_time (minutes) has passed is taken away.</summary>
+        private void ExpireTimerSkins()
+        {
+            foreach (Role r in m_roles.Values)
+                foreach (int id in r.TimerSkins.Keys.Where(id => Now() >= r.TimerSkins[id] + uint.Parse(m_skins[id][10]) * 60).ToList())
+                {
+                    r.TimerSkins.Remove(id);
+                    r.Skins.Remove(id);
+                    r.UsedSkins.Remove(id);
+                    Push(r.Id, new del_skin_s2c { skinid = id });
+                }
         }
     }
 }

@@ -334,6 +334,7 @@ namespace GameServer
         /// <summary>Every 200 ms: ends the matches whose time is up.</summary>
         private void Tick()
         {
+            ExpireTimerSkins();
             foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.HideBuff != 0 && p.HideEnd <= DateTime.UtcNow).ToList()) Unhide(room, p);
             foreach (Room room in m_rooms.Where(r => r.Type == GameDefine.ROOMTYPE_HONGBAO)) OpenHongBao(room);
             foreach (Room room in m_rooms.Where(r => r.End <= DateTime.UtcNow).ToList())

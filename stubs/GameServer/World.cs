@@ -28,6 +28,8 @@ namespace GameServer
         public List<itemdata> Items = new List<itemdata>();
         public List<int> Skins = new List<int>();
         public List<int> UsedSkins = new List<int>();
+        /// <summary>When each owned timed skin (limit_time minutes) was bought.</summary>
+        public Dictionary<int, uint> TimerSkins = new Dictionary<int, uint>();
         public List<ushort> Clothes = new List<ushort>();
         public List<ushort> UsedClothes = new List<ushort>();
         public List<mail> Mails = new List<mail>();
@@ -235,7 +237,10 @@ namespace GameServer
             return r;
         }
 
-        private static uint Now() { return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+        /// <summary>Seconds the server's clock runs ahead of the machine's (a test moves it on).</summary>
+        public uint ClockAhead;
+
+        private uint Now() { return (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ClockAhead; }
 
         private Role RoleByName(string name)
         {
@@ -316,6 +321,7 @@ namespace GameServer
             c.Reply(new game_serverlist_s2c { servers = ServerNames.Select((n, i) => new server { serverip = "127.0.0.1", port = (ushort)TcpPort, servername = n, servergateid = (ushort)(i + 1) }).ToList() });
             c.Reply(new init_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs() });
             c.Reply(new init_skin_s2c { skins = r.Skins.ToList(), usedskins = r.UsedSkins.ToList() });
+            foreach (KeyValuePair<int, uint> t in r.TimerSkins) c.Reply(new up_timerskin_s2c { skinid = t.Key, time = t.Value });
             c.Reply(Mall());
             c.Reply(new init_clothes_s2c { clothes = r.Clothes.ToList(), usedclothes = r.UsedClothes.ToList() });
             c.Reply(new init_items_s2c { items = r.Items.ToList() });

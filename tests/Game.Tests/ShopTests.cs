@@ -146,6 +146,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimedSkinCountsDownAndIsTakenAwayWhenItsTimeIsUp()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                // The shop lists no timed skin: the Ocean Ball's card shows the time left of its 7-day variant.
+                ServerMsgMgr.Instance().RequestBuySkin(1102);
+                game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1102), "the timed skin");
+                game.Server.ClockAhead = 86400;
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+                Assert.Equal("8640分钟", Card("Ocean Ball").Find("LifeTime").GetComponent<Text>().text);
+
+                game.Server.ClockAhead = 7 * 86400;
+                game.WaitFor(() => !AccountInfoMgr.Instance().IsHasSkin(1102), "the skin taken away");
+                Assert.DoesNotContain(1102, Me(game).Skins);
+            }
+        }
+
+        [Fact]
         public void TooLittleMoneyShowsItsNoticeAndSendsNothing()
         {
             using (var game = new GameSession())
