@@ -50,13 +50,18 @@ namespace Game.Tests
                 .Select(t => t.Find("Name").GetComponent<Text>().text).ToArray();
         }
 
-        /// <summary>Clicks the buy button of the card with this name (the cards share one object name).</summary>
-        static void ClickCard(GameSession game, string name)
+        /// <summary>The shown card with this name (the cards share one object name).</summary>
+        static Transform Card(string name)
         {
             Transform content = Player.FindObject(Cards).transform;
-            Transform card = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
+            return Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i))
                 .First(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == name);
-            Player.Click(card.Find("Button").gameObject);
+        }
+
+        /// <summary>Clicks the buy button of the card with this name.</summary>
+        static void ClickCard(GameSession game, string name)
+        {
+            Player.Click(Card(name).Find("Button").gameObject);
             game.Player.Frame();
         }
 
@@ -113,6 +118,52 @@ namespace Game.Tests
                 Assert.Contains(1030, Me(game).Skins);
                 Assert.Equal(50, Me(game).Gold);
                 Assert.Equal("50", game.TextAt("ExtendPanel/MoneyInfo/Gold/Text"));
+            }
+        }
+
+        [Fact]
+        public void MallDiscountIsPaidAndAnEndedSaleIsOutOfPrint()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                Me(game).Gold = 200;
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+                Assert.True(Card("Spring Ball").Find("OutPrintCtrl").gameObject.activeSelf);
+                Assert.False(Card("Spring Ball").Find("Button").gameObject.activeSelf);
+                Assert.Equal("150", Card("Ocean Ball").Find("DiscountCtrl/Text").GetComponent<Text>().text);
+
+                ClickCard(game, "Ocean Ball");
+                Assert.Equal("150", game.TextAt("ChildPifuPanel/TypeNotBuyContainer/Buy/Price"));
+                game.Do("click ChildPifuPanel/TypeNotBuyContainer/Buy");
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1002), "the discounted skin");
+                Assert.Equal(50, Me(game).Gold);
+            }
+        }
+
+        [Fact]
+        public void TimedSkinCountsDownAndIsTakenAwayWhenItsTimeIsUp()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                // The shop lists no timed skin: the Ocean Ball's card shows the time left of its 7-day variant.
+                ServerMsgMgr.Instance().RequestBuySkin(1102);
+                game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1102), "the timed skin");
+                game.Server.ClockAhead = 86400;
+                game.Boot();
+                game.GuestLogin();
+                game.Player.Wait(1);
+                OpenShop(game);
+                Assert.Equal("8640分钟", Card("Ocean Ball").Find("LifeTime").GetComponent<Text>().text);
+
+                game.Server.ClockAhead = 7 * 86400;
+                game.WaitFor(() => !AccountInfoMgr.Instance().IsHasSkin(1102), "the skin taken away");
+                Assert.DoesNotContain(1102, Me(game).Skins);
             }
         }
 
@@ -190,6 +241,9 @@ namespace Game.Tests
                 game.WaitFor(() => ShowsNotice(8004), "the failed purchase");
                 Assert.Equal(2, AccountInfoMgr.Instance().GetOrder(Me(game).Orders.Single()).chargeid);
                 game.Player.Wait(1);
+                // The self package pays through the web path alone: one call of the pay SDK, one notice.
+                Assert.Single(PublicSdkManager.Instance.Orders);
+                Assert.Equal(2, Player.Show("").Split(new[] { "text=\"" + Singleton<ProtoManager>.instance.ProtoNoticeTable.get(8004).content + "\"" }, System.StringSplitOptions.None).Length);
                 Assert.Equal(100, Me(game).Gold);
                 Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
                 // A report of the unpaid order as paid brings nothing.
@@ -197,6 +251,8 @@ namespace Game.Tests
                 game.Player.Wait(1);
                 Assert.Equal(100, Me(game).Gold);
 
+                // The paid top-up goes through the platform build's SDK path, which keeps the order for the pay answer.
+                ThirdInterFace.Instance().SelfPackage = false;
                 SetSdk(new PaidSdk { Server = game.Server });
                 try
                 {
