@@ -239,7 +239,7 @@ namespace Game.Tests
                 game.Do("click MainPanel/MoneyInfo/Gold/AddButton");
                 game.Do("click BuyGoldContainer(Clone)#2/Button");
                 game.WaitFor(() => ShowsNotice(8004), "the failed purchase");
-                Assert.Equal(2, AccountInfoMgr.Instance().GetOrder(Me(game).Orders.Single()).chargeid);
+                Assert.Equal((ushort)2, typeof(ServerMsgMgr).GetField("m_uChargeID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ServerMsgMgr.Instance()));
                 game.Player.Wait(1);
                 // The self package pays through the web path alone: one call of the pay SDK, one notice.
                 Assert.Single(PublicSdkManager.Instance.Orders);
