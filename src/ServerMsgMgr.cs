@@ -1439,10 +1439,7 @@ public class ServerMsgMgr : MonoBehaviour
     {
         find_attention_s2c m = (find_attention_s2c)p;
         if (m.list.Count == 0)
-        {
-            RelationFindFriendPanel.Instance().SetData(0, string.Empty, 0, -1, 0);
             return;
-        }
         relation r = m.list[0];
         RelationFindFriendPanel.Instance().SetData(r.playerid, r.name, r.icon, 0, m.carestate);
     }

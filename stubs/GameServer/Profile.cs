@@ -81,7 +81,8 @@ namespace GameServer
             On<find_attention_c2s.Data>((c, d) =>
             {
                 Role r = RoleByName(d.name);
-                c.Reply(new find_attention_s2c { list = r == null ? new List<relation>() : new List<relation> { Relation(r) }, carestate = r == null ? (ushort)0 : CareState(c.S.Role, r) });
+                if (r == null) { c.Reply(new notice_value_s2c { noticeid = 10011, values = new List<string>() }); return; }
+                c.Reply(new find_attention_s2c { list = new List<relation> { Relation(r) }, carestate = CareState(c.S.Role, r) });
             });
             On<attention_list_c2s.Data>((c, d) =>
             {

@@ -169,16 +169,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E3_AnEmptyNameSendsNothing()
+        public void E3_AnUnknownNameShowsItsNoticeAndALaterSearchStillWorks()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
-                Other(game);
-                FindByName(game, "");
-                game.Do("wait 1");
+                OtherPlayer other = Other(game);
+                FindByName(game, "nobody");
+                game.WaitFor(() => Notices().Contains(NoticeMgr.Instance().GetNoticeString(10011)), "the notice");
                 Assert.False(game.Shown("BackImage/PlayerIcon"));
-                Assert.False(game.Shown("BackImage/BtnConcern"));
+                game.Do("type RelationFindFriendPanel/BackImage/InputField " + other.Name);
+                game.Do("click BackImage/InputField/BtnSearch");
+                game.WaitFor(() => game.Shown("BackImage/PlayerIcon"), "the found player");
             }
         }
 
