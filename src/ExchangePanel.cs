@@ -24,10 +24,6 @@ public class ExchangePanel : UIPanel
         btnOK.onClick.AddListener(() =>
         {
             string strCode = m_input.text;
-            if (string.IsNullOrEmpty(strCode.Trim()))
-            {
-                return;
-            }
 
             Task task = new Task();
             task.inputFunc = ServerMsgMgr.Instance().RequestUseCdkResult;

@@ -58,8 +58,6 @@ public class RelationFindFriendPanel : UIPanel
 
     void ButtonInputPlayerName()
     {
-        if (string.IsNullOrEmpty(m_inputName))
-            return;
         ServerMsgMgr.Instance().RequestFindAttention(m_inputName);
     }
 

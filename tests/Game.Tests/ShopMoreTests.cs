@@ -120,7 +120,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void CodeIsExchangedOnceAndAnEmptyCodeSendsNothing()
+        public void AnEmptyCodeIsRefusedByTheServerAndACodeIsExchangedOnce()
         {
             using (var game = new GameSession())
             {
@@ -131,8 +131,9 @@ namespace Game.Tests
                 game.Do("click MainPanel/ExCtrl/ButtonDown");
                 game.Do("click MainPanel/ExCtrl/parent/bg/ButtonExtend3");
                 game.Do("click ExchangePanel/ButtonOK");
-                Assert.True(game.Shown("UIRoot/ExchangePanel"));
+                game.WaitFor(() => UICamera.Instance().GetComponentsInChildren<Notice>().Any(n => n.transform.Find("Text").GetComponent<Text>().text == NoticeMgr.Instance().GetNoticeString(5003)), "the refusal");
                 Assert.Equal(3, game.Server.CdKeys.Count);
+                game.Do("click MainPanel/ExCtrl/parent/bg/ButtonExtend3");
 
                 game.Do("type ExchangePanel/InputField " + code);
                 game.Do("click ExchangePanel/ButtonOK");
