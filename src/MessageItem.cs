@@ -154,7 +154,7 @@ public class MessageItem : MonoBehaviour
                 m_dpMoreOp.AddOptions(data);
                 RectTransform rtf = m_dpMoreOp.template;
                 rtf.sizeDelta = new Vector2(120, 210);
-                m_eOper=DP_Mode.DP_Mode3;
+                m_eOper = DP_Mode.DP_Mode1 | DP_Mode.DP_Mode4;
             }
             else
             {
@@ -168,7 +168,7 @@ public class MessageItem : MonoBehaviour
                 m_dpMoreOp.AddOptions(data);
                 RectTransform rtf = m_dpMoreOp.template;
                 rtf.sizeDelta = new Vector2(120, 300);
-                m_eOper = DP_Mode.DP_Mode4;
+                m_eOper = DP_Mode.DP_Mode1 | DP_Mode.DP_Mode2 | DP_Mode.DP_Mode4;
             }
             
         }
@@ -364,7 +364,7 @@ public class MessageItem : MonoBehaviour
         DP_Mode6=32,//他人的留言，删除，举报，屏
     }
     /// <summary>
-    /// Holds the one mode chosen by SetDropList for the current option list.
+    /// Holds the modes chosen by SetDropList, one flag an action, for the current option list.
     /// </summary>
     DP_Mode m_eOper;
     /// <summary>

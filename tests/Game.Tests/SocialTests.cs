@@ -239,6 +239,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E5_OnYourOwnBoardDeleteRemovesOnlyThatMessage()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                FreshBoards();
+                OtherPlayer other = Other(game);
+                ulong me = MyId(game, other);
+                other.Send(new write_message_c2s.Data { playerid = me, content = "one" });
+                other.Send(new write_message_c2s.Data { playerid = me, content = "two" });
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleMessage");
+                game.WaitFor(() => game.Shown("SV0/Viewport/Content/MessageItem(Clone)/MoreOper"), "the board");
+                game.Do("select SV0/Viewport/Content/MessageItem(Clone)/MoreOper 1");
+                game.WaitFor(() => game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum") == "1", "the deletion");
+                game.Do("wait 1");
+                Assert.Equal("1", game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum"));
+            }
+        }
+
+        [Fact]
         public void E5_APublicMessageInsideTheCooldownIsNotSent()
         {
             using (var game = new GameSession())
