@@ -2164,6 +2164,9 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(team_request_other_out_s2c.MSGID, p => TeamMgr.Instance().OtherLeaveMyTeam(((team_request_other_out_s2c)p).playerid));
         mm.RegisterListener(team_leader_out_s2c.MSGID, p => TeamMgr.Instance().DissolutionTeam(((team_leader_out_s2c)p).teamid, 1));
         mm.RegisterListener(team_join_game_s2c.MSGID, OnTeamJoinGame);
+        mm.RegisterListener(add_fans_s2c.MSGID, p => RelationshipMgr.Instance().HasNewFans = true);
+        mm.RegisterListener(update_attention_s2c.MSGID, p => RelationshipMgr.Instance().UpdateRelations(RelationType.RelationType_Follow, ToRelations(((update_attention_s2c)p).list)));
+        mm.RegisterListener(update_fans_s2c.MSGID, p => RelationshipMgr.Instance().UpdateRelations(RelationType.RelationType_Focused, ToRelations(((update_fans_s2c)p).list)));
         mm.RegisterListener(init_message_notice_s2c.MSGID, p => LeaveMessageMgr.Instance().InitMyFabulousItem(((init_message_notice_s2c)p).likes));
         mm.RegisterListener(get_message_s2c.MSGID, OnGetMessage);
         mm.RegisterListener(write_message_s2c.MSGID, OnWriteMessage);

@@ -310,8 +310,12 @@ namespace msg_class
         public List<relation> list;
         public ushort carestate;
     }
-    public class update_attention_s2c : S2C { public const ushort MSGID = 551; }
-    public class update_fans_s2c : S2C { public const ushort MSGID = 552; }
+    public class update_attention_s2c : S2C { public const ushort MSGID = 551;
+        public List<relation> list;
+    }
+    public class update_fans_s2c : S2C { public const ushort MSGID = 552;
+        public List<relation> list;
+    }
     public class add_fans_s2c : S2C { public const ushort MSGID = 553; }
     public class view_role_s2c : S2C { public const ushort MSGID = 557;
         public ulong playerid;

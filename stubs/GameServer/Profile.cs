@@ -68,6 +68,7 @@ namespace GameServer
                 {
                     me.Follows.Add(r.Id);
                     r.Fans.Add(me.Id);
+                    Push(r.Id, new add_fans_s2c());
                 }
                 c.Reply(new attention_s2c { result = result, playerid = d.playerid, carestate = r == null ? (ushort)0 : CareState(me, r) });
             });
@@ -226,6 +227,13 @@ namespace GameServer
         private relation Relation(Role r)
         {
             return new relation { playerid = r.Id, name = r.Name, icon = (ushort)r.Num[2001], sex = (short)r.Num[2002], grade = (ushort)r.Num[2005], online = SessionOf(r.Id) != null ? (byte)0 : (byte)1 };
+        }
+
+        /// <summary>A role's row changed (its online state): the lists that show it hear of it.</summary>
+        private void PushRow(Role r)
+        {
+            foreach (ulong id in r.Fans) Push(id, new update_attention_s2c { list = new List<relation> { Relation(r) } });
+            foreach (ulong id in r.Follows) Push(id, new update_fans_s2c { list = new List<relation> { Relation(r) } });
         }
 
         private List<relation> Relations(IEnumerable<ulong> ids, int order)

@@ -313,6 +313,7 @@ namespace GameServer
             Session ses = new Session { Role = r, AuthKey = Guid.NewGuid().ToString("N"), Last = DateTime.UtcNow };
             m_sessions.Add(ses);
             c.S = ses;
+            PushRow(r);
             c.Reply(new game_serverlist_s2c { servers = ServerNames.Select((n, i) => new server { serverip = "127.0.0.1", port = (ushort)TcpPort, servername = n, servergateid = (ushort)(i + 1) }).ToList() });
             c.Reply(new init_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs() });
             c.Reply(new init_skin_s2c { skins = r.Skins.ToList(), usedskins = r.UsedSkins.ToList() });

@@ -185,6 +185,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E2_ANewFanLightsTheRelationButtonsRedDot()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer fan = Other(game);
+                fan.Send(new attention_c2s.Data { playerid = MyId(game, fan) });
+                game.WaitFor(() => RelationshipMgr.Instance().HasNewFans, "the new fan");
+                game.WaitFor(() => UnityPlayer.Player.FindObject("MainPanel/ButtonRelation/FocusTag").transform.GetChild(0).gameObject.activeInHierarchy, "the red dot");
+            }
+        }
+
+        [Fact]
         public void E4_FollowingAndFansListsAndTheLocalSearch()
         {
             using (var game = new GameSession())
