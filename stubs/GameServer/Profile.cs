@@ -226,7 +226,7 @@ namespace GameServer
 
         private relation Relation(Role r)
         {
-            return new relation { playerid = r.Id, name = r.Name, icon = (ushort)r.Num[2001], sex = (short)r.Num[2002], grade = (ushort)r.Num[2005], online = SessionOf(r.Id) != null ? (byte)0 : (byte)1 };
+            return new relation { playerid = r.Id, name = r.Name, icon = (ushort)r.Num[2001], sex = (short)r.Num[2002], grade = (ushort)r.Num[2005], online = SessionOf(r.Id) == null ? (byte)3 : InRoom(r.Id) ? (byte)2 : TeamOf(r.Id) != null ? (byte)1 : (byte)0 };
         }
 
         /// <summary>A role's row changed (its online state): the lists that show it hear of it.</summary>

@@ -143,6 +143,8 @@ namespace GameServer
         /// <summary>Web requests: the auth is md5(key + msgid), key the session's or, for the login family, the config key.</summary>
         private bool Authorize(Ctx c, C2S d)
         {
+            // Every request first expires the sessions past the time-out, so a player who quit shows offline.
+            Online();
             c.S = m_sessions.FirstOrDefault(s => Md5(s.AuthKey + d.msgid) == d.auth);
             if (c.S != null)
             {

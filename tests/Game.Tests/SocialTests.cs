@@ -223,6 +223,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E4_AFollowedPlayerInATeamShowsInATeam()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer star = Other(game);
+                game.Server.Roles.Single(r => r.Id == MyId(game, star)).Follows.Add(star.Id);
+                star.Send(new team_request_add_c2s.Data { playerids = new List<ulong>() });
+                game.Do("click MainPanel/ButtonRelation");
+                game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
+                Assert.Equal("组队中", game.TextAt("RelationItem(Clone)/State"));
+            }
+        }
+
+        [Fact]
         public void E5_LeaveAMessageReplyAndLike()
         {
             using (var game = new GameSession())
