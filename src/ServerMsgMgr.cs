@@ -1456,6 +1456,10 @@ public class ServerMsgMgr : MonoBehaviour
             ri.m_bSex = (byte)rels[i].sex;
             ri.m_uGrade = rels[i].grade;
             ri.m_gameState = rels[i].online;
+            ri.m_uStar = rels[i].star;
+            ri.m_uConcer = rels[i].follows;
+            ri.m_uFansNum = rels[i].fans;
+            ri.m_isBoth = rels[i].both;
             list.Add(ri);
         }
         return list;

@@ -109,6 +109,10 @@ namespace msg_class
         public short sex;
         public ushort grade;
         public byte online;
+        public uint star;
+        public uint follows;
+        public uint fans;
+        public ushort both;
     }
 
     public class roomball

@@ -83,16 +83,16 @@ namespace GameServer
             {
                 Role r = RoleByName(d.name);
                 if (r == null) { c.Reply(new notice_value_s2c { noticeid = 10011, values = new List<string>() }); return; }
-                c.Reply(new find_attention_s2c { list = new List<relation> { Relation(r) }, carestate = CareState(c.S.Role, r) });
+                c.Reply(new find_attention_s2c { list = new List<relation> { Relation(r, c.S.Role) }, carestate = CareState(c.S.Role, r) });
             });
             On<attention_list_c2s.Data>((c, d) =>
             {
-                List<relation> all = Relations(c.S.Role.Follows, d.order);
+                List<relation> all = Relations(c.S.Role.Follows, d.order, c.S.Role);
                 c.Reply(new attention_list_s2c { start = d.start, total = (uint)all.Count, list = all.Skip((int)d.start).Take((int)d.num).ToList() });
             });
             On<fans_list_c2s.Data>((c, d) =>
             {
-                List<relation> all = Relations(c.S.Role.Fans, d.order);
+                List<relation> all = Relations(c.S.Role.Fans, d.order, c.S.Role);
                 c.Reply(new fans_list_s2c { start = d.start, total = (uint)all.Count, list = all.Skip((int)d.start).Take((int)d.num).ToList() });
             });
 
@@ -224,21 +224,23 @@ namespace GameServer
             return r.Follows.Contains(me.Id) ? (ushort)2 : (ushort)1;
         }
 
-        private relation Relation(Role r)
+        /// <summary>The row of r in the lists of the role me (both: they follow each other).</summary>
+        private relation Relation(Role r, Role me)
         {
-            return new relation { playerid = r.Id, name = r.Name, icon = (ushort)r.Num[2001], sex = (short)r.Num[2002], grade = (ushort)r.Num[2005], online = SessionOf(r.Id) == null ? (byte)3 : InRoom(r.Id) ? (byte)2 : TeamOf(r.Id) != null ? (byte)1 : (byte)0 };
+            return new relation { playerid = r.Id, name = r.Name, icon = (ushort)r.Num[2001], sex = (short)r.Num[2002], grade = (ushort)r.Num[2005], online = SessionOf(r.Id) == null ? (byte)3 : InRoom(r.Id) ? (byte)2 : TeamOf(r.Id) != null ? (byte)1 : (byte)0,
+                star = (uint)r.Num[2006], follows = (uint)r.Follows.Count, fans = (uint)r.Fans.Count, both = CareState(me, r) == 2 ? (ushort)1 : (ushort)0 };
         }
 
         /// <summary>A role's row changed (its online state): the lists that show it hear of it.</summary>
         private void PushRow(Role r)
         {
-            foreach (ulong id in r.Fans) Push(id, new update_attention_s2c { list = new List<relation> { Relation(r) } });
-            foreach (ulong id in r.Follows) Push(id, new update_fans_s2c { list = new List<relation> { Relation(r) } });
+            foreach (ulong id in r.Fans) Push(id, new update_attention_s2c { list = new List<relation> { Relation(r, m_roles[id]) } });
+            foreach (ulong id in r.Follows) Push(id, new update_fans_s2c { list = new List<relation> { Relation(r, m_roles[id]) } });
         }
 
-        private List<relation> Relations(IEnumerable<ulong> ids, int order)
+        private List<relation> Relations(IEnumerable<ulong> ids, int order, Role me)
         {
-            IEnumerable<relation> list = ids.Where(m_roles.ContainsKey).Select(id => Relation(m_roles[id]));
+            IEnumerable<relation> list = ids.Where(m_roles.ContainsKey).Select(id => Relation(m_roles[id], me));
             list = order == 1 ? list.OrderByDescending(x => x.grade) : list.OrderBy(x => x.online);
             return list.ToList();
         }

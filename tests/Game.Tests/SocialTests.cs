@@ -238,6 +238,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E4_AFansRowShowsItsCountsAndTheMutualMark()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer fan = Other(game);
+                ulong me = MyId(game, fan);
+                fan.Send(new attention_c2s.Data { playerid = me });
+                game.Server.Roles.Single(r => r.Id == me).Follows.Add(fan.Id);
+                game.Server.Roles.Single(r => r.Id == fan.Id).Fans.Add(me);
+                game.Do("click MainPanel/ButtonRelation");
+                game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
+                game.Do("click RelationPanel/Select/ToggleFans");
+                game.Do("wait 1");
+                Assert.Equal("1 / 1", game.TextAt("RelationItem(Clone)/FansNumber"));
+                Assert.True(game.Shown("RelationItem(Clone)/HeadIcon/MutCareMark"));
+            }
+        }
+
+        [Fact]
         public void E5_LeaveAMessageReplyAndLike()
         {
             using (var game = new GameSession())
