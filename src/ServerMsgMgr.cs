@@ -1436,10 +1436,7 @@ public class ServerMsgMgr : MonoBehaviour
     {
         find_attention_s2c m = (find_attention_s2c)p;
         if (m.list.Count == 0)
-        {
-            RelationFindFriendPanel.Instance().SetData(0, string.Empty, 0, -1, 0);
             return;
-        }
         relation r = m.list[0];
         RelationFindFriendPanel.Instance().SetData(r.playerid, r.name, r.icon, 0, m.carestate);
     }
@@ -1456,6 +1453,10 @@ public class ServerMsgMgr : MonoBehaviour
             ri.m_bSex = (byte)rels[i].sex;
             ri.m_uGrade = rels[i].grade;
             ri.m_gameState = rels[i].online;
+            ri.m_uStar = rels[i].star;
+            ri.m_uConcer = rels[i].follows;
+            ri.m_uFansNum = rels[i].fans;
+            ri.m_isBoth = rels[i].both;
             list.Add(ri);
         }
         return list;
@@ -2165,6 +2166,9 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(team_request_other_out_s2c.MSGID, p => TeamMgr.Instance().OtherLeaveMyTeam(((team_request_other_out_s2c)p).playerid));
         mm.RegisterListener(team_leader_out_s2c.MSGID, p => TeamMgr.Instance().DissolutionTeam(((team_leader_out_s2c)p).teamid, 1));
         mm.RegisterListener(team_join_game_s2c.MSGID, OnTeamJoinGame);
+        mm.RegisterListener(add_fans_s2c.MSGID, p => RelationshipMgr.Instance().HasNewFans = true);
+        mm.RegisterListener(update_attention_s2c.MSGID, p => RelationshipMgr.Instance().UpdateRelations(RelationType.RelationType_Follow, ToRelations(((update_attention_s2c)p).list)));
+        mm.RegisterListener(update_fans_s2c.MSGID, p => RelationshipMgr.Instance().UpdateRelations(RelationType.RelationType_Focused, ToRelations(((update_fans_s2c)p).list)));
         mm.RegisterListener(init_message_notice_s2c.MSGID, p => LeaveMessageMgr.Instance().InitMyFabulousItem(((init_message_notice_s2c)p).likes));
         mm.RegisterListener(get_message_s2c.MSGID, OnGetMessage);
         mm.RegisterListener(write_message_s2c.MSGID, OnWriteMessage);

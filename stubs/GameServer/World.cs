@@ -147,6 +147,8 @@ namespace GameServer
         /// <summary>Web requests: the auth is md5(key + msgid), key the session's or, for the login family, the config key.</summary>
         private bool Authorize(Ctx c, C2S d)
         {
+            // Every request first expires the sessions past the time-out, so a player who quit shows offline.
+            Online();
             c.S = m_sessions.FirstOrDefault(s => Md5(s.AuthKey + d.msgid) == d.auth);
             if (c.S != null)
             {
@@ -320,6 +322,7 @@ namespace GameServer
             Session ses = new Session { Role = r, AuthKey = Guid.NewGuid().ToString("N"), Last = DateTime.UtcNow };
             m_sessions.Add(ses);
             c.S = ses;
+            PushRow(r);
             c.Reply(new game_serverlist_s2c { servers = ServerNames.Select((n, i) => new server { serverip = "127.0.0.1", port = (ushort)TcpPort, servername = n, servergateid = (ushort)(i + 1) }).ToList() });
             c.Reply(new init_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs() });
             c.Reply(new init_skin_s2c { skins = r.Skins.ToList(), usedskins = r.UsedSkins.ToList() });

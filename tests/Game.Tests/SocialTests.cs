@@ -169,16 +169,31 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E3_AnEmptyNameSendsNothing()
+        public void E3_AnUnknownNameShowsItsNoticeAndALaterSearchStillWorks()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
-                Other(game);
-                FindByName(game, "");
-                game.Do("wait 1");
+                OtherPlayer other = Other(game);
+                FindByName(game, "nobody");
+                game.WaitFor(() => Notices().Contains(NoticeMgr.Instance().GetNoticeString(10011)), "the notice");
                 Assert.False(game.Shown("BackImage/PlayerIcon"));
-                Assert.False(game.Shown("BackImage/BtnConcern"));
+                game.Do("type RelationFindFriendPanel/BackImage/InputField " + other.Name);
+                game.Do("click BackImage/InputField/BtnSearch");
+                game.WaitFor(() => game.Shown("BackImage/PlayerIcon"), "the found player");
+            }
+        }
+
+        [Fact]
+        public void E2_ANewFanLightsTheRelationButtonsRedDot()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer fan = Other(game);
+                fan.Send(new attention_c2s.Data { playerid = MyId(game, fan) });
+                game.WaitFor(() => RelationshipMgr.Instance().HasNewFans, "the new fan");
+                game.WaitFor(() => UnityPlayer.Player.FindObject("MainPanel/ButtonRelation/FocusTag").transform.GetChild(0).gameObject.activeInHierarchy, "the red dot");
             }
         }
 
@@ -208,6 +223,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E4_AFollowedPlayerInATeamShowsInATeam()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer star = Other(game);
+                game.Server.Roles.Single(r => r.Id == MyId(game, star)).Follows.Add(star.Id);
+                star.Send(new team_request_add_c2s.Data { playerids = new List<ulong>() });
+                game.Do("click MainPanel/ButtonRelation");
+                game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
+                Assert.Equal("组队中", game.TextAt("RelationItem(Clone)/State"));
+            }
+        }
+
+        [Fact]
+        public void E4_AFansRowShowsItsCountsAndTheMutualMark()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer fan = Other(game);
+                ulong me = MyId(game, fan);
+                fan.Send(new attention_c2s.Data { playerid = me });
+                game.Server.Roles.Single(r => r.Id == me).Follows.Add(fan.Id);
+                game.Server.Roles.Single(r => r.Id == fan.Id).Fans.Add(me);
+                game.Do("click MainPanel/ButtonRelation");
+                game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
+                game.Do("click RelationPanel/Select/ToggleFans");
+                game.Do("wait 1");
+                Assert.Equal("1 / 1", game.TextAt("RelationItem(Clone)/FansNumber"));
+                Assert.True(game.Shown("RelationItem(Clone)/HeadIcon/MutCareMark"));
+            }
+        }
+
+        [Fact]
         public void E5_LeaveAMessageReplyAndLike()
         {
             using (var game = new GameSession())
@@ -233,6 +283,27 @@ namespace Game.Tests
                 // The author of the answered message hears of the reply.
                 replay_notice_s2c heard = other.Send(new http_heart_beat_c2s.Data()).OfType<replay_notice_s2c>().Single();
                 Assert.Equal("thanks", heard.message.content);
+            }
+        }
+
+        [Fact]
+        public void E5_OnYourOwnBoardDeleteRemovesOnlyThatMessage()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                FreshBoards();
+                OtherPlayer other = Other(game);
+                ulong me = MyId(game, other);
+                other.Send(new write_message_c2s.Data { playerid = me, content = "one" });
+                other.Send(new write_message_c2s.Data { playerid = me, content = "two" });
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleMessage");
+                game.WaitFor(() => game.Shown("SV0/Viewport/Content/MessageItem(Clone)/MoreOper"), "the board");
+                game.Do("select SV0/Viewport/Content/MessageItem(Clone)/MoreOper 1");
+                game.WaitFor(() => game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum") == "1", "the deletion");
+                game.Do("wait 1");
+                Assert.Equal("1", game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum"));
             }
         }
 
