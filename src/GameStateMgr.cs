@@ -145,6 +145,10 @@ public class GameStateMgr : MonoBehaviour
     {
         NeedReLink = false;
         AccountInfoMgr.Instance().LogOut();
+        AccountInfoMgr.Instance().HttpAuthKey = string.Empty;
+        ServerMsgMgr.Instance().HttpAuth = string.Empty;
+        TestDelayMgr.Instance().Stop();
+        ServerMsgMgr.Instance().DisConnectActive(0);
         ConfigMgr.Instance().Reset();
         ChangeGameState(eGameState.eGameState_Loading);
     }

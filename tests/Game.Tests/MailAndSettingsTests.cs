@@ -130,11 +130,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void KickedByAnotherLoginShowsThePanelAndLeadsBackToLogin()
+        public void KickedInAMatchByAnotherLoginLeadsBackToLoginAndLogsInAgain()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
+                game.Do("click one/JoinRoom");
+                game.WaitFor(() => TestDelayMgr.Instance().IsWork(), "the match");
                 var login = new role_login_c2s.Data { guestid = AccountInfoMgr.Instance().GuestID, account = "", passwd = "", token = "" };
                 login.auth = Util.md5(Singleton<ProtoManager>.instance.HttpAuthKey + role_login_c2s.MSGID);
                 byte[] frame = new SocketBuffer().EncodePacketHead(SocketBuffer.Payload(role_login_c2s.MSGID, login.ToBytes()));
@@ -145,6 +147,11 @@ namespace Game.Tests
                 game.Do("click DiscontinuedPanel/Button");
                 game.WaitFor(() => game.Shown("UIRoot/LoginPanel") || game.Shown("LoadingPanel/DownBegin/ModelSure/ButtonSure"), "back to login");
                 Assert.False(game.Shown("UIRoot/DiscontinuedPanel"));
+                Assert.False(TestDelayMgr.Instance().IsWork());
+                game.GuestLogin();
+                game.Player.Wait(3);
+                Assert.NotEqual(NetManager.eLineState.eLineState_Connected, NetManager.Instance().OnLineState);
+                Assert.True(game.Shown("UIRoot/MainPanel"));
             }
         }
 
