@@ -71,7 +71,7 @@ namespace GameServer
             On<reconnet_room_c2s.Data>((c, d) =>
             {
                 if (!RoomAuth(c, d.playerid, d.auth, reconnet_room_c2s.MSGID)) return;
-                Room room = m_rooms.FirstOrDefault(r => r.Key == d.key && r.Players.ContainsKey(d.playerid));
+                Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(d.playerid));
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
                 else Enter(c, room, 0);
             });
@@ -324,7 +324,7 @@ namespace GameServer
 
         private void Disconnected(Conn conn)
         {
-            if (conn.P == null) return;
+            if (conn.P == null || conn.P.C != conn) return;
             Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(conn.P.Role.Id));
             if (room == null) return;
             conn.P.C = null;

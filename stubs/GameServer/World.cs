@@ -325,6 +325,9 @@ namespace GameServer
             c.Reply(new init_box_s2c { boxes = r.Boxes.ToList() });
             SendActivityBox(c, r);
             c.Reply(new http_heart_beat_s2c { servertime = Now() });
+            // A role still in a match is offered the way back in (ReLinkPanel).
+            Room room = m_rooms.FirstOrDefault(x => x.Players.ContainsKey(r.Id));
+            if (room != null) c.Reply(new in_room_s2c { ip = "127.0.0.1", port = (uint)TcpPort, roomtype = (byte)room.Type });
             c.Reply(new role_login_s2c { result = 0, playerid = r.Id, guestid = r.GuestId, authkey = ses.AuthKey });
             c.Reply(new server_notice_s2c { notice = Notice });
         }

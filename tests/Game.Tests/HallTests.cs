@@ -260,6 +260,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RestartedInAMatchIsOfferedTheWayBackIn()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/one/JoinRoom");
+                Room room = WaitInRoom(game);
+                ulong me = AccountInfoMgr.Instance().PlayerID;
+
+                game.Boot();
+                game.WaitFor(() => game.Shown("ReLinkPanel/Button"), "the reconnect offer");
+                game.Do("click ReLinkPanel/Button");
+                Assert.Same(room, WaitInRoom(game));
+                game.Player.Wait(2);
+                Assert.NotNull(room.Players[me].C);
+            }
+        }
+
+        [Fact]
         public void LeavingEarlyAsksFirstThenReturnsToTheHall()
         {
             using (var game = new GameSession())
