@@ -48,7 +48,6 @@ public class Broadcast : MonoBehaviour
 
     public void BroadString(string strNotice, int nRepet)
     {
-        m_bBusy = true;
         m_nRepet = nRepet;
 
         int length = strNotice.Length;
@@ -56,6 +55,7 @@ public class Broadcast : MonoBehaviour
         {
             return;
         }
+        m_bBusy = true;
 
         RectTransform tfBroadText = m_text.rectTransform;
         Vector2 vSize = tfBroadText.sizeDelta;

@@ -99,6 +99,8 @@ namespace Game.Tests
                 game.Do("wait 0.1");
                 Assert.False(game.Shown("UIRoot/BulletinPanel"));
 
+                game.Server.Broadcast("", 1);
+                game.Player.Wait(1);
                 game.Server.Broadcast("Double gold tonight!", 1);
                 game.WaitFor(() => game.Shown("Broadcast/Text") && game.TextAt("Broadcast/Text") == "Double gold tonight!", "the broadcast", 15);
             }
