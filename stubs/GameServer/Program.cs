@@ -26,12 +26,20 @@ namespace GameServer
             }
             server.Start(http, tcp);
             Console.WriteLine("game server stand-in: http://127.0.0.1:" + server.HttpPort + "/  rooms tcp 127.0.0.1:" + server.TcpPort + "  data " + server.DataDir);
-            // A console line "broadcast TEXT" sends the scrolling broadcast to every player online.
+            // A console line "broadcast TEXT" sends the scrolling broadcast to every player online;
+            // "mail TEXT [ITEM]" sends every role a mail, with one of the item (its id) when the line ends with one.
             new Thread(() =>
             {
                 string line;
+                uint item;
                 while ((line = Console.ReadLine()) != null)
+                {
                     if (line.StartsWith("broadcast ")) server.Broadcast(line.Substring(10), 1);
+                    if (!line.StartsWith("mail ")) continue;
+                    int cut = line.LastIndexOf(' ');
+                    if (cut > 4 && uint.TryParse(line.Substring(cut + 1), out item)) server.Mail(line.Substring(5, cut - 5), item);
+                    else server.Mail(line.Substring(5), 0);
+                }
             }) { IsBackground = true }.Start();
             ManualResetEvent quit = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };

@@ -176,6 +176,19 @@ namespace GameServer
                 foreach (Session s in m_sessions.Where(s => !s.Kicked)) s.Outbox.Add(new broadcast_chat_s2c { content = content, repeat = repeat });
         }
 
+        /// <summary>The operators' mail: every role gets it (online ones with the next web answer), with one of an item when protoid is not 0.</summary>
+        public void Mail(string content, uint protoid)
+        {
+            lock (m_lock)
+                foreach (Role r in m_roles.Values)
+                {
+                    mail m = new mail { mailid = m_nextMail++, title = "Mail", content = content, time = Now(), state = 0, items = new List<itemdata>(), deltime = Now() + 30 * 86400 };
+                    if (protoid != 0) m.items.Add(new itemdata { protoid = protoid, num = 1 });
+                    r.Mails.Add(m);
+                    Push(r.Id, new sync_mail_s2c { mails = new List<mail> { new mail { mailid = m.mailid, title = m.title, content = content, time = m.time, state = 0, items = m.items, deltime = 30 * 86400 } } });
+                }
+        }
+
         private int Online()
         {
             DateTime now = DateTime.UtcNow;

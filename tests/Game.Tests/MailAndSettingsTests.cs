@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using LuaFramework;
@@ -45,22 +44,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OpenAllSkipsMailsWithoutItems()
+        public void MailSentDuringTheGameArrivesAndOpenAllSkipsMailsWithoutItems()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
                 var role = Assert.Single(game.Server.Roles);
-                role.Mails.Add(new mail { mailid = 99, title = "Note", content = "No gift", state = 0, items = new List<itemdata>() });
-                // The restart logs in by itself with the saved guest (a second login would kick this one).
-                game.Boot();
-                game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the fast login");
                 OpenExtend(game, "ButtonExtend1");
-                Assert.Equal("2/100", game.TextAt("MailPanel/bg/TextCount"));
+                // Mails sent from the server's console arrive in the running game.
+                game.Server.Mail("No gift", 0);
+                game.Server.Mail("A token", 3);
+                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "3/100", "the new mails");
                 game.Do("click MailPanel/bg/OpenAllMail");
-                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "1/100", "the mail with items collected");
+                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "1/100", "the mails with items collected");
                 mail left = Assert.Single(role.Mails);
-                Assert.Equal(99UL, left.mailid);
+                Assert.Equal("No gift", left.content);
                 Assert.Equal(0, left.state);
             }
         }
