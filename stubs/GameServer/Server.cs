@@ -351,6 +351,7 @@ namespace GameServer
                 return Encoding.UTF8.GetBytes(VersionFile());
             }
             if (path == "config.unity3d") return m_config;
+            if (path == PackageName) return new byte[1024 * 1024];
             if (path == "streamingassets") return m_manifest;
             if (m_art.Contains(path)) return m_emptyBundle;
             string name = path.StartsWith("data/") ? path.Substring(5) : path;

@@ -77,6 +77,8 @@ namespace GameServer
         /// <summary>Shown by the server notice screen before login; empty skips it.</summary>
         public string Notice = string.Empty;
         public const string VersionFileName = "qqkp.txt";
+        /// <summary>The (blank) package the version file names for an update.</summary>
+        public const string PackageName = "game.apk";
 
         private readonly Dictionary<ulong, Role> m_roles = new Dictionary<ulong, Role>();
         private readonly Dictionary<string, ulong> m_guests = new Dictionary<string, ulong>();
@@ -131,7 +133,7 @@ namespace GameServer
 
         private string VersionFile()
         {
-            return "{\"version\":\"" + Version + "\",\"forceupdate\":\"false\",\"apkurl\":\"\",\"notice\":\"" + Notice.Replace("\\", "\\\\").Replace("\"", "\\\"")
+            return "{\"version\":\"" + Version + "\",\"forceupdate\":\"false\",\"apkurl\":\"http://127.0.0.1:" + HttpPort + "/" + PackageName + "\",\"notice\":\"" + Notice.Replace("\\", "\\\\").Replace("\"", "\\\"")
                 + "\",\"resmd5\":\"" + string.Concat(MD5.HashData(m_config).Select(b => b.ToString("x2"))) + "\",\"ressize\":\"" + m_config.Length + "\"}";
         }
 

@@ -22,5 +22,18 @@ namespace Game.Tests
                 Assert.Equal(role.Name, game.TextAt("MainPanel/ButtonInfo/Text"));
             }
         }
+
+        [Fact]
+        public void UpdateNowDownloadsTheNewPackage()
+        {
+            using (var game = new GameSession(s => s.Version = "9.0.0"))
+            {
+                game.WaitFor(() => game.Shown("LoadingPanel/DownBegin/ModelYN/ButtonYes"), "the update prompt");
+                Assert.Contains("(1M)", game.TextAt("LoadingPanel/DownBegin/Text"));
+                game.Do("click LoadingPanel/DownBegin/ModelYN/ButtonYes");
+                game.WaitFor(() => game.Shown("NoticePanel/Button") && game.TextAt("NoticePanel/Text") == "立即安装", "the install notice");
+                Assert.Equal(1024 * 1024, new System.IO.FileInfo(LuaFramework.Util.DataPath + GameServer.Server.PackageName).Length);
+            }
+        }
     }
 }
