@@ -182,6 +182,8 @@ public class RegisterPasswordPanel : UIPanel
                                              () =>
                                                  {
                                                     LoginPanel.Instance().SetAccountAndPwd(AccountInfoMgr.Instance().MemberID, m_ipPwd.text);
+                                                    // The logout's login panel shows the saved password: it is the one just set.
+                                                    AccountInfoMgr.Instance().MemberPwd = LuaFramework.Util.md5(m_ipPwd.text);
                                                     SetEnable(false);
                                                     ServerMsgMgr.Instance().RequestLogOut();
                                                  });

@@ -206,7 +206,8 @@ namespace Game.Tests
                 Assert.Equal(guest.Id, bound.Id);
                 Assert.Equal("13800138000", bound.Account);
 
-                AccountLogin(game, "13800138000", "secret1");
+                // The login panel keeps the account and the password just set.
+                game.Do("click LoginPanel/SelfModel/ButtonLogAccount");
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
                 Assert.Equal(guest.Id, AccountInfoMgr.Instance().PlayerID);
             }
