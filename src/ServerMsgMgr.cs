@@ -186,7 +186,8 @@ public class ServerMsgMgr : MonoBehaviour
         data.account = strAccount;
         data.passwd = strPwd;
         data.smscode = strSmsCode;
-        data.guestid = AccountInfoMgr.Instance().GuestID;
+        // Only a bind hands the guest's role over to the account.
+        data.guestid = RegisterPhonePanel.Instance().IsBindMode() ? AccountInfoMgr.Instance().GuestID : string.Empty;
         Send(regist_account_c2s.MSGID, data.ToBytes());
     }
 

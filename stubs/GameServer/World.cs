@@ -396,7 +396,7 @@ namespace GameServer
                     m_guests.Remove(d.guestid);
                     r.GuestId = string.Empty;
                 }
-                else r = NewRole(null);
+                else r = NewRole(d.account);
                 r.Account = d.account;
                 r.Str[5002] = d.account;
                 m_accounts[d.account] = new Account { Name = d.account, Passwd = d.passwd, RoleId = r.Id };

@@ -213,6 +213,22 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void RegisterOnAGuestsDeviceMakesARoleOfItsOwn()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                var guest = Assert.Single(game.Server.Roles);
+                OpenAccountSettings(game);
+                game.Do("click SetUpPanel/Account/ButtonLogOff");
+                game.WaitFor(() => game.Shown("LoginPanel/SelfModel"), "the login screen");
+                PhoneSteps(game, "LoginPanel/SelfModel/ButtonRegister", "13800138000", "secret1");
+                Assert.Equal("13800138000", game.Server.Roles.Single(r => r.Id != guest.Id).Name);
+                Assert.Equal(string.Empty, guest.Account);
+            }
+        }
+
         static void RegisterAndEnter(GameSession game)
         {
             game.ToLogin();
