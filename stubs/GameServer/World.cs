@@ -209,7 +209,7 @@ namespace GameServer
         private bool Admit(Ctx c, Role r, uint queueid)
         {
             int online = Online();
-            if (SessionOf(r.Id) != null) return true;
+            if (r != null && SessionOf(r.Id) != null) return true;
             if (queueid != 0 && m_queue.Contains(queueid))
             {
                 int pos = m_queue.IndexOf(queueid);
@@ -299,6 +299,7 @@ namespace GameServer
         private void OnRoleLogin(Ctx c, role_login_c2s.Data d)
         {
             Role r = null;
+            string gid = null;
             if (d.logintype == LOGIN_ACCOUNT)
             {
                 Account a;
@@ -308,18 +309,19 @@ namespace GameServer
             }
             else
             {
-                string gid = d.logintype == LOGIN_PLATFORM ? "platform:" + d.token : d.guestid;
+                gid = d.logintype == LOGIN_PLATFORM ? "platform:" + d.token : d.guestid;
                 if (string.IsNullOrEmpty(gid)) gid = "guest" + (m_nextRole + 1) + "-" + m_rand.Next(100000, 999999);
                 ulong id;
                 if (m_guests.TryGetValue(gid, out id)) r = m_roles[id];
-                else
-                {
-                    r = NewRole(null);
-                    r.GuestId = gid;
-                    m_guests[gid] = r.Id;
-                }
             }
+            // A new guest's role is made once the login is admitted, not for each queued poll.
             if (!Admit(c, r, d.queueid)) return;
+            if (r == null)
+            {
+                r = NewRole(null);
+                r.GuestId = gid;
+                m_guests[gid] = r.Id;
+            }
             foreach (Session old in m_sessions.Where(s => s.Role == r && !s.Kicked))
             {
                 old.Kicked = true;

@@ -330,6 +330,7 @@ namespace Game.Tests
                 game.Server.MaxOnline = 1;
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
                 Assert.False(game.Shown("QueuePanel"));
+                Assert.Single(game.Server.Roles);
             }
         }
 
