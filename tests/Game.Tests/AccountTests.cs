@@ -213,22 +213,6 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void RegisterOnAGuestsDeviceMakesARoleOfItsOwn()
-        {
-            using (var game = new GameSession())
-            {
-                game.GuestLogin();
-                var guest = Assert.Single(game.Server.Roles);
-                OpenAccountSettings(game);
-                game.Do("click SetUpPanel/Account/ButtonLogOff");
-                game.WaitFor(() => game.Shown("LoginPanel/SelfModel"), "the login screen");
-                PhoneSteps(game, "LoginPanel/SelfModel/ButtonRegister", "13800138000", "secret1");
-                Assert.Equal("13800138000", game.Server.Roles.Single(r => r.Id != guest.Id).Name);
-                Assert.Equal(string.Empty, guest.Account);
-            }
-        }
-
         static void RegisterAndEnter(GameSession game)
         {
             game.ToLogin();
@@ -295,6 +279,11 @@ namespace Game.Tests
                 Assert.Empty(ServerMsgMgr.Instance().ServerList);
                 Assert.Empty(AccountInfoMgr.Instance().GetAllSkins());
                 Assert.Equal(string.Empty, ServerMsgMgr.Instance().HttpAuth);
+
+                // A new account registered on the guest's device gets a role of its own.
+                PhoneSteps(game, "LoginPanel/SelfModel/ButtonRegister", "13800138000", "secret1");
+                Assert.Equal(2, game.Server.Roles.Count);
+                Assert.Equal("13800138000", game.Server.Roles.Single(r => r.Account != string.Empty).Name);
             }
         }
 
