@@ -81,6 +81,8 @@ namespace GameServer
         /// <summary>Shown by the server notice screen before login; empty skips it.</summary>
         public string Notice = string.Empty;
         public const string VersionFileName = "qqkp.txt";
+        /// <summary>The (blank) package the version file names for an update.</summary>
+        public const string PackageName = "game.apk";
 
         private readonly Dictionary<ulong, Role> m_roles = new Dictionary<ulong, Role>();
         private readonly Dictionary<string, ulong> m_guests = new Dictionary<string, ulong>();
@@ -135,7 +137,7 @@ namespace GameServer
 
         private string VersionFile()
         {
-            return "{\"version\":\"" + Version + "\",\"forceupdate\":\"false\",\"apkurl\":\"\",\"notice\":\"" + Notice.Replace("\\", "\\\\").Replace("\"", "\\\"")
+            return "{\"version\":\"" + Version + "\",\"forceupdate\":\"false\",\"apkurl\":\"http://127.0.0.1:" + HttpPort + "/" + PackageName + "\",\"notice\":\"" + Notice.Replace("\\", "\\\\").Replace("\"", "\\\"")
                 + "\",\"resmd5\":\"" + string.Concat(MD5.HashData(m_config).Select(b => b.ToString("x2"))) + "\",\"ressize\":\"" + m_config.Length + "\"}";
         }
 
@@ -182,6 +184,19 @@ namespace GameServer
                 foreach (Session s in m_sessions.Where(s => !s.Kicked)) s.Outbox.Add(new broadcast_chat_s2c { content = content, repeat = repeat });
         }
 
+        /// <summary>The operators' mail: every role gets it (online ones with the next web answer), with one of an item when protoid is not 0.</summary>
+        public void Mail(string content, uint protoid)
+        {
+            lock (m_lock)
+                foreach (Role r in m_roles.Values)
+                {
+                    mail m = new mail { mailid = m_nextMail++, title = "Mail", content = content, time = Now(), state = 0, items = new List<itemdata>(), deltime = Now() + 30 * 86400 };
+                    if (protoid != 0) m.items.Add(new itemdata { protoid = protoid, num = 1 });
+                    r.Mails.Add(m);
+                    Push(r.Id, new sync_mail_s2c { mails = new List<mail> { new mail { mailid = m.mailid, title = m.title, content = content, time = m.time, state = 0, items = m.items, deltime = 30 * 86400 } } });
+                }
+        }
+
         private int Online()
         {
             DateTime now = DateTime.UtcNow;
@@ -200,7 +215,7 @@ namespace GameServer
         private bool Admit(Ctx c, Role r, uint queueid)
         {
             int online = Online();
-            if (SessionOf(r.Id) != null) return true;
+            if (r != null && SessionOf(r.Id) != null) return true;
             if (queueid != 0 && m_queue.Contains(queueid))
             {
                 int pos = m_queue.IndexOf(queueid);
@@ -293,6 +308,7 @@ namespace GameServer
         private void OnRoleLogin(Ctx c, role_login_c2s.Data d)
         {
             Role r = null;
+            string gid = null;
             if (d.logintype == LOGIN_ACCOUNT)
             {
                 Account a;
@@ -302,18 +318,19 @@ namespace GameServer
             }
             else
             {
-                string gid = d.logintype == LOGIN_PLATFORM ? "platform:" + d.token : d.guestid;
+                gid = d.logintype == LOGIN_PLATFORM ? "platform:" + d.token : d.guestid;
                 if (string.IsNullOrEmpty(gid)) gid = "guest" + (m_nextRole + 1) + "-" + m_rand.Next(100000, 999999);
                 ulong id;
                 if (m_guests.TryGetValue(gid, out id)) r = m_roles[id];
-                else
-                {
-                    r = NewRole(null);
-                    r.GuestId = gid;
-                    m_guests[gid] = r.Id;
-                }
             }
+            // A new guest's role is made once the login is admitted, not for each queued poll.
             if (!Admit(c, r, d.queueid)) return;
+            if (r == null)
+            {
+                r = NewRole(null);
+                r.GuestId = gid;
+                m_guests[gid] = r.Id;
+            }
             foreach (Session old in m_sessions.Where(s => s.Role == r && !s.Kicked))
             {
                 old.Kicked = true;
@@ -336,6 +353,9 @@ namespace GameServer
             c.Reply(new init_box_s2c { boxes = r.Boxes.ToList() });
             SendActivityBox(c, r);
             c.Reply(new http_heart_beat_s2c { servertime = Now() });
+            // A role still in a match is offered the way back in (ReLinkPanel).
+            Room room = m_rooms.FirstOrDefault(x => x.Players.ContainsKey(r.Id));
+            if (room != null) c.Reply(new in_room_s2c { ip = "127.0.0.1", port = (uint)TcpPort, roomtype = (byte)room.Type });
             c.Reply(new role_login_s2c { result = 0, playerid = r.Id, guestid = r.GuestId, authkey = ses.AuthKey });
             c.Reply(new server_notice_s2c { notice = Notice });
         }
@@ -389,7 +409,7 @@ namespace GameServer
                     m_guests.Remove(d.guestid);
                     r.GuestId = string.Empty;
                 }
-                else r = NewRole(null);
+                else r = NewRole(d.account);
                 r.Account = d.account;
                 r.Str[5002] = d.account;
                 m_accounts[d.account] = new Account { Name = d.account, Passwd = d.passwd, RoleId = r.Id };

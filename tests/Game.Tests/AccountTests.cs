@@ -206,7 +206,8 @@ namespace Game.Tests
                 Assert.Equal(guest.Id, bound.Id);
                 Assert.Equal("13800138000", bound.Account);
 
-                AccountLogin(game, "13800138000", "secret1");
+                // The login panel keeps the account and the password just set.
+                game.Do("click LoginPanel/SelfModel/ButtonLogAccount");
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
                 Assert.Equal(guest.Id, AccountInfoMgr.Instance().PlayerID);
             }
@@ -278,6 +279,11 @@ namespace Game.Tests
                 Assert.Empty(ServerMsgMgr.Instance().ServerList);
                 Assert.Empty(AccountInfoMgr.Instance().GetAllSkins());
                 Assert.Equal(string.Empty, ServerMsgMgr.Instance().HttpAuth);
+
+                // A new account registered on the guest's device gets a role of its own.
+                PhoneSteps(game, "LoginPanel/SelfModel/ButtonRegister", "13800138000", "secret1");
+                Assert.Equal(2, game.Server.Roles.Count);
+                Assert.Equal("13800138000", game.Server.Roles.Single(r => r.Account != string.Empty).Name);
             }
         }
 
@@ -313,6 +319,7 @@ namespace Game.Tests
                 game.Server.MaxOnline = 1;
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
                 Assert.False(game.Shown("QueuePanel"));
+                Assert.Single(game.Server.Roles);
             }
         }
 

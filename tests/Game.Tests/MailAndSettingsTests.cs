@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using LuaFramework;
@@ -45,22 +44,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OpenAllSkipsMailsWithoutItems()
+        public void MailSentDuringTheGameArrivesAndOpenAllSkipsMailsWithoutItems()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
                 var role = Assert.Single(game.Server.Roles);
-                role.Mails.Add(new mail { mailid = 99, title = "Note", content = "No gift", state = 0, items = new List<itemdata>() });
-                // The restart logs in by itself with the saved guest (a second login would kick this one).
-                game.Boot();
-                game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the fast login");
                 OpenExtend(game, "ButtonExtend1");
-                Assert.Equal("2/100", game.TextAt("MailPanel/bg/TextCount"));
+                // Mails sent from the server's console arrive in the running game.
+                game.Server.Mail("No gift", 0);
+                game.Server.Mail("A token", 3);
+                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "3/100", "the new mails");
                 game.Do("click MailPanel/bg/OpenAllMail");
-                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "1/100", "the mail with items collected");
+                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "1/100", "the mails with items collected");
                 mail left = Assert.Single(role.Mails);
-                Assert.Equal(99UL, left.mailid);
+                Assert.Equal("No gift", left.content);
                 Assert.Equal(0, left.state);
             }
         }
@@ -99,6 +97,8 @@ namespace Game.Tests
                 game.Do("wait 0.1");
                 Assert.False(game.Shown("UIRoot/BulletinPanel"));
 
+                game.Server.Broadcast("", 1);
+                game.Player.Wait(1);
                 game.Server.Broadcast("Double gold tonight!", 1);
                 game.WaitFor(() => game.Shown("Broadcast/Text") && game.TextAt("Broadcast/Text") == "Double gold tonight!", "the broadcast", 15);
             }
@@ -130,11 +130,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void KickedByAnotherLoginShowsThePanelAndLeadsBackToLogin()
+        public void KickedInAMatchByAnotherLoginLeadsBackToLoginAndLogsInAgain()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
+                game.Do("click one/JoinRoom");
+                game.WaitFor(() => TestDelayMgr.Instance().IsWork(), "the match");
                 var login = new role_login_c2s.Data { guestid = AccountInfoMgr.Instance().GuestID, account = "", passwd = "", token = "" };
                 login.auth = Util.md5(Singleton<ProtoManager>.instance.HttpAuthKey + role_login_c2s.MSGID);
                 byte[] frame = new SocketBuffer().EncodePacketHead(SocketBuffer.Payload(role_login_c2s.MSGID, login.ToBytes()));
@@ -145,6 +147,11 @@ namespace Game.Tests
                 game.Do("click DiscontinuedPanel/Button");
                 game.WaitFor(() => game.Shown("UIRoot/LoginPanel") || game.Shown("LoadingPanel/DownBegin/ModelSure/ButtonSure"), "back to login");
                 Assert.False(game.Shown("UIRoot/DiscontinuedPanel"));
+                Assert.False(TestDelayMgr.Instance().IsWork());
+                game.GuestLogin();
+                game.Player.Wait(3);
+                Assert.NotEqual(NetManager.eLineState.eLineState_Connected, NetManager.Instance().OnLineState);
+                Assert.True(game.Shown("UIRoot/MainPanel"));
             }
         }
 
