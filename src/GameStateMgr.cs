@@ -145,6 +145,7 @@ public class GameStateMgr : MonoBehaviour
     {
         NeedReLink = false;
         AccountInfoMgr.Instance().LogOut();
+        GameMain.RenewSessionPanels();
         AccountInfoMgr.Instance().HttpAuthKey = string.Empty;
         ServerMsgMgr.Instance().HttpAuth = string.Empty;
         TestDelayMgr.Instance().Stop();
