@@ -146,6 +146,14 @@ public class GameDefine
     /// </summary>
     public static ushort SPLIT_WEIGHT = 40;
     public static ushort SPLIT_CHILDMAXCOUNT = 16;
+    /// <summary>
+    /// A ball eats another player's ball when it weighs at least this many times as much.
+    /// </summary>
+    public static float EAT_BALL_RATE = 1.25f;
+    /// <summary>
+    /// Lives a player starts with in survival and red-envelope rooms.
+    /// </summary>
+    public static short FIRE_LIFES = 3;
     public static float BALL_MIN_WEIGHT = 10;
     /// <summary>
     /// 皮疙瘩全屏宽的几eg
@@ -360,6 +368,11 @@ public class GameDefine
         ,MIN_MERGE_CD);
     }
 
+
+    public static bool CanEatBall(float fWeight, float fTargetWeight)
+    {
+        return fWeight >= fTargetWeight * EAT_BALL_RATE;
+    }
 
     public static float ComputeBallSpeed(float nWeight, float fOperate)// 移动速度计算公式，速度单位为匀速时每帧移动距离
     {

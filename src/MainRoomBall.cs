@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A ball of the local player: it moves itself (BallMoveComponent), pushes against and merges with
-/// its sibling balls (MergeComponent) and collects the food it touches until MainRoomPlayer sends it.
+/// its sibling balls (MergeComponent) and collects the food and the smaller balls of other players it touches until MainRoomPlayer sends it.
 /// </summary>
 public class MainRoomBall : RoomBall
 {
@@ -135,6 +135,7 @@ public class MainRoomBall : RoomBall
         {
             CollectUnder(SurpriseMgr.Instance().transform, setAlive);
         }
+        CollectBalls(setAlive);
         m_setElementSent.RemoveWhere(id => !setAlive.Contains(id));
     }
 
@@ -169,6 +170,27 @@ public class MainRoomBall : RoomBall
             if (Vector2.Distance(transform.position, tf.position) <= Radius)
             {
                 m_listElementCache.Add(id);
+            }
+        }
+    }
+
+    // Another player's ball under this one goes to the cache once, when that player may be eaten and this ball outweighs it enough.
+    void CollectBalls(HashSet<ushort> setAlive)
+    {
+        foreach (RoomBall rb in RoomBallMgr.Instance().GetAllRoomBall().Values)
+        {
+            if (rb.RoomPlayer == null || rb.RoomPlayer == RoomPlayer)
+            {
+                continue;
+            }
+            setAlive.Add(rb.BallID);
+            if (m_setElementSent.Contains(rb.BallID) || m_listElementCache.Contains(rb.BallID))
+            {
+                continue;
+            }
+            if (rb.RoomPlayer.CanEat() && GameDefine.CanEatBall(GetWeight(), rb.GetWeight()) && Vector2.Distance(transform.position, rb.transform.position) <= Radius)
+            {
+                m_listElementCache.Add(rb.BallID);
             }
         }
     }

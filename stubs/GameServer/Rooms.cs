@@ -12,7 +12,7 @@ namespace GameServer
         public Conn C;
         public ushort Faction;
         public uint EatNum, EatPlayNum;
-        public DateTime Joined = DateTime.UtcNow, SkillReady, HideEnd;
+        public DateTime Joined = DateTime.UtcNow, SkillReady, HideEnd, Revive;
         public short Lifes = 1;
         public uint HideBuff;
         public byte HideSkill;
@@ -45,6 +45,8 @@ namespace GameServer
         public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300, ROOM_SURPRISES = 5, ROOM_NEEDLINGS = 5, NEEDLING_PIECES = 4;
         /// <summary>What a surprise adds to its eater (Surprise.Weight's default).</summary>
         public const uint SURPRISE_WEIGHT = 10;
+        /// <summary>Seconds an eaten player with lives left waits for its new ball.</summary>
+        public const int REVIVE_SECONDS = 3;
         public const float SCENE_SIZE = 250;
         /// <summary>Weight of the ball a player enters a match with.</summary>
         public uint BallWeight = 10;
@@ -125,6 +127,15 @@ namespace GameServer
                 }
                 if (eaten.Count > 0)
                     room.Send(new eat_more_balls_s2c { playerid = p.Role.Id, eatballs = eaten, balls = p.Balls.Where(b => eaten.Any(e => e.eatballid == b.ballid)).ToList() });
+                foreach (RoomPlayer o in room.Players.Values.Where(o => o.Balls.Count == 0 && o.Revive == default(DateTime)).ToList())
+                {
+                    // Eaten whole: one life fewer, the kill counted and told; a new ball later while lives are left.
+                    o.Lifes--;
+                    o.Revive = DateTime.UtcNow.AddSeconds(REVIVE_SECONDS);
+                    p.EatPlayNum++;
+                    room.Send(new die_s2c { playerid = o.Role.Id, lifes = o.Lifes });
+                    room.Send(new chat_s2c { playerid = p.Role.Id, content = p.Role.Name + "吃掉了" + o.Role.Name });
+                }
             }));
             On<use_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
@@ -282,8 +293,9 @@ namespace GameServer
             bool back = room.Players.TryGetValue(role.Id, out p);
             if (!back)
             {
-                p = new RoomPlayer { Role = role, Faction = (ushort)(teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1) };
-                p.Balls.Add(new roomball { ballid = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = BallWeight });
+                p = new RoomPlayer { Role = role, Faction = (ushort)(teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1),
+                    Lifes = room.Type == GameDefine.ROOMTYPE_HONGBAO || room.Type == GameDefine.ROOMTYPE_SHENGCUN ? GameDefine.FIRE_LIFES : (short)1 };
+                NewBall(room, p);
                 room.Players[role.Id] = p;
             }
             else if (p.C != null && p.C != c.C) p.C.Client.Close();
@@ -298,7 +310,12 @@ namespace GameServer
                 skins = i.skins, lifes = i.lifes, mainballid = i.mainballid, charmrankno = 0, hide = false, offline = false, balls = i.balls }, role.Id);
         }
 
-        /// <summary>Removes what the player ate (food, spores and surprises), grows it, and puts new food on the map.</summary>
+        private void NewBall(Room room, RoomPlayer p)
+        {
+            p.Balls.Add(new roomball { ballid = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = BallWeight });
+        }
+
+        /// <summary>Removes what the player ate (food, spores, surprises and other players' lighter balls), grows it, and puts new food on the map.</summary>
         private List<ushort> Eat(Room room, RoomPlayer p, roomball ball, List<ushort> ids)
         {
             List<ushort> eaten = new List<ushort>();
@@ -306,9 +323,12 @@ namespace GameServer
             foreach (ushort id in ids)
             {
                 uint w;
+                RoomPlayer o = room.Players.Values.FirstOrDefault(x => x != p && x.Balls.Any(b => b.ballid == id));
+                roomball ob = o == null ? null : o.Balls.First(b => b.ballid == id);
                 if (room.Elements.Remove(id)) { ball.weight += 1; p.EatNum++; food++; eaten.Add(id); }
                 else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); ball.weight += w; eaten.Add(id); }
                 else if (room.Surprises.Remove(id)) { ball.weight += SURPRISE_WEIGHT; surprises++; eaten.Add(id); }
+                else if (ob != null && GameDefine.CanEatBall(ball.weight, ob.weight)) { o.Balls.Remove(ob); ball.weight += ob.weight; eaten.Add(id); }
             }
             if (food + surprises > 0) room.Send(new create_element_s2c { elements = Food(room, food), surprises = Place(room, room.Surprises, surprises), skinneedlings = new List<element>() });
             return eaten;
@@ -335,6 +355,12 @@ namespace GameServer
         private void Tick()
         {
             foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.HideBuff != 0 && p.HideEnd <= DateTime.UtcNow).ToList()) Unhide(room, p);
+            foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.Lifes > 0 && p.Revive != default(DateTime) && p.Revive <= DateTime.UtcNow))
+            {
+                p.Revive = default(DateTime);
+                NewBall(room, p);
+                room.Send(new recover_life_s2c { playerid = p.Role.Id, lifes = p.Lifes, balls = p.Balls });
+            }
             foreach (Room room in m_rooms.Where(r => r.End <= DateTime.UtcNow).ToList())
             {
                 List<RoomPlayer> order = room.Players.Values.OrderByDescending(p => p.Weight).ThenByDescending(p => p.EatNum).ToList();

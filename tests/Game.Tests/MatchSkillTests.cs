@@ -115,7 +115,7 @@ namespace Game.Tests
                 game.Do("click UIRoot/ShowRecordPanel");
                 game.WaitFor(() => game.Shown("UIRoot/FireEndPanel"), "the survival results");
                 Assert.Matches("^00:0[1-3]$", game.TextAt("FireEndPanel/LiveTime"));
-                Assert.Equal("1", game.TextAt("FireEndPanel/Lifes"));
+                Assert.Equal(GameDefine.FIRE_LIFES.ToString(), game.TextAt("FireEndPanel/Lifes"));
                 Assert.True(game.Shown("FireEndPanel/TipShengCun"));
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("FireEndPanel/RewardList/UIItem0/Num"));
                 game.Do("click FireEndPanel/ButtonBack");

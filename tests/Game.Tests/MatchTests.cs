@@ -106,6 +106,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EatingAnotherPlayersBallKillsItAndItComesBackWithOneLifeFewer()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 100))
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/one/ButtonSurvivalMode");
+                game.WaitFor(() => FireHallMgr.Instance().GetDataWithModel(0, 0) != null, "the activity times");
+                game.Do("click Containers/SurvialMode/EnterPoint0/Button");
+                game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the survival match");
+                Assert.Equal(GameDefine.FIRE_LIFES, ServerMe(game).Lifes);
+                // Another player's lighter ball right under mine.
+                var room = game.Server.Rooms.Single();
+                var other = new GameServer.RoomPlayer { Role = new GameServer.Role { Id = 99, Name = "Other" }, Lifes = 3 };
+                other.Balls.Add(new msg_class.roomball { ballid = 60001, posx = MainBall().transform.position.x, posy = MainBall().transform.position.y, weight = 20 });
+                room.Players[99] = other;
+                room.Send(new msg_class.other_join_room_s2c { playerid = 99, name = "Other", mainballid = 60001, lifes = 3, defaultskin = 1, skins = new System.Collections.Generic.List<int>(), balls = other.Balls });
+                game.WaitFor(() => other.Balls.Count == 0, "the ball eaten");
+                game.WaitFor(() => game.Shown("GamePanel/Notice") && MainBall().GetWeight() == room.Players[game.Server.Roles.Single().Id].Weight, "the kill told");
+                Assert.Contains("Other", game.TextAt("GamePanel/Notice/Text"));
+                Assert.True(MainBall().GetWeight() >= 120);
+                Assert.Equal(1u, room.Players[game.Server.Roles.Single().Id].EatPlayNum);
+                game.WaitFor(() => RoomPlayerMgr.Instance().GetRoomPlayer(99).GetPlayers().Count == 1, "the revival");
+                Assert.Equal(2, RoomPlayerMgr.Instance().GetRoomPlayer(99).Lifes);
+            }
+        }
+
+        [Fact]
         public void MatchEndShowsTheResultsAndReturnsToTheHall()
         {
             using (var game = new GameSession(s => s.RoomTime = 5))
