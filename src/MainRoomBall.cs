@@ -122,7 +122,7 @@ public class MainRoomBall : RoomBall
         }
     }
 
-    // Food and surprises under the ball go to the cache once.
+    // Food, surprises and spores under the ball go to the cache once.
     void UpdateElements()
     {
         if (ElementMgr.Instance() == null)
@@ -144,7 +144,7 @@ public class MainRoomBall : RoomBall
         for (int i = 0; i < tfParent.childCount; i++)
         {
             Transform tf = tfParent.GetChild(i);
-            // The managers may share one object: the tag tells food from surprises.
+            // The managers may share one object: the tag tells food from surprises and spores.
             ushort id;
             if (!tf.gameObject.activeSelf)
             {
@@ -157,6 +157,11 @@ public class MainRoomBall : RoomBall
             else if (tf.gameObject.tag == GameDefine.TAG_SURPRISE)
             {
                 id = tf.GetComponent<Surprise>().BallID;
+            }
+            else if (tf.gameObject.tag == GameDefine.TAG_SPORE && (tf.GetComponent<TrackPlayer>() == null || !tf.GetComponent<TrackPlayer>().enabled))
+            {
+                // A spore is eaten once it has landed, not on its way out of the ball that spat it.
+                id = tf.GetComponent<Spore>().BallID;
             }
             else
             {

@@ -1367,6 +1367,11 @@ public class ServerMsgMgr : MonoBehaviour
         for (int i = 0; i < m.spitballs.Count; i++)
         {
             spit_ball sb = m.spitballs[i];
+            RoomBall rb = RoomBallMgr.Instance().GetRoomBall(sb.ballid);
+            if (rb != null)
+            {
+                rb.SetWeight((uint)rb.GetWeight() - GameDefine.SPITSKILLBALLWEIGHT);
+            }
             Spore s = SporeMgr.Instance().CreateSpore(sb.feedballid, m.playerid);
             if (s != null)
             {

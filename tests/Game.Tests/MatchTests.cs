@@ -133,6 +133,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpitLightensTheBallOnScreenAndTheLandedSporeIsEaten()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 100))
+            {
+                JoinMatch(game);
+                game.Do("click GamePanel/Skills/Spit");
+                game.WaitFor(() => Spores() == 1, "the spore");
+                game.Do("wait 1");
+                Assert.Equal((float)ServerMe(game).Weight, MainBall().GetWeight());
+                Assert.Equal(1, Spores());
+                MainBall().transform.position = SporeMgr.Instance().GetComponentsInChildren<Spore>().Single(sp => sp.gameObject.tag == GameDefine.TAG_SPORE).transform.position;
+                game.WaitFor(() => Spores() == 0 && game.Server.Rooms.Single().Spores.Count == 0, "the spore eaten");
+                game.WaitFor(() => ServerMe(game).Weight == 100 + ServerMe(game).EatNum && MainBall().GetWeight() == ServerMe(game).Weight, "the weight back");
+            }
+        }
+
+        [Fact]
         public void MatchEndShowsTheResultsAndReturnsToTheHall()
         {
             using (var game = new GameSession(s => s.RoomTime = 5))
