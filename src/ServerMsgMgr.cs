@@ -1842,6 +1842,15 @@ public class ServerMsgMgr : MonoBehaviour
             }
         }
         PutBalls(rp, m.balls, true, vtFrom);
+        // Both halves start their merge cooldown again (its length set from the weight).
+        for (int i = 0; i < m.balls.Count; i++)
+        {
+            MainRoomBall mrb = RoomBallMgr.Instance().GetRoomBall(m.balls[i].ballid) as MainRoomBall;
+            if (mrb != null)
+            {
+                mrb.m_mergeComponent.ResetMerge();
+            }
+        }
     }
 
     void OnEatBall(IProtocol p)

@@ -221,10 +221,14 @@ namespace Game.Tests
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 MainRoomPlayer me = RoomPlayerMgr.Instance().GetMainRoomPlayer();
+                // A ball that has been in the match a while is split.
+                game.Do("wait 10");
                 game.Do("click GamePanel/Skills/Division");
                 game.WaitFor(() => me.GetPlayerCount() == 2, "two balls");
-                // Touching own balls stay apart until the merge cooldown (MIN_MERGE_CD) is over.
-                game.Do("wait 5");
+                // Touching own balls stay apart until the merge cooldown (ComputeMergeCD: 10 s at weight 100) is over.
+                game.Do("wait 0.5");
+                foreach (ushort id in me.GetPlayers()) RoomBallMgr.Instance().GetRoomBall(id).transform.position = MainBall().transform.position;
+                game.Do("wait 8.5");
                 Assert.Equal(2, ServerMe(game).Balls.Count);
                 game.WaitFor(() => ServerMe(game).Balls.Count == 1 && me.GetPlayerCount() == 1, "the merge", 30);
                 Assert.Equal(200u + ServerMe(game).EatNum, ServerMe(game).Weight);
