@@ -42,7 +42,7 @@ namespace GameServer
 
     public partial class Server
     {
-        public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300, ROOM_SURPRISES = 5, ROOM_NEEDLINGS = 5, NEEDLING_PIECES = 4;
+        public const int ROOM_PLAYERS = 10, ROOM_SURPRISES = 5, ROOM_NEEDLINGS = 5, NEEDLING_PIECES = 4;
         /// <summary>What a surprise adds to its eater (Surprise.Weight's default).</summary>
         public const uint SURPRISE_WEIGHT = 10;
         /// <summary>Seconds an eaten player with lives left waits for its new ball.</summary>
@@ -259,7 +259,7 @@ namespace GameServer
         private Room NewRoom(ushort type, uint id, string name)
         {
             Room room = new Room { Type = type, Id = id, Name = name, Key = Guid.NewGuid().ToString("N"), GameId = "g" + (++m_nextGame), End = DateTime.UtcNow.AddSeconds(RoomTime) };
-            Food(room, ROOM_FOOD);
+            Food(room, GameDefine.MAX_ELEMENT_NUM);
             Place(room, room.Surprises, ROOM_SURPRISES);
             Place(room, room.Needlings, ROOM_NEEDLINGS);
             m_rooms.Add(room);

@@ -150,6 +150,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRoomHoldsAsMuchFoodAsTheClientIsMadeFor()
+        {
+            using (var game = new GameSession())
+            {
+                JoinMatch(game);
+                game.WaitFor(() => ElementMgr.Instance().GetComponentsInChildren<Element>().Count(e => e.gameObject.tag == GameDefine.TAG_ELEMENT) == GameDefine.MAX_ELEMENT_NUM, "the food");
+            }
+        }
+
+        [Fact]
         public void MatchEndShowsTheResultsAndReturnsToTheHall()
         {
             using (var game = new GameSession(s => s.RoomTime = 5))
