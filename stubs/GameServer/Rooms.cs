@@ -11,6 +11,8 @@ namespace GameServer
         public Role Role;
         public Conn C;
         public ushort Faction;
+        /// <summary>The room name the player came in with (join, follow, team follow).</summary>
+        public string Name;
         public uint EatNum, EatPlayNum;
         public DateTime Joined = DateTime.UtcNow, SkillReady, HideEnd, Revive;
         public short Lifes = 1;
@@ -63,7 +65,7 @@ namespace GameServer
                 if (!RoomAuth(c, d.playerid, d.auth, join_room_c2s.MSGID)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Type == d.roomtype && r.Id == d.id && r.Players.Count < ROOM_PLAYERS && r.End > DateTime.UtcNow.AddSeconds(10));
                 if (room == null) room = NewRoom(d.roomtype, d.id, d.roomname);
-                Enter(c, room, d.teamid);
+                Enter(c, room, d.teamid, d.roomname);
                 // A leader entering a team room brings the team: the members are told where to follow.
                 Team t = TeamOf(d.playerid);
                 if (d.roomtype == GameDefine.ROOMTYPE_TEAM && t != null && t.Id == d.playerid)
@@ -75,14 +77,14 @@ namespace GameServer
                 if (!RoomAuth(c, d.playerid, d.auth, reconnet_room_c2s.MSGID)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Key == d.key && r.Players.ContainsKey(d.playerid));
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
-                else Enter(c, room, 0);
+                else Enter(c, room, 0, null);
             });
             On<follow_join_room_c2s.Data>((c, d) =>
             {
                 if (!RoomAuth(c, c.S == null ? 0 : c.S.Role.Id, d.auth, follow_join_room_c2s.MSGID)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(d.playerid) && r.Players.Count < ROOM_PLAYERS);
                 c.Reply(new follow_join_room_s2c { result = room == null ? (short)5008 : (short)0 });
-                if (room != null) Enter(c, room, 0);
+                if (room != null) Enter(c, room, 0, d.roomname);
             });
             On<team_follow_join_c2s.Data>((c, d) =>
             {
@@ -90,7 +92,7 @@ namespace GameServer
                 Room room = m_rooms.FirstOrDefault(r => r.Key == d.teamkey);
                 Team t = TeamOf(c.S.Role.Id);
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
-                else Enter(c, room, t == null ? 0 : t.Id);
+                else Enter(c, room, t == null ? 0 : t.Id, d.roomname);
             });
             // servertime: ms gone on the client's match clock, which counts 720 s down from it (GamePanel.RefreshRoomLeftTime), so the clock shows the time left.
             On<heart_beat_c2s.Data>((c, d) =>
@@ -134,7 +136,7 @@ namespace GameServer
                     o.Revive = DateTime.UtcNow.AddSeconds(REVIVE_SECONDS);
                     p.EatPlayNum++;
                     room.Send(new die_s2c { playerid = o.Role.Id, lifes = o.Lifes });
-                    room.Send(new chat_s2c { playerid = p.Role.Id, content = p.Role.Name + "吃掉了" + o.Role.Name });
+                    room.Send(new chat_s2c { playerid = p.Role.Id, content = p.Name + "吃掉了" + o.Name });
                 }
             }));
             On<use_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
@@ -280,12 +282,12 @@ namespace GameServer
         {
             Role r = p.Role;
             // defaultskin numbers the look of a ball with no base-image skin (default_NN); the art holds default_01.
-            return new roomplayer { playerid = r.Id, name = r.Name, icon = (short)r.Num[2001], factionid = p.Faction, clothesid = (short)r.UsedClothes.FirstOrDefault(),
+            return new roomplayer { playerid = r.Id, name = p.Name, icon = (short)r.Num[2001], factionid = p.Faction, clothesid = (short)r.UsedClothes.FirstOrDefault(),
                 defaultskin = 1, skins = r.UsedSkins.ToList(), lifes = p.Lifes, mainballid = p.Balls.Count > 0 ? p.Balls[0].ballid : (ushort)0,
                 hide = false, offline = p.C == null, balls = p.Balls };
         }
 
-        private void Enter(Ctx c, Room room, ulong teamid)
+        private void Enter(Ctx c, Room room, ulong teamid, string name)
         {
             Role role = c.S.Role;
             foreach (Room other in m_rooms.Where(r => r != room && r.Players.ContainsKey(role.Id)).ToList()) Leave(other, other.Players[role.Id]);
@@ -293,7 +295,7 @@ namespace GameServer
             bool back = room.Players.TryGetValue(role.Id, out p);
             if (!back)
             {
-                p = new RoomPlayer { Role = role, Faction = (ushort)(teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1),
+                p = new RoomPlayer { Role = role, Name = name, Faction = (ushort)(room.Type != GameDefine.ROOMTYPE_TEAM ? 0 : teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1),
                     Lifes = room.Type == GameDefine.ROOMTYPE_HONGBAO || room.Type == GameDefine.ROOMTYPE_SHENGCUN ? GameDefine.FIRE_LIFES : (short)1 };
                 NewBall(room, p);
                 room.Players[role.Id] = p;
@@ -369,10 +371,10 @@ namespace GameServer
                 {
                     RoomPlayer p = order[i];
                     uint reward = (uint)(p.EatNum / 10 + (order.Count - i) * 10);
-                    results.Add(new result { rank = (ushort)(i + 1), mvp = (ushort)(i == 0 ? 1 : 0), playerid = p.Role.Id, factionid = p.Faction, gamename = room.Name ?? string.Empty,
+                    results.Add(new result { rank = (ushort)(i + 1), mvp = (ushort)(i == 0 ? 1 : 0), playerid = p.Role.Id, factionid = p.Faction, gamename = p.Name ?? string.Empty,
                         rolename = p.Role.Name, weight = p.Weight, eatnum = p.EatNum, eatplaynum = p.EatPlayNum, reward = reward, selfout = 0, icon = (short)p.Role.Num[2001] });
                     p.Role.Logs.Add(new gamelog { playerid = p.Role.Id, gameid = room.GameId, rank = (ushort)(i + 1), icon = (ushort)p.Role.Num[2001], name = p.Role.Name, account = p.Role.Id.ToString(),
-                        area = p.Role.Str[5004], weight = p.Weight, money = reward, gametime = Now(), type = (ushort)(room.Players.Values.Count(x => x.Faction == p.Faction) > 1 ? 2 : 1), eat = (ushort)p.EatNum, eatplayer = (ushort)p.EatPlayNum });
+                        area = p.Role.Str[5004], weight = p.Weight, money = reward, gametime = Now(), type = (ushort)(p.Faction != 0 && room.Players.Values.Count(x => x.Faction == p.Faction) > 1 ? 2 : 1), eat = (ushort)p.EatNum, eatplayer = (ushort)p.EatPlayNum });
                     p.Role.EatTotal += p.EatNum;
                     p.Role.EatWeek += p.EatNum;
                     SetAttrs(null, p.Role, A(1001, p.Role.Money + (int)reward), A(1008, p.Role.Num[1008] + (int)p.Weight));

@@ -19,7 +19,8 @@ namespace GameServer
             {
                 RoomPlayer p = order[i];
                 if (p.C == null) continue;
-                game_result_s2c m = new game_result_s2c { results = results };
+                // EndPanel turns a team room's list around: it gets it worst-first.
+                game_result_s2c m = new game_result_s2c { results = room.Type == GameDefine.ROOMTYPE_TEAM ? Enumerable.Reverse(results).ToList() : results };
                 if (lives)
                 {
                     m.livetime = (uint)(DateTime.UtcNow - p.Joined).TotalSeconds;

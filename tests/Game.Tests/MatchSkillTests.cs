@@ -87,6 +87,7 @@ namespace Game.Tests
             using (var game = new GameSession(s => { s.RoomTime = 30; s.BallWeight = 50; }))
             {
                 game.GuestLogin();
+                game.Do("type MainPanel/one/InputField Nick");
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 game.Do("wait 3");
@@ -96,7 +97,8 @@ namespace Game.Tests
                 // 50, plus a pellet the ball may have been dropped on.
                 Assert.Equal((50 + ServerMe(game).EatNum).ToString(), game.TextAt("GamePanel/Weight"));
                 Assert.Equal("1", game.TextAt("GamePanel/Rank/EntriesSelf/TextNUM"));
-                Assert.Equal(game.Server.Roles.Single().Name, game.TextAt("GamePanel/Rank/EntriesSelf/Text"));
+                // The room name the player came in with, not the account's name.
+                Assert.Equal("Nick", game.TextAt("GamePanel/Rank/EntriesSelf/Text"));
             }
         }
 

@@ -118,7 +118,7 @@ namespace Game.Tests
                 Assert.Equal(GameDefine.FIRE_LIFES, ServerMe(game).Lifes);
                 // Another player's lighter ball right under mine.
                 var room = game.Server.Rooms.Single();
-                var other = new GameServer.RoomPlayer { Role = new GameServer.Role { Id = 99, Name = "Other" }, Lifes = 3 };
+                var other = new GameServer.RoomPlayer { Role = new GameServer.Role { Id = 99 }, Name = "Other", Lifes = 3 };
                 other.Balls.Add(new msg_class.roomball { ballid = 60001, posx = MainBall().transform.position.x, posy = MainBall().transform.position.y, weight = 20 });
                 room.Players[99] = other;
                 room.Send(new msg_class.other_join_room_s2c { playerid = 99, name = "Other", mainballid = 60001, lifes = 3, defaultskin = 1, skins = new System.Collections.Generic.List<int>(), balls = other.Balls });
@@ -172,6 +172,8 @@ namespace Game.Tests
                 game.WaitFor(() => game.Shown("EndPanel/one/ContainerRank/PlayerSelf"), "the results");
                 Assert.Equal("1", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/RankNum"));
                 Assert.Equal("10", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Weight"));
+                // A free-for-all has no team before the room name.
+                Assert.Equal(AccountInfoMgr.Instance().RoomName, game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Name"));
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Gold"));
                 Assert.Empty(game.Server.Rooms);
 
