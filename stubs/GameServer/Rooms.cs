@@ -94,11 +94,11 @@ namespace GameServer
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
                 else Enter(c, room, t == null ? 0 : t.Id, d.roomname);
             });
-            // servertime: ms gone on the client's match clock, which counts 720 s down from it (GamePanel.RefreshRoomLeftTime), so the clock shows the time left.
+            // servertime: ms gone on the client's match clock, which counts 720 s down from it (GamePanel.RefreshRoomLeftTime), so the clock shows the time left; once the room is gone, none.
             On<heart_beat_c2s.Data>((c, d) =>
             {
                 Room room = c.C == null || c.C.P == null ? null : m_rooms.FirstOrDefault(r => r.Players.ContainsKey(c.C.P.Role.Id));
-                c.Reply(new heart_beat_s2c { servertime = room == null ? 0 : 720000 - Math.Min(720000, Left(room)), time = d.time });
+                c.Reply(new heart_beat_s2c { servertime = room == null ? 720000 : 720000 - Math.Min(720000, Left(room)), time = d.time });
             });
             On<role_move_pos_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {

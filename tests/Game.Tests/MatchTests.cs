@@ -176,6 +176,9 @@ namespace Game.Tests
                 Assert.Equal(AccountInfoMgr.Instance().RoomName, game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Name"));
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Gold"));
                 Assert.Empty(game.Server.Rooms);
+                // The clock under the results stays at the end after the room is gone.
+                game.Do("wait 4");
+                Assert.Equal("00:00", game.TextAt("GamePanel/LeftTime"));
 
                 game.Do("click EndPanel/ButtonReturn");
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
