@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A ball of the local player: it moves itself (BallMoveComponent), pushes against and merges with
-/// its sibling balls (MergeComponent) and collects the food it touches until MainRoomPlayer sends it.
+/// its sibling balls (MergeComponent) and collects the food and the smaller balls of other players it touches until MainRoomPlayer sends it.
 /// </summary>
 public class MainRoomBall : RoomBall
 {
@@ -122,7 +122,7 @@ public class MainRoomBall : RoomBall
         }
     }
 
-    // Food and surprises under the ball go to the cache once.
+    // Food, surprises and spores under the ball go to the cache once.
     void UpdateElements()
     {
         if (ElementMgr.Instance() == null)
@@ -135,6 +135,7 @@ public class MainRoomBall : RoomBall
         {
             CollectUnder(SurpriseMgr.Instance().transform, setAlive);
         }
+        CollectBalls(setAlive);
         m_setElementSent.RemoveWhere(id => !setAlive.Contains(id));
     }
 
@@ -143,7 +144,7 @@ public class MainRoomBall : RoomBall
         for (int i = 0; i < tfParent.childCount; i++)
         {
             Transform tf = tfParent.GetChild(i);
-            // The managers may share one object: the tag tells food from surprises.
+            // The managers may share one object: the tag tells food from surprises and spores.
             ushort id;
             if (!tf.gameObject.activeSelf)
             {
@@ -157,6 +158,11 @@ public class MainRoomBall : RoomBall
             {
                 id = tf.GetComponent<Surprise>().BallID;
             }
+            else if (tf.gameObject.tag == GameDefine.TAG_SPORE && (tf.GetComponent<TrackPlayer>() == null || !tf.GetComponent<TrackPlayer>().enabled))
+            {
+                // A spore is eaten once it has landed, not on its way out of the ball that spat it.
+                id = tf.GetComponent<Spore>().BallID;
+            }
             else
             {
                 continue;
@@ -169,6 +175,27 @@ public class MainRoomBall : RoomBall
             if (Vector2.Distance(transform.position, tf.position) <= Radius)
             {
                 m_listElementCache.Add(id);
+            }
+        }
+    }
+
+    // Another player's ball under this one goes to the cache once, when that player may be eaten and this ball outweighs it enough.
+    void CollectBalls(HashSet<ushort> setAlive)
+    {
+        foreach (RoomBall rb in RoomBallMgr.Instance().GetAllRoomBall().Values)
+        {
+            if (rb.RoomPlayer == null || rb.RoomPlayer == RoomPlayer)
+            {
+                continue;
+            }
+            setAlive.Add(rb.BallID);
+            if (m_setElementSent.Contains(rb.BallID) || m_listElementCache.Contains(rb.BallID))
+            {
+                continue;
+            }
+            if (rb.RoomPlayer.CanEat() && GameDefine.CanEatBall(GetWeight(), rb.GetWeight()) && Vector2.Distance(transform.position, rb.transform.position) <= Radius)
+            {
+                m_listElementCache.Add(rb.BallID);
             }
         }
     }

@@ -1366,6 +1366,11 @@ public class ServerMsgMgr : MonoBehaviour
         for (int i = 0; i < m.spitballs.Count; i++)
         {
             spit_ball sb = m.spitballs[i];
+            RoomBall rb = RoomBallMgr.Instance().GetRoomBall(sb.ballid);
+            if (rb != null)
+            {
+                rb.SetWeight((uint)rb.GetWeight() - GameDefine.SPITSKILLBALLWEIGHT);
+            }
             Spore s = SporeMgr.Instance().CreateSpore(sb.feedballid, m.playerid);
             if (s != null)
             {
@@ -1837,6 +1842,15 @@ public class ServerMsgMgr : MonoBehaviour
             }
         }
         PutBalls(rp, m.balls, true, vtFrom);
+        // Both halves start their merge cooldown again (its length set from the weight).
+        for (int i = 0; i < m.balls.Count; i++)
+        {
+            MainRoomBall mrb = RoomBallMgr.Instance().GetRoomBall(m.balls[i].ballid) as MainRoomBall;
+            if (mrb != null)
+            {
+                mrb.m_mergeComponent.ResetMerge();
+            }
+        }
     }
 
     void OnEatBall(IProtocol p)

@@ -11,8 +11,10 @@ namespace GameServer
         public Role Role;
         public Conn C;
         public ushort Faction;
+        /// <summary>The room name the player came in with (join, follow, team follow).</summary>
+        public string Name;
         public uint EatNum, EatPlayNum;
-        public DateTime Joined = DateTime.UtcNow, SkillReady, HideEnd;
+        public DateTime Joined = DateTime.UtcNow, SkillReady, HideEnd, Revive;
         public short Lifes = 1;
         public uint HideBuff;
         public byte HideSkill;
@@ -42,9 +44,11 @@ namespace GameServer
 
     public partial class Server
     {
-        public const int ROOM_PLAYERS = 10, ROOM_FOOD = 300, ROOM_SURPRISES = 5, ROOM_NEEDLINGS = 5, NEEDLING_PIECES = 4;
+        public const int ROOM_PLAYERS = 10, ROOM_SURPRISES = 5, ROOM_NEEDLINGS = 5, NEEDLING_PIECES = 4;
         /// <summary>What a surprise adds to its eater (Surprise.Weight's default).</summary>
         public const uint SURPRISE_WEIGHT = 10;
+        /// <summary>Seconds an eaten player with lives left waits for its new ball.</summary>
+        public const int REVIVE_SECONDS = 3;
         public const float SCENE_SIZE = 250;
         /// <summary>Weight of the ball a player enters a match with.</summary>
         public uint BallWeight = 10;
@@ -61,7 +65,7 @@ namespace GameServer
                 if (!RoomAuth(c, d.playerid, d.auth, join_room_c2s.MSGID) || !PayEntry(c, d.roomtype, d.id)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Type == d.roomtype && r.Id == d.id && r.Players.Count < ROOM_PLAYERS && r.End > DateTime.UtcNow.AddSeconds(10));
                 if (room == null) room = NewRoom(d.roomtype, d.id, d.roomname);
-                Enter(c, room, d.teamid);
+                Enter(c, room, d.teamid, d.roomname);
                 // A leader entering a team room brings the team: the members are told where to follow.
                 Team t = TeamOf(d.playerid);
                 if (d.roomtype == GameDefine.ROOMTYPE_TEAM && t != null && t.Id == d.playerid)
@@ -73,14 +77,14 @@ namespace GameServer
                 if (!RoomAuth(c, d.playerid, d.auth, reconnet_room_c2s.MSGID)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(d.playerid));
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
-                else Enter(c, room, 0);
+                else Enter(c, room, 0, null);
             });
             On<follow_join_room_c2s.Data>((c, d) =>
             {
                 if (!RoomAuth(c, c.S == null ? 0 : c.S.Role.Id, d.auth, follow_join_room_c2s.MSGID)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Players.ContainsKey(d.playerid) && r.Players.Count < ROOM_PLAYERS);
                 c.Reply(new follow_join_room_s2c { result = room == null ? (short)5008 : (short)0 });
-                if (room != null) Enter(c, room, 0);
+                if (room != null) Enter(c, room, 0, d.roomname);
             });
             On<team_follow_join_c2s.Data>((c, d) =>
             {
@@ -88,13 +92,13 @@ namespace GameServer
                 Room room = m_rooms.FirstOrDefault(r => r.Key == d.teamkey);
                 Team t = TeamOf(c.S.Role.Id);
                 if (room == null) c.Reply(new join_room_errorkey_s2c { result = 5008 });
-                else Enter(c, room, t == null ? 0 : t.Id);
+                else Enter(c, room, t == null ? 0 : t.Id, d.roomname);
             });
-            // servertime: ms gone on the client's match clock, which counts 720 s down from it (GamePanel.RefreshRoomLeftTime), so the clock shows the time left.
+            // servertime: ms gone on the client's match clock, which counts 720 s down from it (GamePanel.RefreshRoomLeftTime), so the clock shows the time left; once the room is gone, none.
             On<heart_beat_c2s.Data>((c, d) =>
             {
                 Room room = c.C == null || c.C.P == null ? null : m_rooms.FirstOrDefault(r => r.Players.ContainsKey(c.C.P.Role.Id));
-                c.Reply(new heart_beat_s2c { servertime = room == null ? 0 : 720000 - Math.Min(720000, Left(room)), time = d.time });
+                c.Reply(new heart_beat_s2c { servertime = room == null ? 720000 : 720000 - Math.Min(720000, Left(room)), time = d.time });
             });
             On<role_move_pos_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
@@ -125,6 +129,15 @@ namespace GameServer
                 }
                 if (eaten.Count > 0)
                     room.Send(new eat_more_balls_s2c { playerid = p.Role.Id, eatballs = eaten, balls = p.Balls.Where(b => eaten.Any(e => e.eatballid == b.ballid)).ToList() });
+                foreach (RoomPlayer o in room.Players.Values.Where(o => o.Balls.Count == 0 && o.Revive == default(DateTime)).ToList())
+                {
+                    // Eaten whole: one life fewer, the kill counted and told; a new ball later while lives are left.
+                    o.Lifes--;
+                    o.Revive = DateTime.UtcNow.AddSeconds(REVIVE_SECONDS);
+                    p.EatPlayNum++;
+                    room.Send(new die_s2c { playerid = o.Role.Id, lifes = o.Lifes });
+                    room.Send(new chat_s2c { playerid = p.Role.Id, content = p.Name + "吃掉了" + o.Name });
+                }
             }));
             On<use_skill_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
@@ -248,7 +261,7 @@ namespace GameServer
         private Room NewRoom(ushort type, uint id, string name)
         {
             Room room = new Room { Type = type, Id = id, Name = name, Key = Guid.NewGuid().ToString("N"), GameId = "g" + (++m_nextGame), End = DateTime.UtcNow.AddSeconds(RoomTime) };
-            Food(room, ROOM_FOOD);
+            Food(room, GameDefine.MAX_ELEMENT_NUM);
             Place(room, room.Surprises, ROOM_SURPRISES);
             Place(room, room.Needlings, ROOM_NEEDLINGS);
             m_rooms.Add(room);
@@ -269,12 +282,12 @@ namespace GameServer
         {
             Role r = p.Role;
             // defaultskin numbers the look of a ball with no base-image skin (default_NN); the art holds default_01.
-            return new roomplayer { playerid = r.Id, name = r.Name, icon = (short)r.Num[2001], factionid = p.Faction, clothesid = (short)r.UsedClothes.FirstOrDefault(),
+            return new roomplayer { playerid = r.Id, name = p.Name, icon = (short)r.Num[2001], factionid = p.Faction, clothesid = (short)r.UsedClothes.FirstOrDefault(),
                 defaultskin = 1, skins = r.UsedSkins.ToList(), lifes = p.Lifes, mainballid = p.Balls.Count > 0 ? p.Balls[0].ballid : (ushort)0,
                 hide = false, offline = p.C == null, balls = p.Balls };
         }
 
-        private void Enter(Ctx c, Room room, ulong teamid)
+        private void Enter(Ctx c, Room room, ulong teamid, string name)
         {
             Role role = c.S.Role;
             foreach (Room other in m_rooms.Where(r => r != room && r.Players.ContainsKey(role.Id)).ToList()) Leave(other, other.Players[role.Id]);
@@ -282,8 +295,9 @@ namespace GameServer
             bool back = room.Players.TryGetValue(role.Id, out p);
             if (!back)
             {
-                p = new RoomPlayer { Role = role, Faction = (ushort)(teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1) };
-                p.Balls.Add(new roomball { ballid = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = BallWeight });
+                p = new RoomPlayer { Role = role, Name = name, Faction = (ushort)(room.Type != GameDefine.ROOMTYPE_TEAM ? 0 : teamid != 0 ? teamid % 1000 : (ulong)room.Players.Count + 1),
+                    Lifes = room.Type == GameDefine.ROOMTYPE_HONGBAO || room.Type == GameDefine.ROOMTYPE_SHENGCUN ? GameDefine.FIRE_LIFES : (short)1 };
+                NewBall(room, p);
                 room.Players[role.Id] = p;
             }
             else if (p.C != null && p.C != c.C) p.C.Client.Close();
@@ -298,7 +312,12 @@ namespace GameServer
                 skins = i.skins, lifes = i.lifes, mainballid = i.mainballid, charmrankno = 0, hide = false, offline = false, balls = i.balls }, role.Id);
         }
 
-        /// <summary>Removes what the player ate (food, spores and surprises), grows it, and puts new food on the map.</summary>
+        private void NewBall(Room room, RoomPlayer p)
+        {
+            p.Balls.Add(new roomball { ballid = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = BallWeight });
+        }
+
+        /// <summary>Removes what the player ate (food, spores, surprises and other players' lighter balls), grows it, and puts new food on the map.</summary>
         private List<ushort> Eat(Room room, RoomPlayer p, roomball ball, List<ushort> ids)
         {
             List<ushort> eaten = new List<ushort>();
@@ -306,9 +325,12 @@ namespace GameServer
             foreach (ushort id in ids)
             {
                 uint w;
+                RoomPlayer o = room.Players.Values.FirstOrDefault(x => x != p && x.Balls.Any(b => b.ballid == id));
+                roomball ob = o == null ? null : o.Balls.First(b => b.ballid == id);
                 if (room.Elements.Remove(id)) { ball.weight += 1; p.EatNum++; food++; eaten.Add(id); }
                 else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); ball.weight += w; eaten.Add(id); }
                 else if (room.Surprises.Remove(id)) { ball.weight += SURPRISE_WEIGHT; surprises++; eaten.Add(id); }
+                else if (ob != null && GameDefine.CanEatBall(ball.weight, ob.weight)) { o.Balls.Remove(ob); ball.weight += ob.weight; eaten.Add(id); }
             }
             if (food + surprises > 0) room.Send(new create_element_s2c { elements = Food(room, food), surprises = Place(room, room.Surprises, surprises), skinneedlings = new List<element>() });
             return eaten;
@@ -337,6 +359,12 @@ namespace GameServer
             ExpireTimerSkins();
             foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.HideBuff != 0 && p.HideEnd <= DateTime.UtcNow).ToList()) Unhide(room, p);
             foreach (Room room in m_rooms.Where(r => r.Type == GameDefine.ROOMTYPE_HONGBAO)) OpenHongBao(room);
+            foreach (Room room in m_rooms) foreach (RoomPlayer p in room.Players.Values.Where(p => p.Lifes > 0 && p.Revive != default(DateTime) && p.Revive <= DateTime.UtcNow))
+            {
+                p.Revive = default(DateTime);
+                NewBall(room, p);
+                room.Send(new recover_life_s2c { playerid = p.Role.Id, lifes = p.Lifes, balls = p.Balls });
+            }
             foreach (Room room in m_rooms.Where(r => r.End <= DateTime.UtcNow).ToList())
             {
                 List<RoomPlayer> order = room.Players.Values.OrderByDescending(p => p.Weight).ThenByDescending(p => p.EatNum).ToList();
@@ -345,10 +373,10 @@ namespace GameServer
                 {
                     RoomPlayer p = order[i];
                     uint reward = (uint)(p.EatNum / 10 + (order.Count - i) * 10);
-                    results.Add(new result { rank = (ushort)(i + 1), mvp = (ushort)(i == 0 ? 1 : 0), playerid = p.Role.Id, factionid = p.Faction, gamename = room.Name ?? string.Empty,
+                    results.Add(new result { rank = (ushort)(i + 1), mvp = (ushort)(i == 0 ? 1 : 0), playerid = p.Role.Id, factionid = p.Faction, gamename = p.Name ?? string.Empty,
                         rolename = p.Role.Name, weight = p.Weight, eatnum = p.EatNum, eatplaynum = p.EatPlayNum, reward = reward, selfout = 0, icon = (short)p.Role.Num[2001] });
                     p.Role.Logs.Add(new gamelog { playerid = p.Role.Id, gameid = room.GameId, rank = (ushort)(i + 1), icon = (ushort)p.Role.Num[2001], name = p.Role.Name, account = p.Role.Id.ToString(),
-                        area = p.Role.Str[5004], weight = p.Weight, money = reward, gametime = Now(), type = (ushort)(room.Players.Values.Count(x => x.Faction == p.Faction) > 1 ? 2 : 1), eat = (ushort)p.EatNum, eatplayer = (ushort)p.EatPlayNum });
+                        area = p.Role.Str[5004], weight = p.Weight, money = reward, gametime = Now(), type = (ushort)(p.Faction != 0 && room.Players.Values.Count(x => x.Faction == p.Faction) > 1 ? 2 : 1), eat = (ushort)p.EatNum, eatplayer = (ushort)p.EatPlayNum });
                     p.Role.EatTotal += p.EatNum;
                     SetAttrs(null, p.Role, A(1001, p.Role.Money + (int)reward), A(1008, p.Role.Num[1008] + (int)p.Weight));
                     GiveBox(p.Role, i + 1);

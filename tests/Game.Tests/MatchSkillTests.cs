@@ -87,6 +87,7 @@ namespace Game.Tests
             using (var game = new GameSession(s => { s.RoomTime = 30; s.BallWeight = 50; }))
             {
                 game.GuestLogin();
+                game.Do("type MainPanel/one/InputField Nick");
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 game.Do("wait 3");
@@ -96,7 +97,8 @@ namespace Game.Tests
                 // 50, plus a pellet the ball may have been dropped on.
                 Assert.Equal((50 + ServerMe(game).EatNum).ToString(), game.TextAt("GamePanel/Weight"));
                 Assert.Equal("1", game.TextAt("GamePanel/Rank/EntriesSelf/TextNUM"));
-                Assert.Equal(game.Server.Roles.Single().Name, game.TextAt("GamePanel/Rank/EntriesSelf/Text"));
+                // The room name the player came in with, not the account's name.
+                Assert.Equal("Nick", game.TextAt("GamePanel/Rank/EntriesSelf/Text"));
             }
         }
 
@@ -115,7 +117,7 @@ namespace Game.Tests
                 game.Do("click UIRoot/ShowRecordPanel");
                 game.WaitFor(() => game.Shown("UIRoot/FireEndPanel"), "the survival results");
                 Assert.Matches("^00:0[1-3]$", game.TextAt("FireEndPanel/LiveTime"));
-                Assert.Equal("1", game.TextAt("FireEndPanel/Lifes"));
+                Assert.Equal(GameDefine.FIRE_LIFES.ToString(), game.TextAt("FireEndPanel/Lifes"));
                 Assert.True(game.Shown("FireEndPanel/TipShengCun"));
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("FireEndPanel/RewardList/UIItem0/Num"));
                 game.Do("click FireEndPanel/ButtonBack");
@@ -221,10 +223,14 @@ namespace Game.Tests
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 MainRoomPlayer me = RoomPlayerMgr.Instance().GetMainRoomPlayer();
+                // A ball that has been in the match a while is split.
+                game.Do("wait 10");
                 game.Do("click GamePanel/Skills/Division");
                 game.WaitFor(() => me.GetPlayerCount() == 2, "two balls");
-                // Touching own balls stay apart until the merge cooldown (MIN_MERGE_CD) is over.
-                game.Do("wait 5");
+                // Touching own balls stay apart until the merge cooldown (ComputeMergeCD: 10 s at weight 100) is over.
+                game.Do("wait 0.5");
+                foreach (ushort id in me.GetPlayers()) RoomBallMgr.Instance().GetRoomBall(id).transform.position = MainBall().transform.position;
+                game.Do("wait 8.5");
                 Assert.Equal(2, ServerMe(game).Balls.Count);
                 game.WaitFor(() => ServerMe(game).Balls.Count == 1 && me.GetPlayerCount() == 1, "the merge", 30);
                 Assert.Equal(200u + ServerMe(game).EatNum, ServerMe(game).Weight);

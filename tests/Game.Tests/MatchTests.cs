@@ -106,6 +106,60 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EatingAnotherPlayersBallKillsItAndItComesBackWithOneLifeFewer()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 100))
+            {
+                game.GuestLogin();
+                game.Do("click MainPanel/one/ButtonSurvivalMode");
+                game.WaitFor(() => FireHallMgr.Instance().GetDataWithModel(0, 0) != null, "the activity times");
+                game.Do("click Containers/SurvialMode/EnterPoint0/Button");
+                game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the survival match");
+                Assert.Equal(GameDefine.FIRE_LIFES, ServerMe(game).Lifes);
+                // Another player's lighter ball right under mine.
+                var room = game.Server.Rooms.Single();
+                var other = new GameServer.RoomPlayer { Role = new GameServer.Role { Id = 99 }, Name = "Other", Lifes = 3 };
+                other.Balls.Add(new msg_class.roomball { ballid = 60001, posx = MainBall().transform.position.x, posy = MainBall().transform.position.y, weight = 20 });
+                room.Players[99] = other;
+                room.Send(new msg_class.other_join_room_s2c { playerid = 99, name = "Other", mainballid = 60001, lifes = 3, defaultskin = 1, skins = new System.Collections.Generic.List<int>(), balls = other.Balls });
+                game.WaitFor(() => other.Balls.Count == 0, "the ball eaten");
+                game.WaitFor(() => game.Shown("GamePanel/Notice") && MainBall().GetWeight() == room.Players[game.Server.Roles.Single().Id].Weight, "the kill told");
+                Assert.Contains("Other", game.TextAt("GamePanel/Notice/Text"));
+                Assert.True(MainBall().GetWeight() >= 120);
+                Assert.Equal(1u, room.Players[game.Server.Roles.Single().Id].EatPlayNum);
+                game.WaitFor(() => RoomPlayerMgr.Instance().GetRoomPlayer(99).GetPlayers().Count == 1, "the revival");
+                Assert.Equal(2, RoomPlayerMgr.Instance().GetRoomPlayer(99).Lifes);
+            }
+        }
+
+        [Fact]
+        public void SpitLightensTheBallOnScreenAndTheLandedSporeIsEaten()
+        {
+            using (var game = new GameSession(s => s.BallWeight = 100))
+            {
+                JoinMatch(game);
+                game.Do("click GamePanel/Skills/Spit");
+                game.WaitFor(() => Spores() == 1, "the spore");
+                game.Do("wait 1");
+                Assert.Equal((float)ServerMe(game).Weight, MainBall().GetWeight());
+                Assert.Equal(1, Spores());
+                MainBall().transform.position = SporeMgr.Instance().GetComponentsInChildren<Spore>().Single(sp => sp.gameObject.tag == GameDefine.TAG_SPORE).transform.position;
+                game.WaitFor(() => Spores() == 0 && game.Server.Rooms.Single().Spores.Count == 0, "the spore eaten");
+                game.WaitFor(() => ServerMe(game).Weight == 100 + ServerMe(game).EatNum && MainBall().GetWeight() == ServerMe(game).Weight, "the weight back");
+            }
+        }
+
+        [Fact]
+        public void TheRoomHoldsAsMuchFoodAsTheClientIsMadeFor()
+        {
+            using (var game = new GameSession())
+            {
+                JoinMatch(game);
+                game.WaitFor(() => ElementMgr.Instance().GetComponentsInChildren<Element>().Count(e => e.gameObject.tag == GameDefine.TAG_ELEMENT) == GameDefine.MAX_ELEMENT_NUM, "the food");
+            }
+        }
+
+        [Fact]
         public void MatchEndShowsTheResultsAndReturnsToTheHall()
         {
             using (var game = new GameSession(s => s.RoomTime = 5))
@@ -118,8 +172,13 @@ namespace Game.Tests
                 game.WaitFor(() => game.Shown("EndPanel/one/ContainerRank/PlayerSelf"), "the results");
                 Assert.Equal("1", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/RankNum"));
                 Assert.Equal("10", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Weight"));
+                // A free-for-all has no team before the room name.
+                Assert.Equal(AccountInfoMgr.Instance().RoomName, game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Name"));
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Gold"));
                 Assert.Empty(game.Server.Rooms);
+                // The clock under the results stays at the end after the room is gone.
+                game.Do("wait 4");
+                Assert.Equal("00:00", game.TextAt("GamePanel/LeftTime"));
 
                 game.Do("click EndPanel/ButtonReturn");
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
