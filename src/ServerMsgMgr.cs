@@ -929,7 +929,7 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(buymall_id_s2c.MSGID, OnBuyMall);
         mm.RegisterListener(init_mall_s2c.MSGID, OnInitMall);
         mm.RegisterListener(del_skin_s2c.MSGID, OnDelSkin);
-        mm.RegisterListener(up_timerskin_s2c.MSGID, p => { up_timerskin_s2c m = (up_timerskin_s2c)p; TimerSkinMgr.Instance().UpdateTimerSkin(m.skinid, m.time); });
+        mm.RegisterListener(up_timerskin_s2c.MSGID, OnUpTimerSkin);
         mm.RegisterListener(use_skin_s2c.MSGID, OnUseSkin);
         mm.RegisterListener(add_clothes_s2c.MSGID, OnAddClothes);
         mm.RegisterListener(use_clothes_s2c.MSGID, OnUseClothes);
@@ -1442,7 +1442,9 @@ public class ServerMsgMgr : MonoBehaviour
     {
         find_attention_s2c m = (find_attention_s2c)p;
         if (m.list.Count == 0)
+        {
             return;
+        }
         relation r = m.list[0];
         RelationFindFriendPanel.Instance().SetData(r.playerid, r.name, r.icon, 0, m.carestate);
     }
@@ -1522,6 +1524,12 @@ public class ServerMsgMgr : MonoBehaviour
         {
             NoticeMgr.Instance().Notice(sResult);
         }
+    }
+
+    void OnUpTimerSkin(IProtocol p)
+    {
+        up_timerskin_s2c m = (up_timerskin_s2c)p;
+        TimerSkinMgr.Instance().UpdateTimerSkin(m.skinid, m.time);
     }
 
     void OnDelSkin(IProtocol p)
@@ -2209,25 +2217,85 @@ public class ServerMsgMgr : MonoBehaviour
         mm.RegisterListener(open_box_s2c.MSGID, OnOpenBox);
         mm.RegisterListener(del_box_s2c.MSGID, p => ChestPanel.Instance().DelBox(((del_box_s2c)p).slot));
         mm.RegisterListener(charge_s2c.MSGID, OnCharge);
-        mm.RegisterListener(chargeserver_s2c.MSGID, p => { chargeserver_s2c m = (chargeserver_s2c)p; OnChargeResult(m.result, m.orderid); });
-        mm.RegisterListener(ischarge_ok_s2c.MSGID, p => { ischarge_ok_s2c m = (ischarge_ok_s2c)p; OnChargeResult(m.result, m.orderid); });
+        mm.RegisterListener(chargeserver_s2c.MSGID, OnChargeServer);
+        mm.RegisterListener(ischarge_ok_s2c.MSGID, OnIsChargeOk);
         mm.RegisterListener(share_web_s2c.MSGID, p => SharePanel.Instance().RefreshInViteDate(((share_web_s2c)p).url));
         mm.RegisterListener(exchange_hb_log_s2c.MSGID, OnExchangeLog);
         mm.RegisterListener(exchange_hb_s2c.MSGID, p => ResultNotice(((exchange_hb_s2c)p).result));
         mm.RegisterListener(exchange_hbb_news_s2c.MSGID, OnExchangeHBNews);
         mm.RegisterListener(special_box_s2c.MSGID, OnSpecialBox);
-        mm.RegisterListener(friendly_reward_s2c.MSGID, p => { friendly_reward_s2c m = (friendly_reward_s2c)p; GiftActivityPanel.Instance().SetData(m.contribution, m.gets, m.starttime, m.endtime); });
+        mm.RegisterListener(friendly_reward_s2c.MSGID, OnFriendlyReward);
         mm.RegisterListener(get_friendly_reward_s2c.MSGID, OnGetFriendlyReward);
-        mm.RegisterListener(init_picture_s2c.MSGID, p => { init_picture_s2c m = (init_picture_s2c)p; SetPictures(m.playerid, m.pictures, m.states); });
-        mm.RegisterListener(view_picture_s2c.MSGID, p => { view_picture_s2c m = (view_picture_s2c)p; SetPictures(m.playerid, m.pictures, m.states); });
-        mm.RegisterListener(add_picture_s2c.MSGID, p => { add_picture_s2c m = (add_picture_s2c)p; if (ResultNotice(m.result)) SetPictures(m.playerid, m.pictures, m.states); });
-        mm.RegisterListener(del_picture_s2c.MSGID, p => { del_picture_s2c m = (del_picture_s2c)p; if (ResultNotice(m.result)) SetPictures(m.playerid, m.pictures, m.states); });
+        mm.RegisterListener(init_picture_s2c.MSGID, OnInitPicture);
+        mm.RegisterListener(view_picture_s2c.MSGID, OnViewPicture);
+        mm.RegisterListener(add_picture_s2c.MSGID, OnAddPicture);
+        mm.RegisterListener(del_picture_s2c.MSGID, OnDelPicture);
         mm.RegisterListener(get_gamedata_s2c.MSGID, OnGetGameData);
-        mm.RegisterListener(get_gameresult_s2c.MSGID, p => { get_gameresult_s2c m = (get_gameresult_s2c)p; RankPersonInfoMgr.Instance().ListGameLog = ToLogResults(m.logs); });
+        mm.RegisterListener(get_gameresult_s2c.MSGID, OnGetGameResult);
         mm.RegisterListener(get_all_gameresult_s2c.MSGID, p => AccountInfoMgr.Instance().ReceiveAllLogResult(ToLogResults(((get_all_gameresult_s2c)p).logs)));
-        mm.RegisterListener(broadcast_chat_s2c.MSGID, p => { broadcast_chat_s2c m = (broadcast_chat_s2c)p; NoticeMgr.Instance().BroadcastString(m.content, m.repeat); });
+        mm.RegisterListener(broadcast_chat_s2c.MSGID, OnBroadcastChat);
         mm.RegisterListener(chat_s2c.MSGID, OnChat);
         mm.RegisterListener(server_notice_s2c.MSGID, p => BulletinMgr.Instance().StartBulletin());
+    }
+
+    void OnChargeServer(IProtocol p)
+    {
+        chargeserver_s2c m = (chargeserver_s2c)p;
+        OnChargeResult(m.result, m.orderid);
+    }
+
+    void OnIsChargeOk(IProtocol p)
+    {
+        ischarge_ok_s2c m = (ischarge_ok_s2c)p;
+        OnChargeResult(m.result, m.orderid);
+    }
+
+    void OnFriendlyReward(IProtocol p)
+    {
+        friendly_reward_s2c m = (friendly_reward_s2c)p;
+        GiftActivityPanel.Instance().SetData(m.contribution, m.gets, m.starttime, m.endtime);
+    }
+
+    void OnInitPicture(IProtocol p)
+    {
+        init_picture_s2c m = (init_picture_s2c)p;
+        SetPictures(m.playerid, m.pictures, m.states);
+    }
+
+    void OnViewPicture(IProtocol p)
+    {
+        view_picture_s2c m = (view_picture_s2c)p;
+        SetPictures(m.playerid, m.pictures, m.states);
+    }
+
+    void OnAddPicture(IProtocol p)
+    {
+        add_picture_s2c m = (add_picture_s2c)p;
+        if (ResultNotice(m.result))
+        {
+            SetPictures(m.playerid, m.pictures, m.states);
+        }
+    }
+
+    void OnDelPicture(IProtocol p)
+    {
+        del_picture_s2c m = (del_picture_s2c)p;
+        if (ResultNotice(m.result))
+        {
+            SetPictures(m.playerid, m.pictures, m.states);
+        }
+    }
+
+    void OnGetGameResult(IProtocol p)
+    {
+        get_gameresult_s2c m = (get_gameresult_s2c)p;
+        RankPersonInfoMgr.Instance().ListGameLog = ToLogResults(m.logs);
+    }
+
+    void OnBroadcastChat(IProtocol p)
+    {
+        broadcast_chat_s2c m = (broadcast_chat_s2c)p;
+        NoticeMgr.Instance().BroadcastString(m.content, m.repeat);
     }
 
     /// <summary>

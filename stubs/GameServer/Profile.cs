@@ -19,11 +19,6 @@ namespace GameServer
                 if (cost > r.Gold) { c.Reply(new notice_value_s2c { noticeid = 102, values = new List<string>() }); return; }
                 SetAttrs(c, r, A(5001, d.name), A(2002, d.sex), A(2003, d.age), A(1002, r.Gold - cost), A(1007, d.name != r.Name ? Math.Max(50, cost * 2) : cost));
             });
-            On<set_name_c2s.Data>((c, d) =>
-            {
-                if (RoleByName(d.name) != null) c.Reply(new notice_value_s2c { noticeid = 6021, values = new List<string>() });
-                else SetAttrs(c, c.S.Role, A(5001, d.name));
-            });
             On<set_icon_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(2001, d.icon)));
             On<set_signature_c2s.Data>((c, d) => SetAttrs(c, c.S.Role, A(5003, d.signature ?? string.Empty)));
             On<add_picture_c2s.Data>((c, d) =>
@@ -141,7 +136,6 @@ namespace GameServer
                     SetAttrs(c, r, A(1002, r.Gold + int.Parse(row[3]) + int.Parse(row[4])), A(1005, Math.Max(1, r.Num[1005])));
                 c.Reply(new chargeserver_s2c { result = 0, orderid = d.orderid });
             });
-            On<ischarge_ok_c2s.Data>((c, d) => c.Reply(new ischarge_ok_s2c { result = -1, orderid = d.orderid }));
 
             On<op_mail_c2s.Data>((c, d) =>
             {
@@ -186,11 +180,6 @@ namespace GameServer
                     c.Reply(new rank_eatnum_s2c { type = d.type, order = d.order, start = 0, roleids = list.Select(r => r.Id).ToList(), iconids = list.Select(r => (ushort)r.Num[2001]).ToList(),
                         names = list.Select(r => r.Name).ToList(), addnums = list.Select(r => (ushort)Math.Min(65535u, add(r))).ToList(), totalnums = list.Select(r => (ushort)Math.Min(65535u, r.EatTotal)).ToList() });
                 }
-            });
-            On<chat_c2s.Data>((c, d) =>
-            {
-                chat_s2c m = new chat_s2c { playerid = c.S.Role.Id, content = d.content };
-                foreach (Session s in m_sessions.Where(s => !s.Kicked)) { if (s == c.S) c.Reply(m); else s.Outbox.Add(m); }
             });
             On<moneywar_time_c2s.Data>((c, d) =>
             {

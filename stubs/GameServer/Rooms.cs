@@ -111,13 +111,6 @@ namespace GameServer
                 }
                 room.Send(new role_move_pos_s2c { playerid = p.Role.Id, balls = d.target }, p.Role.Id);
             }));
-            On<role_stop_move_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new role_stop_move_s2c { playerid = p.Role.Id }, p.Role.Id)));
-            On<eat_ball_c2s.Data>((c, d) => InRoom(c, (room, p) =>
-            {
-                roomball rb = p.Balls.FirstOrDefault(x => x.ballid == d.ballid);
-                if (rb != null && Eat(room, p, rb, new List<ushort> { d.elementid }).Count > 0)
-                    room.Send(new eat_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, elementid = d.elementid, weight = rb.weight });
-            }));
             On<eat_more_balls_c2s.Data>((c, d) => InRoom(c, (room, p) =>
             {
                 List<eatball> eaten = new List<eatball>();
@@ -179,7 +172,6 @@ namespace GameServer
                 p.Balls.Remove(rb);
                 room.Send(new merge_ball_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid, weight = target.weight });
             }));
-            On<before_merge_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new before_merge_s2c { playerid = p.Role.Id, ballid = d.ballid, targetid = d.targetid })));
             On<skill_main_ball_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new skill_main_ball_s2c { playerid = p.Role.Id, ballid = d.ballid })));
             RegisterSkills();
             On<eat_skinneedling_c2s.Data>((c, d) => InRoom(c, (room, p) =>
@@ -201,10 +193,8 @@ namespace GameServer
                 room.Send(new eat_skinneedling_s2c { playerid = p.Role.Id, ballid = d.ballid, needlingid = d.needlingid, balls = changed });
                 room.Send(new create_element_s2c { elements = new List<element>(), surprises = new List<element>(), skinneedlings = Place(room, room.Needlings, 1) });
             }));
-            On<recover_life_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new recover_life_s2c { playerid = p.Role.Id })));
             On<request_voice_chat_c2s.Data>((c, d) => c.Reply(new request_voice_chat_s2c { result = 0 }));
             On<voice_chat_c2s.Data>((c, d) => InRoom(c, (room, p) => room.Send(new voice_chat_s2c { playerid = p.Role.Id, url = d.url }, p.Role.Id)));
-            On<get_room_data_c2s.Data>((c, d) => InRoom(c, (room, p) => c.Reply(RoomData(room))));
             On<leave_room_c2s.Data>((c, d) => InRoom(c, (room, p) => Leave(room, p)));
             On<out_room_c2s.Data>((c, d) => c.Reply(new out_room_s2c()));
             On<disconnnet_room_c2s.Data>((c, d) =>
