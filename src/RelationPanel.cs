@@ -178,6 +178,14 @@ public class RelationPanel : UIPanel
         });
     }
 
+    /// <summary>
+    /// Shows the current page again, after a row left the list.
+    /// </summary>
+    public void Refresh()
+    {
+        LoadPage(m_uPage);
+    }
+
     void OnSearch()
     {
         string strName = m_inputSearch.text;

@@ -1429,6 +1429,7 @@ public class ServerMsgMgr : MonoBehaviour
             return;
         }
         RelationshipMgr.Instance().DelAttention(m.playerid);
+        RelationPanel.Instance().Refresh();
         if (m.playerid == RankPersonInfoMgr.Instance().PlayerID)
         {
             RankPersonPanel.Instance().SetCareState(m.carestate);

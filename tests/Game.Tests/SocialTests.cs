@@ -258,6 +258,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E2_UnfollowingFromARowDropsTheRow()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer star = Other(game);
+                game.Server.Roles.Single(r => r.Id == MyId(game, star)).Follows.Add(star.Id);
+                game.Do("click MainPanel/ButtonRelation");
+                game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
+                game.Do("click RelationItem(Clone)/BtnMore");
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => !game.Shown("RelationItem(Clone)"), "the row to leave");
+                Assert.Equal("0", game.TextAt("RelationPanel/Select/ToggleFollow/Count"));
+            }
+        }
+
+        [Fact]
         public void E5_LeaveAMessageReplyAndLike()
         {
             using (var game = new GameSession())
