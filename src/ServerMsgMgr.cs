@@ -1402,7 +1402,16 @@ public class ServerMsgMgr : MonoBehaviour
             ApplyKv(rp.m_attr, m.attrs[i]);
         }
         rp.Name = m.name;
-        RankInfoPanel.Instance().SetEnable(true);
+        // A message tab preset before the request (MessageReply) is kept and shows this role's board.
+        if (RankLeaveMessagePanel.Instance().gameObject.activeSelf)
+        {
+            LeaveMessageMgr.Instance().CurOwner = m.playerid;
+            RankLeaveMessagePanel.Instance().SetEnable(true);
+        }
+        else
+        {
+            RankInfoPanel.Instance().SetEnable(true);
+        }
         RankInfoPanel.Instance().Refresh();
         RankPersonPanel.Instance().SetCareState(m.carestate);
     }

@@ -366,6 +366,27 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void E6_ViewingAReplyOpensTheAuthorsBoard()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                FreshBoards();
+                OtherPlayer other = Other(game);
+                other.Send(new write_message_c2s.Data { playerid = MyId(game, other), content = "hi" });
+                other.Send(new write_message_c2s.Data { playerid = other.Id, content = "my own" });
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleMessage");
+                game.Do("click LeaveMessagePanel(Clone)/Count/ButtonViewReply");
+                game.WaitFor(() => game.Shown("MessageReply(Clone)/ButtonView"), "the replies");
+                game.Do("click MessageReply(Clone)/ButtonView");
+                game.WaitFor(() => game.Shown("RankLeaveMessagePanel(Clone)/SV0/Viewport/Content/MessageItem(Clone)/Ctrl1/Text"), "the author's board");
+                Assert.Equal(other.Name + "的留言板", game.TextAt("RankLeaveMessagePanel(Clone)/Count/OwnerName"));
+                Assert.Equal("my own", game.TextAt("RankLeaveMessagePanel(Clone)/SV0/Viewport/Content/MessageItem(Clone)/Ctrl1/Text"));
+            }
+        }
+
         static ulong MyId(GameSession game, params OtherPlayer[] others)
         {
             return game.Server.Roles.Single(r => others.All(o => o.Id != r.Id)).Id;
