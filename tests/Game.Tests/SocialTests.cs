@@ -258,6 +258,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void E2_UnfollowingFromARowDropsTheRow()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                OtherPlayer star = Other(game);
+                game.Server.Roles.Single(r => r.Id == MyId(game, star)).Follows.Add(star.Id);
+                game.Do("click MainPanel/ButtonRelation");
+                game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
+                game.Do("click RelationItem(Clone)/BtnMore");
+                game.Do("click SurePanel/ButtonOK");
+                game.WaitFor(() => !game.Shown("RelationItem(Clone)"), "the row to leave");
+                Assert.Equal("0", game.TextAt("RelationPanel/Select/ToggleFollow/Count"));
+            }
+        }
+
+        [Fact]
         public void E5_LeaveAMessageReplyAndLike()
         {
             using (var game = new GameSession())
@@ -346,6 +363,27 @@ namespace Game.Tests
                 Assert.Equal(other.Name, game.TextAt("MessageReply(Clone)/PlayerName"));
                 game.Do("click MessageReplyPanel/ButtonClose");
                 Assert.False(game.Shown("MessageReplyPanel"));
+            }
+        }
+
+        [Fact]
+        public void E6_ViewingAReplyOpensTheAuthorsBoard()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                FreshBoards();
+                OtherPlayer other = Other(game);
+                other.Send(new write_message_c2s.Data { playerid = MyId(game, other), content = "hi" });
+                other.Send(new write_message_c2s.Data { playerid = other.Id, content = "my own" });
+                game.Do("click MainPanel/ButtonInfo");
+                game.Do("click AccountInfoPanel/one/Select/ToggleMessage");
+                game.Do("click LeaveMessagePanel(Clone)/Count/ButtonViewReply");
+                game.WaitFor(() => game.Shown("MessageReply(Clone)/ButtonView"), "the replies");
+                game.Do("click MessageReply(Clone)/ButtonView");
+                game.WaitFor(() => game.Shown("RankLeaveMessagePanel(Clone)/SV0/Viewport/Content/MessageItem(Clone)/Ctrl1/Text"), "the author's board");
+                Assert.Equal(other.Name + "的留言板", game.TextAt("RankLeaveMessagePanel(Clone)/Count/OwnerName"));
+                Assert.Equal("my own", game.TextAt("RankLeaveMessagePanel(Clone)/SV0/Viewport/Content/MessageItem(Clone)/Ctrl1/Text"));
             }
         }
 
