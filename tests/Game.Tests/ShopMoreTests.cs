@@ -195,11 +195,25 @@ namespace Game.Tests
                 game.Player.Wait(3);
                 game.Do("click ChildShengYiPanel/ButtonClose");
 
-                // Shadow Cloak is made from 10 shards, 2 crystals, 2 stones (synthesis.txt).
+                // Shadow Cloak is made from 3 outfit shards (synthesis.txt).
                 OpenOutfit(game, "Shadow Cloak");
                 game.Do("click ChildShengYiPanel/ButtonSynthesis");
                 game.WaitFor(() => AccountInfoMgr.Instance().HasClothes(2003), "the made outfit");
-                Assert.Equal(new uint[] { 0, 0, 0 }, me.Items.Select(i => i.num));
+                Assert.Equal(new uint[] { 7, 2, 2 }, me.Items.Select(i => i.num));
+            }
+        }
+
+        [Fact]
+        public void BlastArmorIsMadeFromTheShardsOfAFewChests()
+        {
+            using (var game = LoginWith(r => r.Items.Add(Item(102, 3))))
+            {
+                game.Do("click MainPanel/ButtonShengYi");
+                OpenOutfit(game, "Blast Armor");
+                Assert.Equal("3/3", game.TextAt("ChildShengYiPanel/Item1/Progress"));
+                game.Do("click ChildShengYiPanel/ButtonSynthesis");
+                game.WaitFor(() => AccountInfoMgr.Instance().HasClothes(2004), "the made outfit");
+                Assert.Contains((ushort)2004, Me(game).Clothes);
             }
         }
     }
