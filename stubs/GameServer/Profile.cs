@@ -55,8 +55,13 @@ namespace GameServer
                 c.Reply(new get_gameresult_s2c { playerid = r.Id, logs = r.Logs.ToList() });
                 c.Reply(new view_role_s2c { playerid = r.Id, name = r.Name, attrs = r.Attrs(), carestate = CareState(c.S.Role, r) });
             });
-            // The season was settled with the match (Settlement.cs); its popup being seen needs no answer.
-            On<view_grade_match_c2s.Data>((c, d) => { });
+            // The season was settled with the match (Settlement.cs); the popup seen, it is no longer pending.
+            On<view_grade_match_c2s.Data>((c, d) =>
+            {
+                if (c.S.Role.SeasonEnd == null) return;
+                c.S.Role.SeasonEnd = null;
+                c.Reply(new view_grade_match_s2c());
+            });
             On<get_all_gameresult_c2s.Data>((c, d) =>
                 c.Reply(new get_all_gameresult_s2c { logid = d.logid ?? string.Empty, logs = m_roles.Values.SelectMany(r => r.Logs).Where(g => g.gameid == d.logid).OrderBy(g => g.rank).ToList() }));
 

@@ -26,12 +26,13 @@ namespace GameServer
             }
             server.Start(http, tcp);
             Console.WriteLine("game server stand-in: http://127.0.0.1:" + server.HttpPort + "/  rooms tcp 127.0.0.1:" + server.TcpPort + "  data " + server.DataDir);
-            // A console line "broadcast TEXT" sends the scrolling broadcast to every player online.
+            // A console line "broadcast TEXT" sends the scrolling broadcast to every player online; "season" ends the season.
             new Thread(() =>
             {
                 string line;
                 while ((line = Console.ReadLine()) != null)
                     if (line.StartsWith("broadcast ")) server.Broadcast(line.Substring(10), 1);
+                    else if (line.Trim() == "season") server.EndSeason();
             }) { IsBackground = true }.Start();
             ManualResetEvent quit = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };

@@ -11,6 +11,12 @@ namespace GameServer
         /// <summary>The current season; a role whose last match was in an earlier one gets its season settled. Months since year 0 unless set.</summary>
         public int Season = DateTime.UtcNow.Year * 12 + DateTime.UtcNow.Month;
 
+        /// <summary>The console's "season": the season ends; each role that played in it is settled after its next match.</summary>
+        public void EndSeason()
+        {
+            lock (m_lock) Season++;
+        }
+
         /// <summary>After game_result (the client takes the popups only then): survival and red-envelope rooms get each player's time alive, lives and reward as items.</summary>
         private void SendResults(Room room, List<RoomPlayer> order, List<result> results)
         {
@@ -50,7 +56,7 @@ namespace GameServer
                 // The season ends at this grade: its rank among all roles, coins by grade, and a new season from three grades lower.
                 int rank = m_roles.Values.Count(o => o.Num[2005] > grade || o.Num[2005] == grade && o.Num[2006] > star) + 1;
                 int now = Math.Max(1, grade - 3);
-                c.Send(new new_grade_match_s2c { hisgrade = (ushort)grade, hisstar = (ushort)star, nowgrade = (ushort)now, nowstar = 0, hisrankno = (ushort)rank,
+                c.Send(r.SeasonEnd = new new_grade_match_s2c { hisgrade = (ushort)grade, hisstar = (ushort)star, nowgrade = (ushort)now, nowstar = 0, hisrankno = (ushort)rank,
                     items = new List<itemdata> { new itemdata { protoid = 1, num = (uint)(100 * grade) } } });
                 SetAttrs(null, r, A(2005, now), A(2006, 0), A(1001, r.Money + 100 * grade));
             }

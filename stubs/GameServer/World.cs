@@ -40,6 +40,8 @@ namespace GameServer
         public uint EatTotal, EatWeek;
         /// <summary>The season of the role's last match (0: none yet).</summary>
         public int Season;
+        /// <summary>The last season's settlement until its popup is seen (view_grade_match).</summary>
+        public new_grade_match_s2c SeasonEnd;
 
         public string Name { get { return Str[5001]; } set { Str[5001] = value; } }
         public int Money { get { return Num[1001]; } set { Num[1001] = value; } }

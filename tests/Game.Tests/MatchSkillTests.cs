@@ -125,6 +125,23 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Plays a single match to its end, returns from the results and taps through the grade change and the new chest to the season popup.</summary>
+        static void PlayToTheSeasonPopup(GameSession game)
+        {
+            game.Do("click one/JoinRoom");
+            game.WaitFor(() => game.Shown("UIRoot/ShowRecordPanel/MVPFlag"), "the record badge");
+            game.Do("click UIRoot/ShowRecordPanel");
+            game.WaitFor(() => game.Shown("EndPanel/ButtonReturn"), "the results");
+            game.Do("click EndPanel/ButtonReturn");
+            game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
+            game.WaitFor(() => game.Shown("UIRoot/GradeChangePanel"), "the grade change");
+            game.Do("wait 1");
+            game.Do("click UIRoot/GradeChangePanel");
+            game.WaitFor(() => game.Shown("UIRoot/BoxNoticePanel"), "the new chest");
+            game.Do("click UIRoot/BoxNoticePanel");
+            game.WaitFor(() => game.Shown("SeasonSettlementPanel/LastSeason"), "the season");
+        }
+
         [Fact]
         public void AfterTheResultsTheGradeChestAndSeasonPopupsFollow()
         {
@@ -134,20 +151,9 @@ namespace Game.Tests
                 var role = game.Server.Roles.Single();
                 role.Season = game.Server.Season - 1;
                 int boxes = role.Boxes.Count;
-                game.Do("click one/JoinRoom");
-                game.WaitFor(() => game.Shown("UIRoot/ShowRecordPanel/MVPFlag"), "the record badge");
-                game.Do("click UIRoot/ShowRecordPanel");
-                game.WaitFor(() => game.Shown("EndPanel/ButtonReturn"), "the results");
-                game.Do("click EndPanel/ButtonReturn");
-                game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");
                 // One star for the win, the first chest slot, then the season (grade 1, one star, rank 1) paid 100 coins.
-                game.WaitFor(() => game.Shown("UIRoot/GradeChangePanel"), "the grade change");
-                game.Do("wait 1");
-                game.Do("click UIRoot/GradeChangePanel");
-                game.WaitFor(() => game.Shown("UIRoot/BoxNoticePanel"), "the new chest");
+                PlayToTheSeasonPopup(game);
                 Assert.Equal(boxes + 1, role.Boxes.Count);
-                game.Do("click UIRoot/BoxNoticePanel");
-                game.WaitFor(() => game.Shown("SeasonSettlementPanel/LastSeason"), "the season");
                 Assert.Equal("1", game.TextAt("LastSeason/InRank/Text/Rank"));
                 game.Do("click SeasonSettlementPanel/LastSeason");
                 game.WaitFor(() => game.Shown("ShowGetitemPanel/BG"), "the season reward");
@@ -158,6 +164,23 @@ namespace Game.Tests
                 game.WaitFor(() => !ProceduresSettlementMgr.Instance().IsDoing(), "the end of the settlement");
                 Assert.Equal(game.Server.Season, role.Season);
                 Assert.Equal(role.Money.ToString(), game.TextAt("MainPanel/MoneyInfo/Money/Text"));
+            }
+        }
+
+        [Fact]
+        public void TheSeasonEndedOnTheServerIsSettledAfterTheNextMatch()
+        {
+            using (var game = new GameSession(s => s.RoomTime = 3))
+            {
+                game.GuestLogin();
+                var role = game.Server.Roles.Single();
+                role.Season = game.Server.Season;
+                game.Server.EndSeason();
+                PlayToTheSeasonPopup(game);
+                game.Do("click SeasonSettlementPanel/LastSeason");
+                game.WaitFor(() => game.Shown("ShowGetitemPanel/BG"), "the season reward");
+                Assert.Equal("100", game.TextAt("ShowGetitemPanel/BG/Scroll View/Viewport/Content/UIItem(Clone)/Num"));
+                game.WaitFor(() => role.SeasonEnd == null, "the popup seen on the server");
             }
         }
 
