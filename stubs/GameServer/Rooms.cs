@@ -27,7 +27,7 @@ namespace GameServer
     {
         public ushort Type;
         public uint Id;
-        public string Key, GameId, Name;
+        public string Key, GameId;
         public DateTime End;
         public Dictionary<ulong, RoomPlayer> Players = new Dictionary<ulong, RoomPlayer>();
         public Dictionary<ushort, element> Elements = new Dictionary<ushort, element>();
@@ -64,7 +64,7 @@ namespace GameServer
             {
                 if (!RoomAuth(c, d.playerid, d.auth, join_room_c2s.MSGID) || !PayEntry(c, d.roomtype, d.id)) return;
                 Room room = m_rooms.FirstOrDefault(r => r.Type == d.roomtype && r.Id == d.id && r.Players.Count < ROOM_PLAYERS && r.End > DateTime.UtcNow.AddSeconds(10));
-                if (room == null) room = NewRoom(d.roomtype, d.id, d.roomname);
+                if (room == null) room = NewRoom(d.roomtype, d.id);
                 Enter(c, room, d.teamid, d.roomname);
                 // A leader entering a team room brings the team: the members are told where to follow.
                 Team t = TeamOf(d.playerid);
@@ -248,9 +248,9 @@ namespace GameServer
             return list;
         }
 
-        private Room NewRoom(ushort type, uint id, string name)
+        private Room NewRoom(ushort type, uint id)
         {
-            Room room = new Room { Type = type, Id = id, Name = name, Key = Guid.NewGuid().ToString("N"), GameId = "g" + (++m_nextGame), End = DateTime.UtcNow.AddSeconds(RoomTime) };
+            Room room = new Room { Type = type, Id = id, Key = Guid.NewGuid().ToString("N"), GameId = "g" + (++m_nextGame), End = DateTime.UtcNow.AddSeconds(RoomTime) };
             Food(room, GameDefine.MAX_ELEMENT_NUM);
             Place(room, room.Surprises, ROOM_SURPRISES);
             Place(room, room.Needlings, ROOM_NEEDLINGS);
@@ -315,12 +315,15 @@ namespace GameServer
             foreach (ushort id in ids)
             {
                 uint w;
-                RoomPlayer o = room.Players.Values.FirstOrDefault(x => x != p && x.Balls.Any(b => b.ballid == id));
-                roomball ob = o == null ? null : o.Balls.First(b => b.ballid == id);
                 if (room.Elements.Remove(id)) { ball.weight += 1; p.EatNum++; food++; eaten.Add(id); }
                 else if (room.Spores.TryGetValue(id, out w)) { room.Spores.Remove(id); ball.weight += w; eaten.Add(id); }
                 else if (room.Surprises.Remove(id)) { ball.weight += SURPRISE_WEIGHT; surprises++; eaten.Add(id); }
-                else if (ob != null && GameDefine.CanEatBall(ball.weight, ob.weight)) { o.Balls.Remove(ob); ball.weight += ob.weight; eaten.Add(id); }
+                else
+                {
+                    RoomPlayer o = room.Players.Values.FirstOrDefault(x => x != p && x.Balls.Any(b => b.ballid == id));
+                    roomball ob = o == null ? null : o.Balls.First(b => b.ballid == id);
+                    if (ob != null && GameDefine.CanEatBall(ball.weight, ob.weight)) { o.Balls.Remove(ob); ball.weight += ob.weight; eaten.Add(id); }
+                }
             }
             if (food + surprises > 0) room.Send(new create_element_s2c { elements = Food(room, food), surprises = Place(room, room.Surprises, surprises), skinneedlings = new List<element>() });
             return eaten;

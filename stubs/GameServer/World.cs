@@ -195,8 +195,14 @@ namespace GameServer
                     mail m = new mail { mailid = m_nextMail++, title = "Mail", content = content, time = Now(), state = 0, items = new List<itemdata>(), deltime = Now() + 30 * 86400 };
                     if (protoid != 0) m.items.Add(new itemdata { protoid = protoid, num = 1 });
                     r.Mails.Add(m);
-                    Push(r.Id, new sync_mail_s2c { mails = new List<mail> { new mail { mailid = m.mailid, title = m.title, content = content, time = m.time, state = 0, items = m.items, deltime = 30 * 86400 } } });
+                    Push(r.Id, new sync_mail_s2c { mails = new List<mail> { ToClient(m) } });
                 }
+        }
+
+        /// <summary>A stored mail as the client takes it: it reads deltime as the seconds left.</summary>
+        private mail ToClient(mail m)
+        {
+            return new mail { mailid = m.mailid, title = m.title, content = m.content, time = m.time, state = m.state, items = m.items, deltime = m.deltime > Now() ? m.deltime - Now() : 0 };
         }
 
         private int Online()
@@ -349,9 +355,7 @@ namespace GameServer
             c.Reply(Mall());
             c.Reply(new init_clothes_s2c { clothes = r.Clothes.ToList(), usedclothes = r.UsedClothes.ToList() });
             c.Reply(new init_items_s2c { items = r.Items.ToList() });
-            // The client reads deltime as the seconds left.
-            c.Reply(new init_mail_s2c { mails = r.Mails.Select(m => new mail { mailid = m.mailid, title = m.title, content = m.content, time = m.time, state = m.state,
-                items = m.items, deltime = m.deltime > Now() ? m.deltime - Now() : 0 }).ToList() });
+            c.Reply(new init_mail_s2c { mails = r.Mails.Select(ToClient).ToList() });
             c.Reply(new init_box_s2c { boxes = r.Boxes.ToList() });
             SendActivityBox(c, r);
             c.Reply(new http_heart_beat_s2c { servertime = Now() });

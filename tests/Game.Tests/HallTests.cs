@@ -127,7 +127,7 @@ namespace Game.Tests
                 Room room = WaitInRoom(game);
                 ulong me = AccountInfoMgr.Instance().PlayerID;
                 Assert.Equal(GameDefine.ROOMTYPE_SINGLE, room.Type);
-                Assert.Equal("Arena", room.Name);
+                Assert.Equal("Arena", room.Players[me].Name);
                 Assert.Equal(eGameState.eGameState_Game, GameStateMgr.Instance().CurrentGameState);
                 Assert.Equal(me, RoomPlayerMgr.Instance().GetMainRoomPlayer().PlayerID);
                 game.WaitFor(() => room.Players[me].Balls.All(b => RoomBallMgr.Instance().GetRoomBall(b.ballid) != null), "the player's balls");
