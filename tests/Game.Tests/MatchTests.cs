@@ -141,7 +141,7 @@ namespace Game.Tests
                 game.Do("click GamePanel/Skills/Spit");
                 game.WaitFor(() => Spores() == 1, "the spore");
                 game.Do("wait 1");
-                Assert.Equal((float)ServerMe(game).Weight, MainBall().GetWeight());
+                game.WaitFor(() => MainBall().GetWeight() == ServerMe(game).Weight, "the spit's weight on screen");
                 Assert.Equal(1, Spores());
                 MainBall().transform.position = SporeMgr.Instance().GetComponentsInChildren<Spore>().Single(sp => sp.gameObject.tag == GameDefine.TAG_SPORE).transform.position;
                 game.WaitFor(() => Spores() == 0 && game.Server.Rooms.Single().Spores.Count == 0, "the spore eaten");
