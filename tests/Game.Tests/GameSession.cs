@@ -50,6 +50,13 @@ namespace Game.Tests
         /// <summary>Starts the game (again) on the same data folder, as a player restarting it.</summary>
         public void Boot()
         {
+            // The program restarted here ends first, and its link with it: nothing that link still receives reaches the new start.
+            NetManager old = NetManager.Instance();
+            if (old != null)
+            {
+                typeof(NetManager).GetMethod("close", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(old, null);
+                lock (old) { }
+            }
             Player = Player.Boot(m_dir, new Dictionary<string, string> { { "*.example", "127.0.0.1:" + Server.HttpPort } });
             Player.RealTime = false;
         }

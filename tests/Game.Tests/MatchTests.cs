@@ -165,13 +165,14 @@ namespace Game.Tests
             using (var game = new GameSession(s => s.RoomTime = 5))
             {
                 JoinMatch(game);
+                var me = ServerMe(game);
                 var role = game.Server.Roles.Single();
                 int money = role.Money;
                 game.WaitFor(() => game.Shown("UIRoot/ShowRecordPanel/MVPFlag"), "the record badge");
                 game.Do("click UIRoot/ShowRecordPanel");
                 game.WaitFor(() => game.Shown("EndPanel/one/ContainerRank/PlayerSelf"), "the results");
                 Assert.Equal("1", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/RankNum"));
-                Assert.Equal("10", game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Weight"));
+                Assert.Equal(me.Weight.ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Weight"));
                 // A free-for-all has no team before the room name.
                 Assert.Equal(AccountInfoMgr.Instance().RoomName, game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Name"));
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Gold"));
