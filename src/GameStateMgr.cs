@@ -144,10 +144,7 @@ public class GameStateMgr : MonoBehaviour
     public void Restart()
     {
         NeedReLink = false;
-        AccountInfoMgr.Instance().LogOut();
-        GameMain.RenewSessionPanels();
-        AccountInfoMgr.Instance().HttpAuthKey = string.Empty;
-        ServerMsgMgr.Instance().HttpAuth = string.Empty;
+        ServerMsgMgr.Instance().EndSession();
         TestDelayMgr.Instance().Stop();
         ServerMsgMgr.Instance().DisConnectActive(0);
         ConfigMgr.Instance().Reset();

@@ -1142,12 +1142,21 @@ public class ServerMsgMgr : MonoBehaviour
         MailMgr.Instance().MailInfoChange();
     }
 
-    void OnRoleLogout(IProtocol p)
+    /// <summary>
+    /// The session ends on this side (log out, kick, restart): the account, the panels that follow
+    /// it, and the keys that signed its requests.
+    /// </summary>
+    public void EndSession()
     {
         AccountInfoMgr.Instance().LogOut();
         GameMain.RenewSessionPanels();
         HttpAuth = string.Empty;
         AccountInfoMgr.Instance().HttpAuthKey = string.Empty;
+    }
+
+    void OnRoleLogout(IProtocol p)
+    {
+        EndSession();
         HallPanel.Instance().SetEnable(false);
         LoginPanel.Instance().SetEnable(true);
     }
