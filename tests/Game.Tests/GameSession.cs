@@ -80,6 +80,16 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Runs frames until every web request sent so far has been answered and its answer dispatched.</summary>
+        public void WaitForAnswers()
+        {
+            var net = LuaFramework.NetworkManager.Instance();
+            var last = (System.Threading.Tasks.Task)typeof(LuaFramework.NetworkManager).GetField("m_lastPost", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
+            var queue = (System.Collections.ICollection)typeof(LuaFramework.NetworkManager).GetField("m_queue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
+            WaitFor(() => { lock (queue) return last.IsCompleted && queue.Count == 0; }, "the web answers");
+            Player.Frame();
+        }
+
         public bool Shown(string path)
         {
             return Player.FindObject(path) != null;

@@ -251,7 +251,7 @@ namespace Game.Tests
                 game.Do("click MainPanel/ButtonRelation");
                 game.WaitFor(() => game.Shown("RelationPanel/List/Viewport/Content/RelationItem(Clone)"), "the following list");
                 game.Do("click RelationPanel/Select/ToggleFans");
-                game.Do("wait 1");
+                game.WaitFor(() => game.Shown("RelationItem(Clone)/FansNumber"), "the fans list");
                 Assert.Equal("1 / 1", game.TextAt("RelationItem(Clone)/FansNumber"));
                 Assert.True(game.Shown("RelationItem(Clone)/HeadIcon/MutCareMark"));
             }
