@@ -179,7 +179,7 @@ public class MainRoomBall : RoomBall
         }
     }
 
-    // Another player's ball under this one goes to the cache once, when that player may be eaten and this ball outweighs it enough.
+    // Another player's ball under this one goes to the cache once, when that player is no teammate, may be eaten and this ball outweighs it enough.
     void CollectBalls(HashSet<ushort> setAlive)
     {
         foreach (RoomBall rb in RoomBallMgr.Instance().GetAllRoomBall().Values)
@@ -193,7 +193,7 @@ public class MainRoomBall : RoomBall
             {
                 continue;
             }
-            if (rb.RoomPlayer.CanEat() && GameDefine.CanEatBall(GetWeight(), rb.GetWeight()) && Vector2.Distance(transform.position, rb.transform.position) <= Radius)
+            if (!rb.RoomPlayer.SameFaction(RoomPlayer.FactionID) && rb.RoomPlayer.CanEat() && GameDefine.CanEatBall(GetWeight(), rb.GetWeight()) && Vector2.Distance(transform.position, rb.transform.position) <= Radius)
             {
                 m_listElementCache.Add(rb.BallID);
             }

@@ -307,7 +307,7 @@ namespace GameServer
             p.Balls.Add(new roomball { ballid = NewId(room), posx = (float)m_rand.NextDouble() * SCENE_SIZE, posy = (float)m_rand.NextDouble() * SCENE_SIZE, weight = BallWeight });
         }
 
-        /// <summary>Removes what the player ate (food, spores, surprises and other players' lighter balls), grows it, and puts new food on the map.</summary>
+        /// <summary>Removes what the player ate (food, spores, surprises and lighter balls of players not in its team), grows it, and puts new food on the map.</summary>
         private List<ushort> Eat(Room room, RoomPlayer p, roomball ball, List<ushort> ids)
         {
             List<ushort> eaten = new List<ushort>();
@@ -320,7 +320,7 @@ namespace GameServer
                 else if (room.Surprises.Remove(id)) { ball.weight += SURPRISE_WEIGHT; surprises++; eaten.Add(id); }
                 else
                 {
-                    RoomPlayer o = room.Players.Values.FirstOrDefault(x => x != p && x.Balls.Any(b => b.ballid == id));
+                    RoomPlayer o = room.Players.Values.FirstOrDefault(x => x != p && (p.Faction == 0 || x.Faction != p.Faction) && x.Balls.Any(b => b.ballid == id));
                     roomball ob = o == null ? null : o.Balls.First(b => b.ballid == id);
                     if (ob != null && GameDefine.CanEatBall(ball.weight, ob.weight)) { o.Balls.Remove(ob); ball.weight += ob.weight; eaten.Add(id); }
                 }

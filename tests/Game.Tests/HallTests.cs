@@ -84,6 +84,17 @@ namespace Game.Tests
             public void Dispose() { if (m_room != null) m_room.Close(); }
         }
 
+        /// <summary>Another player of that faction in the room, with one ball of weight 20 under the given one.</summary>
+        static GameServer.RoomPlayer Lighter(GameSession game, Room room, ulong id, ushort faction, Transform under)
+        {
+            var p = new GameServer.RoomPlayer { Role = new Role { Id = id }, Name = "P" + id, Faction = faction, Lifes = 1 };
+            p.Balls.Add(new roomball { ballid = (ushort)(60000 + id), posx = under.position.x, posy = under.position.y, weight = 20 });
+            room.Players[id] = p;
+            room.Send(new other_join_room_s2c { playerid = id, name = p.Name, factionid = faction, mainballid = (ushort)(60000 + id), lifes = 1, defaultskin = 1, skins = new List<int>(), balls = p.Balls });
+            game.WaitFor(() => RoomBallMgr.Instance().GetRoomBall((ushort)(60000 + id)) != null, "the ball of " + p.Name);
+            return p;
+        }
+
         [Fact]
         public void ChoosingAServerShowsItsNameAndGate()
         {
@@ -313,7 +324,7 @@ namespace Game.Tests
             [Fact]
         public void TeamMembersFollowTheLeaderIntoTheTeamRoom()
         {
-            using (var game = new GameSession())
+            using (var game = new GameSession(s => s.BallWeight = 100))
             {
                 game.GuestLogin();
                 ulong me = AccountInfoMgr.Instance().PlayerID;
@@ -330,6 +341,14 @@ namespace Game.Tests
                     Assert.Equal(GameDefine.ROOMTYPE_TEAM, room.Type);
                     Assert.Equal(room.Players[leader.Id].Faction, room.Players[me].Faction);
                     game.WaitFor(() => RoomPlayerMgr.Instance().GetRoomPlayer(leader.Id) != null, "the leader on the screen");
+
+                    // A teammate's lighter ball and a rival's, both right under mine: only the rival's is eaten.
+                    Transform ball = RoomBallMgr.Instance().GetRoomBall(RoomPlayerMgr.Instance().GetMainRoomPlayer().MainBallID).transform;
+                    var mate = Lighter(game, room, 98, room.Players[me].Faction, ball);
+                    var rival = Lighter(game, room, 99, (ushort)(room.Players[me].Faction + 1), ball);
+                    game.WaitFor(() => rival.Balls.Count == 0, "the rival's ball eaten");
+                    Assert.Single(mate.Balls);
+                    Assert.NotNull(RoomBallMgr.Instance().GetRoomBall(60098));
                 }
             }
         }
