@@ -248,13 +248,18 @@ namespace GameServer
             return list.ToList();
         }
 
-        /// <summary>Items 1, 2, 3 are coins, diamonds and tokens (attributes); others go to the bag.</summary>
+        /// <summary>Items 1, 2, 3 are coins, diamonds and tokens (attributes); an item above 10000 is the skin id - 10000, as the client reads it; others go to the bag.</summary>
         private void GiveItem(Ctx c, Role r, uint protoid, uint num)
         {
             if (protoid >= 1 && protoid <= 3)
             {
                 short key = (short)(1000 + protoid);
                 SetAttrs(c, r, A(key, r.Num[key] + (int)num));
+                return;
+            }
+            if (protoid > 10000)
+            {
+                if (m_skins.ContainsKey((int)protoid - 10000) && !r.Skins.Contains((int)protoid - 10000)) AddSkin(c, r, (int)protoid - 10000);
                 return;
             }
             itemdata it = r.Items.FirstOrDefault(x => x.protoid == protoid);
@@ -299,8 +304,13 @@ namespace GameServer
             answer(r, result);
             if (result != 0) return;
             SetAttrs(c, r, A(key, r.Num[key] - price));
+            AddSkin(c, r, skinid);
+        }
+
+        private void AddSkin(Ctx c, Role r, int skinid)
+        {
             // A timed skin's clock starts now; the client hears it before the skin, so the shop shows the time left.
-            if (row[10] != "0")
+            if (m_skins[skinid][10] != "0")
             {
                 r.TimerSkins[skinid] = Now();
                 c.Reply(new up_timerskin_s2c { skinid = skinid, time = Now() });

@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     public class MailAndSettingsTests
     {
-        static void OpenExtend(GameSession game, string button)
+        internal static void OpenExtend(GameSession game, string button)
         {
             if (!game.Shown("MainPanel/ExCtrl/parent/bg")) game.Do("click MainPanel/ExCtrl/ButtonDown");
             game.Do("click MainPanel/ExCtrl/parent/bg/" + button);

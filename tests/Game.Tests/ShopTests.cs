@@ -151,8 +151,11 @@ namespace Game.Tests
             using (var game = new GameSession())
             {
                 game.GuestLogin();
-                // The shop lists no timed skin: the Ocean Ball's card shows the time left of its 7-day variant.
-                ServerMsgMgr.Instance().RequestBuySkin(1102);
+                // The shop lists no timed skin: the 7-day Ocean Ball comes as a mail's item (10000 + skin), and the Ocean Ball's card shows its time left.
+                MailAndSettingsTests.OpenExtend(game, "ButtonExtend1");
+                game.Server.Mail("A gift", 11102);
+                game.WaitFor(() => game.TextAt("MailPanel/bg/TextCount") == "2/100", "the gift's mail");
+                game.Do("click MailPanel/bg/OpenAllMail");
                 game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1102), "the timed skin");
                 game.Server.ClockAhead = 86400;
                 game.Boot();
