@@ -95,7 +95,7 @@ namespace Game.Tests
                 game.Do("click UIRoot/MainPanel/ButtonCharmActivity");
                 game.WaitFor(() => game.Server.GiftStepsGot.ContainsKey(Me(game).Id), "the activity record");
                 game.Do("click GiftActivityPanel/BackImage/GiftBtns/Btn0/icon");
-                game.Do("wait 1");
+                game.WaitForAnswers();
                 Assert.Empty(game.Server.GiftStepsGot[Me(game).Id]);
                 Assert.False(game.Shown("GiftActivityPanel/BackImage/GiftBtns/Btn0/hasget"));
                 Assert.False(game.Shown("ShowGetitemPanel/BG"));

@@ -181,7 +181,7 @@ namespace Game.Tests
             {
                 OpenProfile(game);
                 game.Do("click AccountInfoPanel/one/Select/TogglePhoto");
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 // The native photo plug-in's part: it puts the file on the photo host, then reports it done.
                 string name = Me(game).Id + "_1.png";
                 byte[] png = new Texture2D(4, 3, TextureFormat.ARGB32, false).EncodeToPNG();
@@ -212,7 +212,7 @@ namespace Game.Tests
                 game.WaitFor(() => Me(game).Logs.Count == 1, "the match end", 15);
                 game.Boot();
                 game.GuestLogin();
-                game.Player.Wait(2);
+                game.WaitForAnswers();
 
                 // The own role found by name opens the statistics page.
                 game.Do("click MainPanel/ButtonRelation");
@@ -247,7 +247,7 @@ namespace Game.Tests
                 try
                 {
                     AllLogResultPanel.Instance().ShowGameData(string.Empty);
-                    game.Player.Wait(1);
+                    game.WaitForAnswers();
                 }
                 finally { Engine.LogMessage -= log; }
                 Assert.NotNull(logged);

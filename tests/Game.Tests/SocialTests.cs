@@ -119,7 +119,7 @@ namespace Game.Tests
                 game.Do("click MainPanel/ButtonRank");
                 game.WaitFor(() => game.Shown("RankPanel/one/Scroll View/Viewport/Content/Template(Clone)"), "the rank list");
                 game.Do("click Content/Template(Clone)");
-                game.Do("wait 1");
+                game.WaitForAnswers();
                 Assert.True(game.Shown("UIRoot/AccountInfoPanel"));
                 Assert.False(game.Shown("RankInfoPanel"));
                 Assert.Equal(0ul, RankPersonInfoMgr.Instance().PlayerID);
@@ -141,7 +141,7 @@ namespace Game.Tests
 
                 game.Do("click RankPersonPanel(Clone)/ButtonCancelCare");
                 game.Do("click SurePanel/ButtonCancel");
-                game.Do("wait 1");
+                game.WaitForAnswers();
                 Assert.Contains(other.Id, me.Follows);
                 Assert.True(game.Shown("RankPersonPanel(Clone)/ButtonCancelCare"));
 
@@ -319,7 +319,7 @@ namespace Game.Tests
                 game.WaitFor(() => game.Shown("SV0/Viewport/Content/MessageItem(Clone)/MoreOper"), "the board");
                 game.Do("select SV0/Viewport/Content/MessageItem(Clone)/MoreOper 1");
                 game.WaitFor(() => game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum") == "1", "the deletion");
-                game.Do("wait 1");
+                game.WaitForAnswers();
                 Assert.Equal("1", game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum"));
             }
         }
@@ -341,7 +341,7 @@ namespace Game.Tests
                 game.Do("type LeaveMessagePanel(Clone)/Operator/InputField again");
                 game.Do("click LeaveMessagePanel(Clone)/Operator/ButtonSend");
                 AssertNotice(5107);
-                game.Do("wait 1");
+                game.WaitForAnswers();
                 Assert.Equal("1", game.TextAt("LeaveMessagePanel(Clone)/Count/LabelNum"));
             }
         }
@@ -436,7 +436,7 @@ namespace Game.Tests
                 other.Send(new team_request_add_c2s.Data { playerids = new List<ulong> { me } });
                 game.WaitFor(() => game.Shown("InviteNotice/ButtonCancel"), "the invite");
                 game.Do("click InviteNotice/ButtonCancel");
-                game.Do("wait 1");
+                game.WaitForAnswers();
                 Assert.Single(game.Server.Teams.Single().Players);
 
                 other.Send(new team_request_add_c2s.Data { playerids = new List<ulong> { me } });
