@@ -111,7 +111,7 @@ namespace Game.Tests
                 game.ToLogin();
                 AccountLogin(game, "abc", "secret1");
                 Assert.True(game.Shown("SelfModel/AccInfo"));
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.False(game.Shown("UIRoot/MainPanel"));
                 Assert.Empty(game.Server.Roles);
 
@@ -122,7 +122,7 @@ namespace Game.Tests
                 game.Do("type RegisterPhonePanel/InputAccount 1380013800x");
                 game.Do("click RegisterPhonePanel/ButtonSendMessage");
                 Assert.Equal(Notice(6002), game.TextAt("RegisterPhonePanel/AccInfo"));
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.Null(game.Server.SmsCode("1380013800x"));
 
                 game.Do("type RegisterPhonePanel/InputAccount 13800138000");
@@ -140,7 +140,7 @@ namespace Game.Tests
                 game.Do("type RegisterPasswordPanel/InputPasswordSure secret2");
                 game.Do("click RegisterPasswordPanel/ButtonOK");
                 Assert.Equal(Notice(6006), game.TextAt("RegisterPasswordPanel/SureInfo"));
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.Empty(game.Server.Roles);
 
                 // The name register panel (nothing in src opens it): a name must start with a letter.
@@ -148,7 +148,7 @@ namespace Game.Tests
                 game.Do("type RegisterPanel/InputAccount 1player");
                 Assert.Equal(Notice(6003), game.TextAt("RegisterPanel/AccInfo"));
                 game.Do("click RegisterPanel/ButtonOK");
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.Empty(game.Server.Roles);
             }
         }
@@ -258,7 +258,7 @@ namespace Game.Tests
                 RegisterAndEnter(game);
                 Modify(game, "secret1", "abc");
                 Assert.Equal(Notice(6005), game.TextAt("ModifyPanel/PwdInfo"));
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.True(game.Shown("ModifyPanel"));
                 Assert.False(ShowsNotice(6016));
                 Assert.False(ShowsNotice(6015));
@@ -301,7 +301,8 @@ namespace Game.Tests
 
                 // Left the queue: with one place free the next try goes straight in.
                 game.Server.MaxOnline = 1;
-                game.Player.Wait(3);
+                game.Player.Wait(3);   // past the queue's poll time (QUEUEQUERYTIME)
+                game.WaitForAnswers();
                 Assert.False(game.Shown("UIRoot/MainPanel"));
                 game.Do("click LoginPanel/SelfModel/BeginGame");
                 game.WaitFor(() => game.Shown("UIRoot/MainPanel"), "the hall");

@@ -98,7 +98,8 @@ namespace Game.Tests
                 Assert.False(game.Shown("UIRoot/BulletinPanel"));
 
                 game.Server.Broadcast("", 1);
-                game.Player.Wait(1);
+                game.Player.Wait(GameDefine.CONFIG_HEART_BEAT + 1);   // the hall's news poll fetches it
+                game.WaitForAnswers();
                 game.Server.Broadcast("Double gold tonight!", 1);
                 game.WaitFor(() => game.Shown("Broadcast/Text") && game.TextAt("Broadcast/Text") == "Double gold tonight!", "the broadcast", 15);
             }

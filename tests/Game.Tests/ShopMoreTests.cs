@@ -28,7 +28,7 @@ namespace Game.Tests
             change(Me(game));
             game.Boot();
             game.GuestLogin();
-            game.Player.Wait(1);
+            game.WaitForAnswers();
             return game;
         }
 
@@ -115,7 +115,7 @@ namespace Game.Tests
                 game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1012), "the evolved skin");
                 Assert.False(AccountInfoMgr.Instance().IsHasSkin(1002));
                 Assert.Equal(new uint[] { 0, 0, 0 }, me.Items.Select(i => i.num));
-                game.Player.Wait(3);
+                game.WaitFor(() => game.TextAt("ChildPifuPanel/Name") == "Deep Ocean Ball", "the upgrade effect");
                 Assert.Equal("Deep Ocean Ball", game.TextAt("ChildPifuPanel/Name"));
             }
         }
@@ -201,7 +201,7 @@ namespace Game.Tests
                 game.Do("click ChildShengYiPanel/ButtonEvolution");
                 game.WaitFor(() => AccountInfoMgr.Instance().HasClothes(2002), "the evolved outfit");
                 Assert.Equal(new ushort[] { 2002 }, me.Clothes);
-                game.Player.Wait(3);
+                game.WaitFor(() => game.TextAt("ChildShengYiPanel/Name") == "Storm Cape", "the upgrade effect");
                 game.Do("click ChildShengYiPanel/ButtonClose");
 
                 // Shadow Cloak is made from 3 outfit shards (synthesis.txt).

@@ -95,7 +95,7 @@ namespace Game.Tests
                 Me(game).Gold = 300;
                 game.Boot();
                 game.GuestLogin();
-                game.Player.Wait(1);
+                game.WaitFor(() => AccountInfoMgr.Instance().Gold == 300, "the gold");
                 OpenShop(game);
 
                 game.Do("click PiFuPanel/BaoZi");
@@ -130,7 +130,7 @@ namespace Game.Tests
                 Me(game).Gold = 200;
                 game.Boot();
                 game.GuestLogin();
-                game.Player.Wait(1);
+                game.WaitFor(() => AccountInfoMgr.Instance().Gold == 200, "the gold");
                 OpenShop(game);
                 Assert.True(Card("Spring Ball").Find("OutPrintCtrl").gameObject.activeSelf);
                 Assert.False(Card("Spring Ball").Find("Button").gameObject.activeSelf);
@@ -157,7 +157,7 @@ namespace Game.Tests
                 game.Server.ClockAhead = 86400;
                 game.Boot();
                 game.GuestLogin();
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 OpenShop(game);
                 Assert.Equal("8640分钟", Card("Ocean Ball").Find("LifeTime").GetComponent<Text>().text);
 
@@ -177,7 +177,7 @@ namespace Game.Tests
                 ClickCard(game, "Ocean Ball");
                 Assert.True(ShowsNotice(102));
                 Assert.False(game.Shown("ChildPifuPanel"));
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.DoesNotContain(1002, Me(game).Skins);
                 Assert.Equal(100, Me(game).Gold);
             }
@@ -217,7 +217,7 @@ namespace Game.Tests
                 Me(game).Skins.Add(1002);
                 game.Boot();
                 game.GuestLogin();
-                game.Player.Wait(1);
+                game.WaitFor(() => AccountInfoMgr.Instance().IsHasSkin(1002), "the skin");
                 OpenShop(game);
                 Transform content = Player.FindObject(Cards).transform;
                 Transform card = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i)).First(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == "Ocean Ball");
@@ -240,7 +240,8 @@ namespace Game.Tests
                 game.Do("click BuyGoldContainer(Clone)#2/Button");
                 game.WaitFor(() => ShowsNotice(8004), "the failed purchase");
                 Assert.Equal((ushort)2, typeof(ServerMsgMgr).GetField("m_uChargeID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ServerMsgMgr.Instance()));
-                game.Player.Wait(1);
+                game.WaitFor(() => !string.IsNullOrEmpty((string)typeof(BuyGoldPanel).GetField("m_msg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BuyGoldPanel.Instance())), "the pay page's answer");
+                game.WaitForAnswers();
                 // The self package pays through the web path alone: one call of the pay SDK, one notice.
                 Assert.Single(PublicSdkManager.Instance.Orders);
                 Assert.Equal(2, Player.Show("").Split(new[] { "text=\"" + Singleton<ProtoManager>.instance.ProtoNoticeTable.get(8004).content + "\"" }, System.StringSplitOptions.None).Length);
@@ -248,7 +249,7 @@ namespace Game.Tests
                 Assert.Equal("100", game.TextAt("MainPanel/MoneyInfo/Gold/Text"));
                 // A report of the unpaid order as paid brings nothing.
                 ServerMsgMgr.Instance().RequestChargetoServer(new ChargeOrder { orderid = Me(game).Orders.Single() }, "forged");
-                game.Player.Wait(1);
+                game.WaitForAnswers();
                 Assert.Equal(100, Me(game).Gold);
 
                 // The paid top-up goes through the platform build's SDK path, which keeps the order for the pay answer.
