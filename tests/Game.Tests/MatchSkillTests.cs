@@ -17,6 +17,38 @@ namespace Game.Tests
             return game.Server.Rooms.SelectMany(r => r.Players.Values).Single();
         }
 
+        /// <summary>
+        /// Running no frames, so no game time passes, sends a move of the main player's balls off the map, where the game's own moves never go,
+        /// and waits for the server to hold it: the server handles a link's requests in order, so it has handled every one sent before.
+        /// </summary>
+        static void WaitForTheServer(GameSession game)
+        {
+            var moves = RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayers().Select(id => new msg_class.ball_posinfo { ballid = id, posx = -1000, posy = -1000 }).ToList();
+            ServerMsgMgr.Instance().BallMove(moves, moves);
+            System.DateTime end = System.DateTime.UtcNow.AddSeconds(20);
+            while (!ServerMe(game).Balls.Any(b => b.posx == -1000))
+            {
+                Assert.True(System.DateTime.UtcNow < end, "timed out waiting for the server to hold the move");
+                System.Threading.Thread.Sleep(2);
+            }
+        }
+
+        /// <summary>
+        /// Sends a heartbeat on the room link and runs frames until it is answered: the server handles a link's requests in order and the client
+        /// their answers, so by then the answer to every request sent before has come.
+        /// </summary>
+        static void WaitForTheRoomAnswers(GameSession game)
+        {
+            // A heartbeat sent in an earlier frame carries an earlier time.
+            game.Player.Frame();
+            uint sent = (uint)(Time.realtimeSinceStartup * 1000), answered = 0;
+            ProtocolDelegate heard = p => answered = ((msg_class.heart_beat_s2c)p).time;
+            MessageManager.Instance().RegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
+            ServerMsgMgr.Instance().HeartBeat();
+            game.WaitFor(() => answered >= sent, "the heartbeat's answer");
+            MessageManager.Instance().UnRegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
+        }
+
         /// <summary>Owns the outfit (given on the server, seen at the next login), wears it from the outfit panel, and enters a match.</summary>
         static void WearAndJoin(GameSession game, ushort clothes)
         {
@@ -63,7 +95,8 @@ namespace Game.Tests
                 game.Do("wait 2.5");
                 game.Do("click GamePanel/Skills/ActiveSkills/SwithSkill/Close");
                 game.WaitFor(() => !RoomPlayerMgr.Instance().GetMainRoomPlayer().HideState && game.Shown("SwithSkill/Open"), "shown again");
-                Assert.Equal(0u, ServerMe(game).HideBuff);
+                // (The server tells the end of the hide before it clears the buff.)
+                game.WaitFor(() => ServerMe(game).HideBuff == 0, "the hide ended on the server");
             }
             using (var game = new GameSession(s => s.BallWeight = 100))
             {
@@ -91,11 +124,13 @@ namespace Game.Tests
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 game.Do("wait 3");
+                // The server's room time runs on real time.
+                game.WaitFor(() => System.Text.RegularExpressions.Regex.IsMatch(game.TextAt("GamePanel/LeftTime"), "^00:2[4-8]$"), "the server's clock a few seconds down");
                 string[] clock = game.TextAt("GamePanel/LeftTime").Split(':');
                 Assert.Equal("00", clock[0]);
                 Assert.InRange(int.Parse(clock[1]), 24, 28);
                 // 50, plus a pellet the ball may have been dropped on.
-                Assert.Equal((50 + ServerMe(game).EatNum).ToString(), game.TextAt("GamePanel/Weight"));
+                game.WaitFor(() => game.TextAt("GamePanel/Weight") == (50 + ServerMe(game).EatNum).ToString(), "the server's weight");
                 Assert.Equal("1", game.TextAt("GamePanel/Rank/EntriesSelf/TextNUM"));
                 // The room name the player came in with, not the account's name.
                 Assert.Equal("Nick", game.TextAt("GamePanel/Rank/EntriesSelf/Text"));
@@ -231,7 +266,7 @@ namespace Game.Tests
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 game.Do("click GamePanel/ButtonTalk");
-                game.Do("wait 1");
+                WaitForTheRoomAnswers(game);
                 Assert.False(YunvaIM.YunVaImSDK.instance.IsRecording);
                 Assert.Equal("", game.TextAt("GamePanel/ButtonTalk/Text"));
             }
@@ -254,6 +289,7 @@ namespace Game.Tests
                 game.Do("wait 0.5");
                 foreach (ushort id in me.GetPlayers()) RoomBallMgr.Instance().GetRoomBall(id).transform.position = MainBall().transform.position;
                 game.Do("wait 8.5");
+                WaitForTheServer(game);
                 Assert.Equal(2, ServerMe(game).Balls.Count);
                 game.WaitFor(() => ServerMe(game).Balls.Count == 1 && me.GetPlayerCount() == 1, "the merge", 30);
                 Assert.Equal(200u + ServerMe(game).EatNum, ServerMe(game).Weight);
@@ -277,6 +313,7 @@ namespace Game.Tests
                 WearAndJoin(game, 2001);
                 game.Do("wait 1");
                 Assert.False(game.Shown("GamePanel/Skills/ActiveSkills"));
+                WaitForTheServer(game);
                 Assert.Equal(default(System.DateTime), ServerMe(game).SkillReady);
             }
         }
@@ -290,7 +327,7 @@ namespace Game.Tests
                 game.Do("click GamePanel/Skills/ActiveSkills/SwithSkill/Open");
                 game.WaitFor(() => game.Shown("SwithSkill/Close"), "hidden");
                 game.Do("click GamePanel/Skills/ActiveSkills/SwithSkill/Close");
-                game.Do("wait 0.5");
+                WaitForTheServer(game);
                 Assert.True(RoomPlayerMgr.Instance().GetMainRoomPlayer().HideState);
                 Assert.NotEqual(0u, ServerMe(game).HideBuff);
             }
