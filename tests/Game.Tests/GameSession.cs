@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -88,6 +89,39 @@ namespace Game.Tests
             var queue = (System.Collections.ICollection)typeof(LuaFramework.NetworkManager).GetField("m_queue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(net);
             WaitFor(() => { lock (queue) return last.IsCompleted && queue.Count == 0; }, "the web answers");
             Player.Frame();
+        }
+
+        /// <summary>
+        /// Sends a heart beat on the room link and runs frames until it is answered: the server handles a link's requests in order and the client
+        /// their answers, so by then the answer to every request sent before has come.
+        /// </summary>
+        public void WaitForRoomAnswers()
+        {
+            // A heart beat sent in an earlier frame carries an earlier time.
+            Player.Frame();
+            uint sent = (uint)(Time.realtimeSinceStartup * 1000), answered = 0;
+            ProtocolDelegate heard = p => answered = ((msg_class.heart_beat_s2c)p).time;
+            MessageManager.Instance().RegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
+            ServerMsgMgr.Instance().HeartBeat();
+            WaitFor(() => answered >= sent, "the heart beat's answer");
+            MessageManager.Instance().UnRegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
+        }
+
+        /// <summary>
+        /// Running no frames, so no game time passes, sends a move of the main player's balls off the map, where the game's own moves never go,
+        /// and waits for the server to hold it: the server handles a link's requests in order, so it has handled every one sent before.
+        /// </summary>
+        public void WaitForServer()
+        {
+            var moves = RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayers().Select(id => new msg_class.ball_posinfo { ballid = id, posx = -1000, posy = -1000 }).ToList();
+            ServerMsgMgr.Instance().BallMove(moves, moves);
+            GameServer.RoomPlayer me = Server.Rooms.SelectMany(r => r.Players.Values).Single(p => p.Role.Id == AccountInfoMgr.Instance().PlayerID);
+            DateTime end = DateTime.UtcNow.AddSeconds(20);
+            while (!me.Balls.Any(b => b.posx == -1000))
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out waiting for the server to hold the move");
+                Thread.Sleep(2);
+            }
         }
 
         public bool Shown(string path)

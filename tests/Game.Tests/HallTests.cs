@@ -37,19 +37,6 @@ namespace Game.Tests
             return RoomOf(game, me);
         }
 
-        /// <summary>Runs frames until the room link answers a heart beat sent after this: the server has handled all the link carried before.</summary>
-        static void WaitForRoomAnswer(GameSession game)
-        {
-            uint before = (uint)(Time.realtimeSinceStartup * 1000);
-            bool answered = false;
-            ProtocolDelegate heard = p => answered |= ((heart_beat_s2c)p).time > before;
-            MessageManager.Instance().RegisterListener(heart_beat_s2c.MSGID, heard);
-            game.Player.Frame();
-            ServerMsgMgr.Instance().HeartBeat();
-            game.WaitFor(() => answered, "the room link's answer");
-            MessageManager.Instance().UnRegisterListener(heart_beat_s2c.MSGID, heard);
-        }
-
 
         /// <summary>Another player, speaking the protocol directly: a guest login, then a room.</summary>
         sealed class Friend : System.IDisposable
@@ -322,7 +309,7 @@ namespace Game.Tests
                 game.Do("click InnerSetPanel/one/ButtonExit");
                 Assert.Equal(NoticeMgr.Instance().GetNoticeString(7009), game.TextAt("SurePanel/bg/Text"));
                 game.Do("click SurePanel/ButtonCancel");
-                WaitForRoomAnswer(game);
+                game.WaitForRoomAnswers();
                 Assert.True(room.Players.ContainsKey(me));
                 Assert.True(game.Shown("UIRoot/GamePanel"));
 

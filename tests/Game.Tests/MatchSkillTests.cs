@@ -17,38 +17,6 @@ namespace Game.Tests
             return game.Server.Rooms.SelectMany(r => r.Players.Values).Single();
         }
 
-        /// <summary>
-        /// Running no frames, so no game time passes, sends a move of the main player's balls off the map, where the game's own moves never go,
-        /// and waits for the server to hold it: the server handles a link's requests in order, so it has handled every one sent before.
-        /// </summary>
-        static void WaitForTheServer(GameSession game)
-        {
-            var moves = RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayers().Select(id => new msg_class.ball_posinfo { ballid = id, posx = -1000, posy = -1000 }).ToList();
-            ServerMsgMgr.Instance().BallMove(moves, moves);
-            System.DateTime end = System.DateTime.UtcNow.AddSeconds(20);
-            while (!ServerMe(game).Balls.Any(b => b.posx == -1000))
-            {
-                Assert.True(System.DateTime.UtcNow < end, "timed out waiting for the server to hold the move");
-                System.Threading.Thread.Sleep(2);
-            }
-        }
-
-        /// <summary>
-        /// Sends a heartbeat on the room link and runs frames until it is answered: the server handles a link's requests in order and the client
-        /// their answers, so by then the answer to every request sent before has come.
-        /// </summary>
-        static void WaitForTheRoomAnswers(GameSession game)
-        {
-            // A heartbeat sent in an earlier frame carries an earlier time.
-            game.Player.Frame();
-            uint sent = (uint)(Time.realtimeSinceStartup * 1000), answered = 0;
-            ProtocolDelegate heard = p => answered = ((msg_class.heart_beat_s2c)p).time;
-            MessageManager.Instance().RegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
-            ServerMsgMgr.Instance().HeartBeat();
-            game.WaitFor(() => answered >= sent, "the heartbeat's answer");
-            MessageManager.Instance().UnRegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
-        }
-
         /// <summary>Owns the outfit (given on the server, seen at the next login), wears it from the outfit panel, and enters a match.</summary>
         static void WearAndJoin(GameSession game, ushort clothes)
         {
@@ -266,7 +234,7 @@ namespace Game.Tests
                 game.Do("click one/JoinRoom");
                 game.WaitFor(() => game.Shown("UIRoot/GamePanel") && MainBall() != null, "the match");
                 game.Do("click GamePanel/ButtonTalk");
-                WaitForTheRoomAnswers(game);
+                game.WaitForRoomAnswers();
                 Assert.False(YunvaIM.YunVaImSDK.instance.IsRecording);
                 Assert.Equal("", game.TextAt("GamePanel/ButtonTalk/Text"));
             }
@@ -289,7 +257,7 @@ namespace Game.Tests
                 game.Do("wait 0.5");
                 foreach (ushort id in me.GetPlayers()) RoomBallMgr.Instance().GetRoomBall(id).transform.position = MainBall().transform.position;
                 game.Do("wait 8.5");
-                WaitForTheServer(game);
+                game.WaitForServer();
                 Assert.Equal(2, ServerMe(game).Balls.Count);
                 game.WaitFor(() => ServerMe(game).Balls.Count == 1 && me.GetPlayerCount() == 1, "the merge", 30);
                 Assert.Equal(200u + ServerMe(game).EatNum, ServerMe(game).Weight);
@@ -313,7 +281,7 @@ namespace Game.Tests
                 WearAndJoin(game, 2001);
                 game.Do("wait 1");
                 Assert.False(game.Shown("GamePanel/Skills/ActiveSkills"));
-                WaitForTheServer(game);
+                game.WaitForServer();
                 Assert.Equal(default(System.DateTime), ServerMe(game).SkillReady);
             }
         }
@@ -327,7 +295,7 @@ namespace Game.Tests
                 game.Do("click GamePanel/Skills/ActiveSkills/SwithSkill/Open");
                 game.WaitFor(() => game.Shown("SwithSkill/Close"), "hidden");
                 game.Do("click GamePanel/Skills/ActiveSkills/SwithSkill/Close");
-                WaitForTheServer(game);
+                game.WaitForServer();
                 Assert.True(RoomPlayerMgr.Instance().GetMainRoomPlayer().HideState);
                 Assert.NotEqual(0u, ServerMe(game).HideBuff);
             }
@@ -350,10 +318,14 @@ namespace Game.Tests
                 game.WaitFor(() => me.GetPlayers().Count == 5, "the spike burst");
                 Assert.Equal(5, ServerMe(game).Balls.Count);
                 Assert.Equal(110u + ServerMe(game).EatNum, ServerMe(game).Weight);
-                // The pieces are equal; one eating a surprise outweighs the main ball by 30% and becomes the main ball.
+                // The pieces are about equal (the main ball keeps what the split leaves over, and may eat pellets meanwhile);
+                // one eating two surprises outweighs the main ball by 30% and becomes the main ball.
                 ushort piece = me.GetPlayers().First(id => id != me.MainBallID);
-                surprise = room.Surprises.Keys.First();
-                RoomBallMgr.Instance().GetRoomBall(piece).transform.position = SurpriseMgr.Instance().GetSurprise(surprise).transform.position;
+                foreach (ushort next in room.Surprises.Keys.Take(2).ToList())
+                {
+                    RoomBallMgr.Instance().GetRoomBall(piece).transform.position = SurpriseMgr.Instance().GetSurprise(next).transform.position;
+                    game.WaitFor(() => !room.Surprises.ContainsKey(next), "the surprise eaten");
+                }
                 game.WaitFor(() => me.MainBallID == piece, "the main-ball switch");
             }
         }

@@ -31,38 +31,6 @@ namespace Game.Tests
             return game.Server.Rooms.SelectMany(r => r.Players.Values).Single();
         }
 
-        /// <summary>
-        /// Running no frames, so no game time passes, sends a move of the main player's balls off the map, where the game's own moves never go,
-        /// and waits for the server to hold it: the server handles a link's requests in order, so it has handled every one sent before.
-        /// </summary>
-        static void WaitForTheServer(GameSession game)
-        {
-            var moves = RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayers().Select(id => new msg_class.ball_posinfo { ballid = id, posx = -1000, posy = -1000 }).ToList();
-            ServerMsgMgr.Instance().BallMove(moves, moves);
-            System.DateTime end = System.DateTime.UtcNow.AddSeconds(20);
-            while (!ServerMe(game).Balls.Any(b => b.posx == -1000))
-            {
-                Assert.True(System.DateTime.UtcNow < end, "timed out waiting for the server to hold the move");
-                System.Threading.Thread.Sleep(2);
-            }
-        }
-
-        /// <summary>
-        /// Sends a heartbeat on the room link and runs frames until it is answered: the server handles a link's requests in order and the client
-        /// their answers, so by then the answer to every request sent before has come.
-        /// </summary>
-        static void WaitForTheRoomAnswers(GameSession game)
-        {
-            // A heartbeat sent in an earlier frame carries an earlier time.
-            game.Player.Frame();
-            uint sent = (uint)(Time.realtimeSinceStartup * 1000), answered = 0;
-            ProtocolDelegate heard = p => answered = ((msg_class.heart_beat_s2c)p).time;
-            MessageManager.Instance().RegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
-            ServerMsgMgr.Instance().HeartBeat();
-            game.WaitFor(() => answered >= sent, "the heartbeat's answer");
-            MessageManager.Instance().UnRegisterListener(msg_class.heart_beat_s2c.MSGID, heard);
-        }
-
         [Fact]
         public void JoystickDragMovesTheBallAndTheServerGetsTheMove()
         {
@@ -94,7 +62,7 @@ namespace Game.Tests
 
                 // At the most balls a split sends nothing.
                 game.Do("click GamePanel/Skills/Division");
-                WaitForTheServer(game);
+                game.WaitForServer();
                 Assert.Equal(GameDefine.SPLIT_CHILDMAXCOUNT, ServerMe(game).Balls.Count);
             }
         }
@@ -107,7 +75,7 @@ namespace Game.Tests
                 JoinMatch(game);
                 game.Do("click GamePanel/Skills/Division");
                 game.Do("click GamePanel/Skills/Spit");
-                WaitForTheServer(game);
+                game.WaitForServer();
                 Assert.Single(ServerMe(game).Balls);
                 Assert.Empty(game.Server.Rooms.Single().Spores);
                 Assert.Equal(1, RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayerCount());
@@ -210,7 +178,7 @@ namespace Game.Tests
                 Assert.Equal((role.Money - money).ToString(), game.TextAt("EndPanel/one/ContainerRank/PlayerSelf/Gold"));
                 Assert.Empty(game.Server.Rooms);
                 // The clock under the results stays at the end after the room is gone, also once a heartbeat sent since is answered.
-                WaitForTheRoomAnswers(game);
+                game.WaitForRoomAnswers();
                 game.Do("wait 4");
                 Assert.Equal("00:00", game.TextAt("GamePanel/LeftTime"));
 
