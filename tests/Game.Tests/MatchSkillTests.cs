@@ -276,7 +276,8 @@ namespace Game.Tests
         [Fact]
         public void SkillButtonStaysOffBelowTheOutfitWeight()
         {
-            using (var game = new GameSession())
+            // Half the outfit's weight, so the pellets a new ball may lie on leave it below.
+            using (var game = new GameSession(s => s.BallWeight = 5))
             {
                 WearAndJoin(game, 2001);
                 game.Do("wait 1");
