@@ -259,7 +259,8 @@ namespace GameServer
             }
             if (protoid > 10000)
             {
-                if (m_skins.ContainsKey((int)protoid - 10000) && !r.Skins.Contains((int)protoid - 10000)) AddSkin(c, r, (int)protoid - 10000);
+                int skinid = (int)protoid - 10000;
+                if (m_skins.ContainsKey(skinid) && !r.Skins.Contains(skinid)) AddSkin(c, r, skinid);
                 return;
             }
             itemdata it = r.Items.FirstOrDefault(x => x.protoid == protoid);

@@ -69,14 +69,14 @@ namespace Game.Tests
             return output;
         }
 
-        /// <summary>Runs frames, letting the network answer, until the condition holds.</summary>
-        public void WaitFor(Func<bool> condition, string what, float seconds = 20)
+        /// <summary>Runs frames (none when frames is false, so no game time passes), letting the network answer, until the condition holds.</summary>
+        public void WaitFor(Func<bool> condition, string what, float seconds = 20, bool frames = true)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition())
             {
                 Assert.True(DateTime.UtcNow < end, "timed out waiting for " + what + "; last errors: " + string.Join(" | ", s_errors));
-                Player.Frame();
+                if (frames) Player.Frame();
                 Thread.Sleep(2);
             }
         }
@@ -116,12 +116,7 @@ namespace Game.Tests
             var moves = RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayers().Select(id => new msg_class.ball_posinfo { ballid = id, posx = -1000, posy = -1000 }).ToList();
             ServerMsgMgr.Instance().BallMove(moves, moves);
             GameServer.RoomPlayer me = Server.Rooms.SelectMany(r => r.Players.Values).Single(p => p.Role.Id == AccountInfoMgr.Instance().PlayerID);
-            DateTime end = DateTime.UtcNow.AddSeconds(20);
-            while (!me.Balls.Any(b => b.posx == -1000))
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out waiting for the server to hold the move");
-                Thread.Sleep(2);
-            }
+            WaitFor(() => me.Balls.Any(b => b.posx == -1000), "the server to hold the move", 20, false);
         }
 
         public bool Shown(string path)

@@ -87,11 +87,12 @@ namespace Game.Tests
         /// <summary>Another player of that faction in the room, with one ball of weight 20 under the given one.</summary>
         static GameServer.RoomPlayer Lighter(GameSession game, Room room, ulong id, ushort faction, Transform under)
         {
+            ushort ballid = (ushort)(60000 + id);
             var p = new GameServer.RoomPlayer { Role = new Role { Id = id }, Name = "P" + id, Faction = faction, Lifes = 1 };
-            p.Balls.Add(new roomball { ballid = (ushort)(60000 + id), posx = under.position.x, posy = under.position.y, weight = 20 });
+            p.Balls.Add(new roomball { ballid = ballid, posx = under.position.x, posy = under.position.y, weight = 20 });
             room.Players[id] = p;
-            room.Send(new other_join_room_s2c { playerid = id, name = p.Name, factionid = faction, mainballid = (ushort)(60000 + id), lifes = 1, defaultskin = 1, skins = new List<int>(), balls = p.Balls });
-            game.WaitFor(() => RoomBallMgr.Instance().GetRoomBall((ushort)(60000 + id)) != null, "the ball of " + p.Name);
+            room.Send(new other_join_room_s2c { playerid = id, name = p.Name, factionid = faction, mainballid = ballid, lifes = 1, defaultskin = 1, skins = new List<int>(), balls = p.Balls });
+            game.WaitFor(() => RoomBallMgr.Instance().GetRoomBall(ballid) != null, "the ball of " + p.Name);
             return p;
         }
 
@@ -347,8 +348,7 @@ namespace Game.Tests
                     var mate = Lighter(game, room, 98, room.Players[me].Faction, ball);
                     var rival = Lighter(game, room, 99, (ushort)(room.Players[me].Faction + 1), ball);
                     game.WaitFor(() => rival.Balls.Count == 0, "the rival's ball eaten");
-                    Assert.Single(mate.Balls);
-                    Assert.NotNull(RoomBallMgr.Instance().GetRoomBall(60098));
+                    Assert.NotNull(RoomBallMgr.Instance().GetRoomBall(Assert.Single(mate.Balls).ballid));
                 }
             }
         }
