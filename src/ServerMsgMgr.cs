@@ -1414,8 +1414,9 @@ public class ServerMsgMgr : MonoBehaviour
             ApplyKv(rp.m_attr, m.attrs[i]);
         }
         rp.Name = m.name;
-        // A message tab preset before the request (MessageReply) is kept and shows this role's board.
-        if (RankLeaveMessagePanel.Instance().gameObject.activeSelf)
+        // A message tab preset on the open profile before the request (MessageReply) is kept and shows
+        // this role's board; a closed profile's tab is not, as the panel stays active inside it.
+        if (RankLeaveMessagePanel.Instance().gameObject.activeInHierarchy)
         {
             LeaveMessageMgr.Instance().CurOwner = m.playerid;
             RankLeaveMessagePanel.Instance().SetEnable(true);

@@ -387,6 +387,28 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void E5_AnotherPlayersBoardOpensOnEveryVisit()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                FreshBoards();
+                OtherPlayer other = Other(game);
+                other.Send(new write_message_c2s.Data { playerid = other.Id, content = "my own" });
+                for (int visit = 0; visit < 2; visit++)
+                {
+                    ViewByName(game, other.Name);
+                    game.Do("click RankInfoPanel/one/Select/ToggleMessage");
+                    game.WaitFor(() => game.Shown("RankLeaveMessagePanel(Clone)/SV0/Viewport/Content/MessageItem(Clone)/Ctrl1/Text"), "the board");
+                    Assert.Equal(other.Name + "的留言板", game.TextAt("RankLeaveMessagePanel(Clone)/Count/OwnerName"));
+                    game.Do("click RankInfoPanel/ButtonReturn");
+                    game.Do("click RelationFindFriendPanel/BackImage/BtnClose");
+                    game.Do("click RelationPanel/ButtonClose");
+                }
+            }
+        }
+
         static ulong MyId(GameSession game, params OtherPlayer[] others)
         {
             return game.Server.Roles.Single(r => others.All(o => o.Id != r.Id)).Id;
