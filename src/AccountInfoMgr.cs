@@ -474,7 +474,7 @@ public class AccountInfoMgr : MonoBehaviour
         var strIdaf = "";
         for (int i = 0; i < 16; i++)
         {
-            strIdaf += UnityEngine.Random.Range(0, 9);
+            strIdaf += UnityEngine.Random.Range(0, 10);
         }
         IDAF = strIdaf;
     }
