@@ -356,7 +356,8 @@ public class ProtoclosthMgr : ProtoType
 	private Dictionary<int, Protoclosth> _AllProtoData = new Dictionary<int, Protoclosth>();
 	public ProtoclosthMgr()
 	{
-		StreamReader _SR = File.OpenText(FileName);
+		using (StreamReader _SR = File.OpenText(FileName))
+		{
 		string _sLine = null;
 		while ((_sLine = _SR.ReadLine()) != null)
 		{
@@ -368,6 +369,7 @@ public class ProtoclosthMgr : ProtoType
 			tmp.icon = StrTo_String(strs[3]);
 			tmp.name = StrTo_String(strs[4]);
 			_AllProtoData.Add(tmp.id, tmp);
+		}
 		}
 	}
 	
