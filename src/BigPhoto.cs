@@ -93,7 +93,7 @@ public class BigPhoto : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndDragHan
             m_btnDelPhoto.gameObject.SetActive(m_uPlayerID ==AccountInfoMgr.Instance().PlayerID);
 
             m_tfNotPassFlag.gameObject.SetActive (m_info.m_photoState == ePhotoState.ePhotoState_NotPass);
-        } else {
+        } else if (m_info == null) {
             m_tfNoneFlag.gameObject.SetActive (true);
         }
     }
