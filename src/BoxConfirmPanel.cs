@@ -93,10 +93,14 @@ public class BoxConfirmPanel : UIPanel
     /// </summary>
     public void ConfirmBox(uint uID, eChestState eState, uint uEndTime, ushort uSlot)
     {
+        Protobox data = Singleton<ProtoManager>.instance.ProtoBoxMgr.get((int)uID);
+        if (null == data)
+        {
+            return;
+        }
         m_uSlot = uSlot;
         SetEnable(true);
 
-        Protobox data = Singleton<ProtoManager>.instance.ProtoBoxMgr.get((int)uID);
         Protoboxrule dataRule = Singleton<ProtoManager>.instance.ProtoBoxRuleTable.get((int)data.type);
 
         m_nBoxType = dataRule.type;
