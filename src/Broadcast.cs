@@ -53,6 +53,8 @@ public class Broadcast : MonoBehaviour
         int length = strNotice.Length;
         if (strNotice.Length <= 0)
         {
+            m_bBusy = false;
+            EndEvent();
             return;
         }
         m_bBusy = true;
@@ -138,7 +140,7 @@ public class Broadcast : MonoBehaviour
     {
         if (!m_bBusy)
         {
-            m_eventEnd();
+            EndEvent();
         }
     }
 }

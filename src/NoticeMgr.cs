@@ -161,16 +161,19 @@ public class NoticeMgr
     {
         if (m_listCache.Count > 0)
         {
-            if (m_listCache[0].eType == eBroadType.eBroadType_System)
+            // The head leaves the queue before it is shown, as an empty message ends at once and
+            // comes back here for the next one.
+            BroadCache cache = m_listCache[0];
+            m_listCache.RemoveAt(0);
+            if (cache.eType == eBroadType.eBroadType_System)
             {
-                Broadcast.Instance().BroadString(m_listCache[0].strNotice, m_listCache[0].nRepet);
+                Broadcast.Instance().BroadString(cache.strNotice, cache.nRepet);
             }
-            else if (m_listCache[0].eType == eBroadType.eBroadType_HB)
+            else if (cache.eType == eBroadType.eBroadType_HB)
             {
-                BroadHB.Instance().BroadString(m_listCache[0].strNotice, m_listCache[0].nRepet);
+                BroadHB.Instance().BroadString(cache.strNotice, cache.nRepet);
 
             }
-            m_listCache.RemoveAt(0);
         }
     }
 }

@@ -97,11 +97,12 @@ namespace Game.Tests
                 game.Do("wait 0.1");
                 Assert.False(game.Shown("UIRoot/BulletinPanel"));
 
+                // An empty broadcast queued between two others neither shows nor holds up the next.
+                game.Server.Broadcast("Hi", 1);
                 game.Server.Broadcast("", 1);
-                game.Player.Wait(GameDefine.CONFIG_HEART_BEAT + 1);   // the hall's news poll fetches it
-                game.WaitForAnswers();
                 game.Server.Broadcast("Double gold tonight!", 1);
-                game.WaitFor(() => game.Shown("Broadcast/Text") && game.TextAt("Broadcast/Text") == "Double gold tonight!", "the broadcast", 15);
+                game.WaitFor(() => game.Shown("Broadcast/Text") && game.TextAt("Broadcast/Text") == "Hi", "the first broadcast", 15);
+                game.WaitFor(() => game.Shown("Broadcast/Text") && game.TextAt("Broadcast/Text") == "Double gold tonight!", "the broadcast", 30);
             }
         }
 
