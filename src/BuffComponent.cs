@@ -29,9 +29,8 @@ public class BuffComponent : MonoBehaviour {
 			if (bi.IsEnd ()) {
 				bi.End ();
 				m_listBuffs.Remove (bi);
-				// At most one expired buff is removed per frame; any others are removed in later
-				// frames.
-				break;
+				// Step back so the buff that moved into this slot is still updated this frame.
+				i--;
 			}
 		}
 
@@ -68,14 +67,13 @@ public class BuffComponent : MonoBehaviour {
 		});
 
 		if (bi != null) {
-			bi.Del ();
+			bi.End ();
 			m_listBuffs.Remove (bi);
 		} else {
 			BuffIns bin = m_listDelayedBuffs.Find ((BuffIns o) => {
 				return (o.m_nBuffID == buffID);
 			});
 			if (bin != null) {
-				bin.End ();
 				m_listDelayedBuffs.Remove (bin);
 			}
 		}

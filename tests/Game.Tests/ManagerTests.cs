@@ -60,6 +60,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABuffRemovedByItsIdUndoesItsChange()
+        {
+            using (var game = new GameSession())
+            {
+                game.GuestLogin();
+                RoomBall ball = RoomBallMgr.Instance().CreateRoomBall(1, new GameObject("other").AddComponent<RoomPlayer>());
+                game.Do("wait 0.1");
+                ball.m_buffComponent.AddBuff(7, 1);     // effect 1: speed 1.5 for 3 seconds
+                game.Do("wait 0.1");
+                Assert.Equal(1.5f, ball.SpeedOperate);
+                ball.m_buffComponent.DelBuff(7);
+                Assert.Equal(1f, ball.SpeedOperate);
+            }
+        }
+
+        [Fact]
         public void TimersFireOnTheFrameLoopOnceOrRepeatedlyUntilRemoved()
         {
             string dir = Path.Combine(Path.GetTempPath(), "timer-tests-" + Guid.NewGuid().ToString("N"));
