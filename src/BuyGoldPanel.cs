@@ -161,6 +161,7 @@ public class BuyGoldPanel : UIPanel
             }
 
         }
+        www.Dispose();
         // The timer starts whether or not the request succeeded. It shows the notice only while
         // m_msg is empty, meaning no respCode has been stored by this panel.
         Timer.Instance().AddTimer(15, false, () =>
