@@ -161,9 +161,8 @@ public class CharmDataComponent
         {
             CharmFriendly charm = new CharmFriendly();
             charm.m_lPlayerID = playerID;
-            // A new entry starts from the running SelfToFriendly total, which already includes
-            // addFriendly.
-            charm.m_nFriendly = SelfToFriendly;
+            // A new entry starts from the amount added for this player.
+            charm.m_nFriendly = addFriendly;
             charm.m_nIcon = icon;
             charm.m_strName = name;
 

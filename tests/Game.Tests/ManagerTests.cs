@@ -76,6 +76,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGiftFromANewGiverCountsOnlyItsOwnFriendliness()
+        {
+            CharmDataComponent charm = new CharmDataComponent();
+            charm.AddCharmFriendly(1, 5, 5, 1, "first");
+            charm.AddCharmFriendly(2, 1, 1, 1, "second");
+            Assert.Equal(6u, charm.SelfToFriendly);
+            Assert.Equal(1u, charm.GetCharmFriendly(eCharmListType.eCharmListType_ThisWeek).Find(f => f.m_lPlayerID == 2).m_nFriendly);
+        }
+
+        [Fact]
         public void TimersFireOnTheFrameLoopOnceOrRepeatedlyUntilRemoved()
         {
             string dir = Path.Combine(Path.GetTempPath(), "timer-tests-" + Guid.NewGuid().ToString("N"));
