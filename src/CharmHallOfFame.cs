@@ -37,6 +37,7 @@ public class CharmHallOfFame : MonoBehaviour
 
     void OnDestroy()
     {
+        GiftRankingDataMgr.Instance().m_eventHallOfFameReceive -= RefreshUI;
         m_listCharmHallOfFameNodes.Clear();
     }
 
