@@ -26,7 +26,7 @@ public class ChildPifuPanel : MonoBehaviour
     private RenderTexture m_rt;
     /// <summary>
     /// Root "Ball" object that holds the loaded prefabs; RefreshData destroys and recreates it, and
-    /// OnLoad parents every instance under whichever root is current.
+    /// a load that finishes after that is dropped, so OnLoad parents only the current skin's parts.
     /// </summary>
     private Transform m_tfCamreChild;
 
@@ -177,6 +177,16 @@ public class ChildPifuPanel : MonoBehaviour
     void Start()
     {
         GameDefine.UIScreenReset(transform);
+    }
+
+    void OnDestroy()
+    {
+        if (m_rt != null)
+        {
+            m_rt.Release();
+            Destroy(m_rt);
+            m_rt = null;
+        }
     }
 
     void OnBuy()
@@ -429,6 +439,7 @@ public class ChildPifuPanel : MonoBehaviour
         m_tfCamreChild.localPosition = Vector3.zero;
         m_tfCamreChild.localScale = GameDefine.SCALE_PROJECTION_BASEBALL;
         m_tfCamreChild.localRotation = Quaternion.identity;
+        Transform tfRoot = m_tfCamreChild;
         Protoskin proto;
         int nID;
         // Equipped skins are used only to find a base image to put under a previewed halo or
@@ -442,7 +453,7 @@ public class ChildPifuPanel : MonoBehaviour
         if(m_data.type == (int)eSkinType.eSkinType_Spore)
         {
             Protoskin ptSpore = Singleton<ProtoManager>.instance.ProtoskinMgrTable.get(m_data.id);
-            ResLoadMgr.Instance().LoadRes(ptSpore.prefab, BundleResType.BundleResType_Prefab, OnLoadSpore);
+            ResLoadMgr.Instance().LoadRes(ptSpore.prefab, BundleResType.BundleResType_Prefab, (BundleRes br) => { if (tfRoot == m_tfCamreChild) OnLoadSpore(br); });
         }
         else
         {
@@ -483,21 +494,21 @@ public class ChildPifuPanel : MonoBehaviour
             }
             if (ptBase != null)
             {
-                ResLoadMgr.Instance().LoadRes(ptBase.prefab, BundleResType.BundleResType_Prefab, OnLoadSkin);
+                ResLoadMgr.Instance().LoadRes(ptBase.prefab, BundleResType.BundleResType_Prefab, (BundleRes br) => { if (tfRoot == m_tfCamreChild) OnLoadSkin(br); });
             }
             else
             {
                 // When no base image is previewed or equipped, the prefab named "default_01" is
                 // loaded in its place.
-                ResLoadMgr.Instance().LoadRes("default_01", BundleResType.BundleResType_Prefab, OnLoadSkin);
+                ResLoadMgr.Instance().LoadRes("default_01", BundleResType.BundleResType_Prefab, (BundleRes br) => { if (tfRoot == m_tfCamreChild) OnLoadSkin(br); });
             }
             if (ptHalo != null)
             {
-                ResLoadMgr.Instance().LoadRes(ptHalo.prefab, BundleResType.BundleResType_Prefab, OnLoadHalo);
+                ResLoadMgr.Instance().LoadRes(ptHalo.prefab, BundleResType.BundleResType_Prefab, (BundleRes br) => { if (tfRoot == m_tfCamreChild) OnLoadHalo(br); });
             }
             if (ptTrail != null)
             {
-                ResLoadMgr.Instance().LoadRes(ptTrail.prefab, BundleResType.BundleResType_Prefab, OnLoadTrail);
+                ResLoadMgr.Instance().LoadRes(ptTrail.prefab, BundleResType.BundleResType_Prefab, (BundleRes br) => { if (tfRoot == m_tfCamreChild) OnLoadTrail(br); });
             }
         }
         // Owned skins with an evolution record get the evolution layout, and other owned skins get
@@ -800,8 +811,8 @@ public class ChildPifuPanel : MonoBehaviour
         {
             return;
         }
-        // Load callbacks can arrive in any order. Each instance is attached to the Ball root that
-        // is current when its callback runs.
+        // Load callbacks can arrive in any order. Each instance is attached to the current Ball
+        // root; SetData drops the callbacks of an earlier root.
         GameObject goInst = Instantiate(br.m_resObj as GameObject);
         goInst.transform.SetParent(m_tfCamreChild);
         Vector3 vecScale = goInst.transform.localScale;
