@@ -15,6 +15,10 @@ public class ClientEffectComponent : MonoBehaviour {
 	/// Holds IDs deleted before their prefab finished loading, so the load callback drops them.
 	/// </summary>
 	List<int> m_listWaitDel = new List<int>();
+	/// <summary>
+	/// Holds IDs whose prefab load has been requested but whose callback has not run yet.
+	/// </summary>
+	List<int> m_listLoading = new List<int>();
     // Use this for initialization
     void Start () {
 	}
@@ -52,9 +56,11 @@ public class ClientEffectComponent : MonoBehaviour {
 			}
 		}
 
-		// No live instance means the effect may still be loading, so the delete is recorded for
+		// No live instance while a load is in flight means the delete is recorded for
 		// the load callback.
-		m_listWaitDel.Add (nID);
+		if (m_listLoading.Contains (nID)) {
+			m_listWaitDel.Add (nID);
+		}
     }
 
 	public void AddEffect(int nID, Transform tfTag, Quaternion rotation, Vector3 scale, Vector3 position) {
@@ -71,8 +77,10 @@ public class ClientEffectComponent : MonoBehaviour {
 		Quaternion localRotation = rotation;
 		Vector3 localScale = scale;
 		Vector3 localPosition = position;
+		m_listLoading.Add (nID);
         ResLoadMgr.Instance().LoadRes(effct.prefab, BundleResType.BundleResType_Prefab, (BundleRes br)
 			=> {
+				m_listLoading.Remove(nID);
 				// One pending delete cancels one load with the same ID.
 				if(m_listWaitDel.Contains(nID)) {
 					m_listWaitDel.Remove(nID);
