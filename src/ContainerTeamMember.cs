@@ -197,14 +197,14 @@ public class ContainerTeamMember : MonoBehaviour {
 	
 	private void OnEndEditName(string strname)
 	{
-		// An empty edit is ignored and the stored RoomName is kept. A masked word restores the
-		// stored name in the field.
+		// An empty edit is ignored and the stored RoomName is kept. A disallowed character or a
+		// masked word restores the stored name in the field.
 		if(strname == string.Empty || strname == "")
 			return;
 
-		if(!CheckMaskingwordOK(strname))
+		if(CheckOtherChar(strname) || !CheckMaskingwordOK(strname))
 		{
-			NoticeMgr.Instance().Notice(6017);
+			NoticeMgr.Instance().Notice(CheckOtherChar(strname) ? 6002 : 6017);
 			m_input.text = AccountInfoMgr.Instance().RoomName;
 			return;
 		}
