@@ -137,7 +137,7 @@ public class ContainerViewFreind : MonoBehaviour {
 			for(int i = 0; i < MaxStar; ++i)
 			{
 				m_listFlag[i].gameObject.SetActive(i < nStar);
-				m_listStar[i].gameObject.SetActive(i < graData.starnum);
+				m_listStar[i].gameObject.SetActive(graData != null && i < graData.starnum);
 			}
 		}
 	}
