@@ -40,9 +40,11 @@ public class DefaultSkinComponent : MonoBehaviour {
 					string strShareName = GameDefine.NameSpitInstance( renderers[r].sharedMaterials[m].name);
 					strShareName += renderers[r].gameObject.name;
 					if(m_roomBall.RoomPlayer.m_dicShareMaterials.ContainsKey(strShareName) ) {
-						// sharedMaterials returns a copy of the array, so this assignment may not
-						// reach the renderer.
-						renderers[r].sharedMaterials[m] = m_roomBall.RoomPlayer.m_dicShareMaterials[strShareName];
+						// sharedMaterials returns a copy of the array, so the changed copy is
+						// assigned back to the renderer.
+						Material[] mats = renderers[r].sharedMaterials;
+						mats[m] = m_roomBall.RoomPlayer.m_dicShareMaterials[strShareName];
+						renderers[r].sharedMaterials = mats;
 					}
 				}
 			}
