@@ -44,6 +44,7 @@ public class ElementMgr : MonoBehaviour {
 			goE.transform.SetParent (transform);
 			Element e = goE.AddComponent<Element> ();
 			e.BallID = 0;
+			goE.SetActive (false);
 			m_listPool.Add (e);
 		}
 	}
