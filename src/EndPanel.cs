@@ -152,7 +152,10 @@ public class EndPanel : UIPanel
             }
         }
 
-        RefreshSelfRankData(m_tfSelfInfo, m_listData[nSelfIdx]);
+        if (nSelfIdx >= 0)
+        {
+            RefreshSelfRankData(m_tfSelfInfo, m_listData[nSelfIdx]);
+        }
 
         // Old rows are destroyed before new ones are created, so rows never pile up across
         // refreshes.
