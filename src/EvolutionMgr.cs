@@ -184,8 +184,8 @@ public class  EvolutionMgr
                 int next = m_data[temp].tid;
                 if(AccountInfoMgr.Instance().IsHasSkin((int)next))
                 {
-                    // The cast truncates ids above 32767 before they widen back to int.
-                    return (short)next;
+                    // The owned stage id is returned at full int width.
+                    return next;
                 }
                 temp = m_data[temp].tid;
                 ++loop;
