@@ -20,7 +20,7 @@ public class FireHallMgr : MonoBehaviour
     {
         if (m_instance == null)
         {
-            m_instance.Awake();
+            new GameObject("FireHallMgr").AddComponent<FireHallMgr>();
         }
         return m_instance;
     }
