@@ -162,7 +162,7 @@ public class FireHallPanel: UIPanel
 				
 			// Server time must lie inside the inclusive window from uStartTime to uEndTime;
 			// otherwise notice 5006 is shown and nothing else happens.
-			if(TimeSynchronization.ServerTimestamp>=fa.uStartTime && TimeSynchronization.ServerTimestamp<=fa.uEndTime)
+			if(fa!=null && TimeSynchronization.ServerTimestamp>=fa.uStartTime && TimeSynchronization.ServerTimestamp<=fa.uEndTime)
 			{
 					if(m_tempCost >=m_cost)
 						{
