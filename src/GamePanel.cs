@@ -478,6 +478,7 @@ public class GamePanel : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoin
         this.ControlPanelWithType();
 
         //延时
+        TimeSynchronization.m_eventRoomDelay -= this.RoomDelay;
         TimeSynchronization.m_eventRoomDelay += this.RoomDelay;
 
         //主角体重
@@ -706,6 +707,11 @@ public class GamePanel : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoin
 
     private void OnPlayerDestroy(ulong playerID)
     {
+    }
+
+    void OnDestroy()
+    {
+        TimeSynchronization.m_eventRoomDelay -= this.RoomDelay;
     }
 
     private void OnSkillActive(bool bActive)
