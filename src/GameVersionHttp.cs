@@ -103,20 +103,23 @@ public class GameVersionHttp : MonoBehaviour
         m_strInstall = strFilePath;
         m_thread = new Thread(()=> {
             filestream = new FileStream(strFilePath, FileMode.OpenOrCreate, FileAccess.Write);
+            HttpWebResponse respons = null;
+            try
+            {
             m_lfileLength = filestream.Length;
             if (m_lfileLength < m_ltotalLength)
             {
                 HttpWebRequest request = WebRequest.Create(strUrl) as HttpWebRequest;
                 //设置continues参数
                 request.AddRange((int)m_lfileLength);
-                HttpWebResponse respons = request.GetResponse() as HttpWebResponse;
+                respons = request.GetResponse() as HttpWebResponse;
                 filestream.Seek(m_lfileLength, SeekOrigin.Begin);
                 Stream httpStream = respons.GetResponseStream();
                 byte[] bs = new byte[1024];
                 int length = httpStream.Read(bs, 0, bs.Length);//读取长度
                 while (m_lfileLength < m_ltotalLength)
                 {
-                    if (m_bIsStop == true)
+                    if (m_bIsStop == true || length <= 0)
                     {
                         break;
                     }
@@ -133,9 +136,17 @@ public class GameVersionHttp : MonoBehaviour
             {
                 m_fProgress = m_lfileLength / m_ltotalLength;
             }
-            filestream.Close();
-            filestream.Dispose();
-            filestream = null;
+            }
+            finally
+            {
+                if (respons != null)
+                {
+                    respons.Close();
+                }
+                filestream.Close();
+                filestream.Dispose();
+                filestream = null;
+            }
         });
         m_thread.IsBackground = true;
         m_thread.Start();
