@@ -120,6 +120,11 @@ public class GiftRecordPanel : UIPanel
 		AccountInfoMgr.Instance().GetCharmDataComponent().m_eventGiftRecord += RefreshData;
 	}
 
+	private void OnDestroy()
+	{
+		AccountInfoMgr.Instance().GetCharmDataComponent().m_eventGiftRecord -= RefreshData;
+	}
+
 	private void Update()
 	{
 	}
@@ -178,11 +183,13 @@ public class GiftRecordPanel : UIPanel
 		{
 			return;
 		}
+		if (m_currentShowRecordNode != null && m_currentShowRecordNode != grn)
+		{
+			m_currentShowRecordNode.CloseUp();
+		}
 		m_currentShowRecordNode = grn;
 		m_tfDetailed.gameObject.SetActive(true);
 		RectTransform component = grn.GetComponent<RectTransform>();
-		ReSort();
-		m_scrollRect.Rebuild(CanvasUpdate.LatePreRender);
 		for (int i = 0; i < info.m_listGifts.Count; i++)
 		{
 			Protogift protogift = Singleton<ProtoManager>.instance.ProtoGiftMgr.get(info.m_listGifts[i].m_nGiftID);
@@ -219,6 +226,8 @@ public class GiftRecordPanel : UIPanel
 		{
 			m_tfDetailed.sizeDelta = new Vector2(m_tfDetailed.sizeDelta.x, 320f);
 		}
+		ReSort();
+		m_scrollRect.Rebuild(CanvasUpdate.LatePreRender);
 	}
 
 	private void LoadIconEnd(BundleRes br)
