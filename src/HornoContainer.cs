@@ -90,7 +90,7 @@ public class HornoContainer :MonoBehaviour {
 			m_tfFull.gameObject.SetActive(true);
 			m_tfGradeProgress.gameObject.SetActive(false);
 			m_textFullStarNum.text = nStar.ToString();
-		}else{
+		}else if(pg != null){
 			m_tfFull.gameObject.SetActive(false);
 			m_tfGradeProgress.gameObject.SetActive(true);
 			
