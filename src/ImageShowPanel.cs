@@ -106,13 +106,14 @@ public class ImageShowPanel : MonoBehaviour
 			m_listAllInfos.Add(images[i]);
 		}
 
-		// Only logs; more images than page dots will throw in the loop below.
+		// Logs; images beyond the available page dots get no dot.
 		if(m_listAllInfos.Count > m_listTfPagNums.Count)
 			Debug.LogError("Image Show ShowNum Out Of PagNums Range");
+		int nDots = Mathf.Min(m_listAllInfos.Count, m_listTfPagNums.Count);
 
 		// Centres the dots: with 3 images and 30 spacing they sit at -30, 0 and 30.
-		float posX = m_listAllInfos.Count*m_fPagNumInterval*-0.5f;
-		for(int i = 0; i < m_listAllInfos.Count; i++)
+		float posX = nDots*m_fPagNumInterval*-0.5f;
+		for(int i = 0; i < nDots; i++)
 		{
 			m_listTfPagNums[i].anchoredPosition = new Vector2(posX + m_fPagNumInterval * (i + 0.5f), 0);
 			m_listTfPagNums[i].gameObject.SetActive(true);
