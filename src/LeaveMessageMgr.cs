@@ -106,7 +106,7 @@ public class LeaveMessageMgr
     public void ClearAllEvents()
     {
         var type = GetType();
-        var events = type.GetEvents(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var events = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         if (events == null || events.Length < 1) return;
 
         for (int i = 0; i < events.Length; i++)
@@ -114,8 +114,8 @@ public class LeaveMessageMgr
             try
             {
                 var e = events[i];
-                var f = e.DeclaringType.GetField(e.Name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance);
-                if (f != null)
+                var f = e.DeclaringType.GetField(e.Name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                if (f != null && typeof(Delegate).IsAssignableFrom(f.FieldType))
                 {
                     f.SetValue(this, null);
                 }
