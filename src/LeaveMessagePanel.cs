@@ -287,6 +287,7 @@ public class LeaveMessagePanel : MonoBehaviour
         if(lm.bPrivce && AccountInfoMgr.Instance().PlayerID != lm.uPlayerID && AccountInfoMgr.Instance().PlayerID != lm.uReplyPlayID && lm.uReplyPlayID != 0)
         {
             NoticeMgr.Instance().Notice(5103);
+            m_strReplyID = string.Empty;
             return;
         }
         // The @name: prefix only lives in PreText and is never part of the text that gets sent.
