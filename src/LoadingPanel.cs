@@ -279,6 +279,7 @@ public class LoadingPanel : MonoBehaviour
     void OnNo()
     {
         m_tfDownBegin.gameObject.SetActive(false);
+        m_bUpdateVersion = false;
         //继续其他资源更新
         ResDownMgr.Instance().UpdateResourceContinue();
     }
@@ -369,7 +370,7 @@ public class LoadingPanel : MonoBehaviour
             }
             else
             {
-                m_textProgress.text = string.Empty;
+                m_textLoadingState.text = string.Empty;
             }
 
             // The bar is hidden only during the file-check stage.
