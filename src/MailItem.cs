@@ -63,6 +63,7 @@ public class MailItem : MonoBehaviour {
 
         ChangeState(mailInfo.m_eMailState);
         m_textTitle.text = mailInfo.m_strMailTitle;
+        m_textLeftTime.text = "";
         if (mailInfo.m_uDelTimeInSec > 0)
         {
             // Whole days if at least one, else whole hours: 200000 s gives 2 days, 7200 s gives 2
