@@ -104,6 +104,11 @@ public class MailPanel : UIPanel
             }
         }
 
+        for (int i = count; i < m_listMailItems.Count; ++i)
+        {
+            m_listMailItems[i].SetMailID(0);
+        }
+
         m_tfNoneFlag.gameObject.SetActive(nHasItemCount == 0);
         m_textCount.text = nHasItemCount + "/100";
 
