@@ -213,20 +213,20 @@ public class ContainerTeamMember : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Random.Range with ints excludes the max, so keys run from 1 to Count-2. With 10 entries,
-	/// keys 1 to 8 can be picked. The name is built as third, second, third, and the team is
+	/// Random.Range with ints excludes the max, so one is added to it and keys run from 1 to
+	/// Count-1. With 10 entries, keys 1 to 9 can be picked. The name is built as third, second, third, and the team is
 	/// notified.
 	/// </summary>
 	void RankRoomName()
 	{
 		Dictionary<int, Protothird_name> third = Singleton<ProtoManager>.instance.ProtoThirdNameTable.get();
 		int third_max = third.Count - 1;
-		int nrank = UnityEngine.Random.Range(1, third_max);
-		int nrank1 = UnityEngine.Random.Range(1, third_max);
+		int nrank = UnityEngine.Random.Range(1, third_max + 1);
+		int nrank1 = UnityEngine.Random.Range(1, third_max + 1);
 		
 		Dictionary<int, Protosecond_name> second =  Singleton<ProtoManager>.instance.ProtoSecondNameTable.get();
 		int second_max = second.Count - 1;
-		int nrank2 = UnityEngine.Random.Range(1, second_max);
+		int nrank2 = UnityEngine.Random.Range(1, second_max + 1);
 		
 		string strName = third[nrank].name + second[nrank2].name + third[nrank1].name;
 		

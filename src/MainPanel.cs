@@ -380,9 +380,9 @@ public class MainPanel : UIPanel {
         {
             return;
         }
-        if (CheckMaskingwordOK(strname) == false)
+        if (CheckOtherChar(strname) || CheckMaskingwordOK(strname) == false)
         {
-            NoticeMgr.Instance().Notice(6017);
+            NoticeMgr.Instance().Notice(CheckOtherChar(strname) ? 6002 : 6017);
             m_inputCtrl.text = AccountInfoMgr.Instance().RoomName;
         }
         else
@@ -568,15 +568,15 @@ public class MainPanel : UIPanel {
     {
         Dictionary<int, Protothird_name> m_mapName = Singleton<ProtoManager>.instance.ProtoThirdNameTable.get();
         int nMaxId = m_mapName.Count - 1;
-        // Random.Range with int arguments excludes the upper bound. With a table of 10 entries,
-        // nMaxId is 9, so only ids 1 through 8 can be drawn. Two parts of the name come from the
-        // third-name table and one from the second-name table.
-        int nCenterId = Random.Range(1, nMaxId);
-        int nFirtId = Random.Range(1, nMaxId);
+        // Random.Range with int arguments excludes the upper bound, so one is added to it. With a
+        // table of 10 entries, nMaxId is 9, so ids 1 through 9 can be drawn. Two parts of the name
+        // come from the third-name table and one from the second-name table.
+        int nCenterId = Random.Range(1, nMaxId + 1);
+        int nFirtId = Random.Range(1, nMaxId + 1);
 
         Dictionary<int, Protosecond_name> m_mapNameSecond = Singleton<ProtoManager>.instance.ProtoSecondNameTable.get();
         int nMaxSecondName = m_mapNameSecond.Count - 1;
-        int nLastId = Random.Range(1, nMaxSecondName);
+        int nLastId = Random.Range(1, nMaxSecondName + 1);
         // The name is built as third-name, second-name, third-name. Both outer parts may draw the
         // same id.
         string strName = m_mapName[nCenterId].name + m_mapNameSecond[nLastId].name + m_mapName[nFirtId].name;
@@ -792,6 +792,7 @@ public class MainPanel : UIPanel {
             FocusMgr.Instance().RemoveFocusNotice(m_uChargeID);
             FocusMgr.Instance().RemoveFocusNotice(m_uRelationID);
             FocusMgr.Instance().RemoveFocusNotice(m_uSurvialHallID);
+            FocusMgr.Instance().RemoveFocusNotice(m_uFireHallGuideID);
 
             m_uChestID = 0;
             m_uExtendID = 0;
@@ -804,6 +805,7 @@ public class MainPanel : UIPanel {
             m_uChargeID = 0;
             m_uRelationID = 0;
             m_uSurvialHallID = 0;
+            m_uFireHallGuideID = 0;
         }
     }
 

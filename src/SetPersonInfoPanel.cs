@@ -81,6 +81,12 @@ public class SetPersonInfoPanel : UIPanel
 	{
 		string strNotice = string.Empty;
 		string strName = m_inputName.text;
+		foreach (char c in strName) {
+			if (CheckSingleChar (c)) {
+				NoticeMgr.Instance ().Notice (6002);
+				return;
+			}
+		}
 		if (!CheckMaskingwordOK(strName)) {
 			NoticeMgr.Instance ().Notice (6017);
 			return;

@@ -109,12 +109,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RoomNameDropsAnIllegalLastCharAndRefusesAMaskedWord()
+        public void RoomNameDropsAnIllegalLastCharAndRefusesAMaskedWordOrASymbolInside()
         {
             using (var game = new GameSession())
             {
                 game.GuestLogin();
-                game.Do("click MainPanel/one/InputField/Button");
+                // The draw reaches the last id of the name tables.
+                var names = new HashSet<string>();
+                for (int i = 0; i < 100; i++)
+                {
+                    game.Do("click MainPanel/one/InputField/Button");
+                    names.Add(AccountInfoMgr.Instance().RoomName);
+                }
+                Assert.Contains(names, n => n.StartsWith("Seal"));
+                Assert.Contains(names, n => n.Contains("Purple"));
                 string random = AccountInfoMgr.Instance().RoomName;
                 Assert.Equal(random, UnityPlayer.Player.FindObject("MainPanel/one/InputField").GetComponent<InputField>().text);
 
@@ -122,6 +130,10 @@ namespace Game.Tests
                 AssertNotice(6017);
                 Assert.Equal(random, AccountInfoMgr.Instance().RoomName);
                 Assert.Equal(random, UnityPlayer.Player.FindObject("MainPanel/one/InputField").GetComponent<InputField>().text);
+
+                game.Do("type MainPanel/one/InputField Bo!b");
+                AssertNotice(6002);
+                Assert.Equal(random, AccountInfoMgr.Instance().RoomName);
 
                 game.Do("type MainPanel/one/InputField Bob!");
                 Assert.Equal("Bob", UnityPlayer.Player.FindObject("MainPanel/one/InputField").GetComponent<InputField>().text);
