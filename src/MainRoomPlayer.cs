@@ -170,9 +170,9 @@ public class MainRoomPlayer : RoomPlayer
 
     void UpdateMergeCD()
     {
-        // Counts down by fixedDeltaTime even though it runs in Update, so the merge interval
-        // follows frame count rather than wall time.
-        m_fMergeCD -= Time.fixedDeltaTime;
+        // Counts down by deltaTime since it runs in Update, so the merge interval
+        // follows wall time rather than frame count.
+        m_fMergeCD -= Time.deltaTime;
         if (m_fMergeCD <= 0)
         {
             ExeMerge();
@@ -442,14 +442,14 @@ public class MainRoomPlayer : RoomPlayer
             Dictionary<ushort, SkinNeedling> d = SkinNeedlingMgr.Instance().GetAllSkinNeeding();
             m_tempSpitSkinNeedling.Clear();
             // Reach for spit-hit needles: the bounding size divided by √2, plus the spit flight
-            // distance. Offsets are signed, so the check is one-sided.
+            // distance. Offsets are compared by absolute value, so the check covers both sides.
             float width = Rect.width/1.414f + GameDefine.SPIT_FLY_DISTANCE;
             float height = Rect.height / 1.414f + GameDefine.SPIT_FLY_DISTANCE;
             foreach (var item in d)
             {
                 float offX = Center.x - item.Value.transform.position.x;
                 float offY = Center.y - item.Value.transform.position.y;
-                if (offX <= width && offY <= height)
+                if (Mathf.Abs(offX) <= width && Mathf.Abs(offY) <= height)
                 {
                     if (m_tempSpitSkinNeedling.ContainsKey(item.Value.BallID) == false)
                     {
