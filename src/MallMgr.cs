@@ -84,7 +84,7 @@ public class MallMgr
     public void AddProduct(int mallID, SaleProduct sp)
     {
         // A reused mallID overwrites the product. An itemID that was already mapped from a
-        // different mallID makes Add throw in the else branch.
+        // different mallID is remapped to the latest mallID.
         if (m_dicSaleProduct.ContainsKey(mallID))
         {
             m_dicSaleProduct[mallID] =  sp;
@@ -93,7 +93,7 @@ public class MallMgr
         else
         {
             m_dicSaleProduct.Add(mallID, sp);
-            m_dicItemToKey.Add(sp.itemID, mallID);
+            m_dicItemToKey[sp.itemID] = mallID;
         }
     }
 
