@@ -75,8 +75,8 @@ public class MemberPointerComponent : MonoBehaviour
 
     void OnDelRoomTeamPlayer(ulong uPlayerID)
     {
-        // Leaving events are ignored until the local player is known, and after Reset.
-        if (m_mp == null)
+        // Leaving events are ignored while no local player is known and no teammate is listed.
+        if (m_mp == null && m_listRp.Count == 0)
         {
             return;
         }
