@@ -106,6 +106,12 @@ public class MessageReply : MonoBehaviour {
             m_textCtrl2ForReturn.text = s;
             m_textCtrl2.text = m_stData.strContent;
         }
+        else
+        {
+            m_tfCtrl2.gameObject.SetActive(true);
+            m_textCtrl2ForReturn.text = string.Empty;
+            m_textCtrl2.text = m_stData.strContent;
+        }
         m_tfPrivceFlag.gameObject.SetActive(m_stData.bPrivce);
     }
     public void SetData(LeaveMessage data)

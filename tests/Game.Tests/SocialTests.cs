@@ -361,6 +361,7 @@ namespace Game.Tests
                 game.Do("click LeaveMessagePanel(Clone)/Count/ButtonViewReply");
                 game.WaitFor(() => game.Shown("MessageReplyPanel/one/SV/Viewport/Content/MessageReply(Clone)"), "the replies");
                 Assert.Equal(other.Name, game.TextAt("MessageReply(Clone)/PlayerName"));
+                Assert.Equal("hi", game.TextAt("MessageReply(Clone)/Ctrl2/Text"));
                 game.Do("click MessageReplyPanel/ButtonClose");
                 Assert.False(game.Shown("MessageReplyPanel"));
             }
