@@ -117,7 +117,9 @@ public class NameComponent : MonoBehaviour
 
                         if (m_roomBall.RoomPlayer.m_dicShareMaterials.ContainsKey(path))
                         {
-                            renderers[i].sharedMaterials[j] = m_roomBall.RoomPlayer.m_dicShareMaterials[path];
+                            Material[] mats = renderers[i].sharedMaterials;
+                            mats[j] = m_roomBall.RoomPlayer.m_dicShareMaterials[path];
+                            renderers[i].sharedMaterials = mats;
                         }
                     }
                 }
