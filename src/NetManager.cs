@@ -128,6 +128,7 @@ public class NetManager : MonoBehaviour
         {
             if (m_clientSocket != null)
             {
+                m_clientSocket.Close();
                 m_clientSocket = null;
             }
             m_clientSocket = null;
@@ -164,6 +165,7 @@ public class NetManager : MonoBehaviour
         catch (System.Exception ex)
         {
             UnityEngine.Debug.Log(ex.ToString());
+            AddEvent(eNetOperateState.eNetOperateState_ConnectTimeOut);
         }
     }
     /// <summary>
@@ -197,9 +199,17 @@ public class NetManager : MonoBehaviour
     /// </summary>
     void UpdateEventQueue()
     {
-        while (m_queueEvent.Count > 0)
+        while (true)
         {
-            NetManager.eNetOperateState kState = m_queueEvent.Dequeue();
+            NetManager.eNetOperateState kState;
+            lock (m_queueEvent)
+            {
+                if (m_queueEvent.Count == 0)
+                {
+                    break;
+                }
+                kState = m_queueEvent.Dequeue();
+            }
             switch (kState)
             {
                 case eNetOperateState.eNetOperateState_Connect:
@@ -400,7 +410,7 @@ public class NetManager : MonoBehaviour
     /// <param name="ar"></param>
     private void _receiveCallBack(IAsyncResult ar)
     {
-        lock (this)
+        lock (lockObj)
         {
             // close() nulls the socket, so a late callback after close stops here.
             if (m_clientSocket == null)
@@ -504,19 +514,24 @@ public class NetManager : MonoBehaviour
                 ushort msgId = 0;
                 LuaFramework.ByteBuffer buffer;
                 if (compress_type != 0) {
-                    // unzipBuf is shared across messages and holds 128 KB. Clearing it keeps bytes
-                    // from an earlier, longer message from trailing this one.
-                    Array.Clear (unzipBuf, 0, unzipBuf.Length);
+                    // unzipBuf is shared across messages and holds 128 KB; a longer message is
+                    // inflated in several rounds.
                     unzip.SetInput (pck_data, 0, pck_data.Length);
                     int ret = unzip.Inflate (unzipBuf);
+                    MemoryStream unzipStream = new MemoryStream ();
+                    while (ret > 0) {
+                        unzipStream.Write (unzipBuf, 0, ret);
+                        ret = unzip.Inflate (unzipBuf);
+                    }
+                    byte[] unzipData = unzipStream.ToArray ();
 
                     tmpMessagePck = new byte[2];
-                    System.Array.Copy (unzipBuf, 0, tmpMessagePck, 0, 2);
+                    System.Array.Copy (unzipData, 0, tmpMessagePck, 0, Math.Min (2, unzipData.Length));
                     if (BitConverter.IsLittleEndian) {
                         Array.Reverse (tmpMessagePck);
                     }
                     msgId = BitConverter.ToUInt16 (tmpMessagePck, 0);
-                    buffer = new LuaFramework.ByteBuffer (unzipBuf);
+                    buffer = new LuaFramework.ByteBuffer (unzipData);
 
                     // Resets the shared Inflater so the next message starts a new stream.
                     unzip.Reset ();
@@ -575,6 +590,10 @@ public class NetManager : MonoBehaviour
                     }
 
                 }
+                else
+                {
+                    m_clientSocket.Close();
+                }
                 m_clientSocket = null;
             }
         }
@@ -584,7 +603,10 @@ public class NetManager : MonoBehaviour
     #region Add Event
     private void AddEvent(eNetOperateState state)
     {
-        m_queueEvent.Enqueue(state);
+        lock (m_queueEvent)
+        {
+            m_queueEvent.Enqueue(state);
+        }
     }
     #endregion
 }

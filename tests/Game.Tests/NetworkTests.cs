@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -115,6 +116,32 @@ namespace Game.Tests
             }
             RunUntil(() => seen.Count == 2);
             Assert.Equal(new[] { "plain1", "zipped2" }, seen);
+        }
+
+        [Fact]
+        public void AZlibFrameThatInflatesPastTheUnzipBufferArrivesWhole()
+        {
+            Socket server = Connect();
+            List<string> got = null;
+            MessageManager.Instance().RegisterListener(init_picture_s2c.MSGID, p => got = ((init_picture_s2c)p).pictures);
+
+            var pictures = new List<string>();
+            for (int i = 0; i < 4000; i++) pictures.Add("picture_" + i.ToString("D5") + new string('x', 40));
+            MemoryStream zipped = new MemoryStream();
+            using (var z = new ZLibStream(zipped, CompressionLevel.Optimal, true))
+            {
+                byte[] payload = SocketBuffer.Payload(init_picture_s2c.MSGID, new init_picture_s2c { pictures = pictures }.ToBytes());
+                Assert.True(payload.Length > 128 * 1024);
+                z.Write(payload, 0, payload.Length);
+            }
+            byte[] zbody = zipped.ToArray();
+            byte[] zframe = new byte[4 + zbody.Length];
+            zframe[0] = (byte)((zbody.Length + 2) >> 8); zframe[1] = (byte)(zbody.Length + 2); zframe[2] = 1;
+            Array.Copy(zbody, 0, zframe, 4, zbody.Length);
+            server.Send(zframe);
+
+            RunUntil(() => got != null);
+            Assert.Equal(pictures, got);
         }
 
         [Fact]
