@@ -269,6 +269,7 @@ public class OSInterface:MonoBehaviour
             // file name, even though the file may not exist.
             Debug.LogError(ex.Message);
         }
+        Destroy(tex);
         if (m_ePhotoModel == eIOS_TakePhotoMode.eIOS_TakePhotoMode_Normal)
         {
             PersonPhotoPanel.Instance().EventTakedPhoto(m_strImgName);
