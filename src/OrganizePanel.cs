@@ -317,8 +317,12 @@ public class OrganizePanel : UIPanel
         m_tfViewFriendParent.localPosition = pos;
 
         int nListCount = m_listFrientContainer.Count;
+        for (int i = listInfos.Count; i < nListCount; ++i)
+        {
+            m_listFrientContainer[i].gameObject.SetActive(false);
+        }
         // Rows are pooled: existing ones are reused and only the shortfall is cloned, so the pool
-        // never shrinks and extra rows from a longer earlier list stay as they were.
+        // never shrinks and extra rows from a longer earlier list are hidden.
         for (int i = 0; i < listInfos.Count; ++i)
         {
             if (i >= nListCount)
