@@ -227,6 +227,8 @@ public class PersonCharmPanel : MonoBehaviour
 						// nLocal keeps this row's index for the callback, which may run after the
 						// loop has moved on.
 						PhotoLoadMgr.Instance().LoadCustomHead(listCharmFriendly[nLocal].m_lPlayerID, (string strName, Texture tex)=> {
+							if (tex == null)
+								return;
 							m_listHeadIcons[nLocal].sprite = Sprite.Create((Texture2D)tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 						});
 					}
