@@ -311,20 +311,20 @@ public class PhotoLoadMgr : MonoBehaviour
         if (null != www.error)
         {
             Debug.LogError(www.error);
-            // A failed download skips the callback completely, so the caller never hears about
-            // that node.
-            ErrorRest();
+            // A failed download still ends the node through the callback, with a null texture.
+            LoadNodeEnd();
         }
         else
         {
             if (www.isDone)
             {
                 Texture2D tex = www.texture;
-                int nWidth = www.texture.width;
-                int nHeight = www.texture.height;
+                int nWidth = tex.width;
+                int nHeight = tex.height;
                 // The resized download is saved under the view name, so the next request for the
                 // same size loads from the cache instead.
                 byte[] byt = tex.EncodeToPNG();
+                Destroy(tex);
                 System.IO.File.WriteAllBytes(strFilePhoto, byt);
                 // The coroutine started here finishes the node, so the busy flag stays set until
                 // the local load completes.
