@@ -49,14 +49,14 @@ public class ProtoType
 
 	public double StrTo_Double(string Str)
 	{
-		return Convert.ToDouble(Str.Trim());
+		return Convert.ToDouble(Str.Trim(), System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public float StrTo_Float(string Str)
 	{
 		try
 		{
-			return (float)Convert.ToDouble(Str.Trim());
+			return (float)Convert.ToDouble(Str.Trim(), System.Globalization.CultureInfo.InvariantCulture);
 		}catch(Exception)
 		{
 			return 0;
@@ -98,7 +98,7 @@ public class ProtoType
 		string[] strs = Str.Trim().Split(new char[] { '[', ',', ']' }, System.StringSplitOptions.RemoveEmptyEntries);
 		foreach (string item in strs)
 		{
-			tmp.Add((float)Convert.ToDouble(item));
+			tmp.Add((float)Convert.ToDouble(item, System.Globalization.CultureInfo.InvariantCulture));
 		}
 		return tmp;
 	}
@@ -134,9 +134,9 @@ public class ProtoType
 		string[] str3 = Str.Trim().Split(new char[] { '{', ',', '}' }, System.StringSplitOptions.RemoveEmptyEntries);
 		try
 		{
-			float pointx = (float)Convert.ToDouble(str3[0]);
-			float pointy = (float)Convert.ToDouble(str3[1]);
-			float pointz = (float)Convert.ToDouble(str3[2]);		
+			float pointx = (float)Convert.ToDouble(str3[0], System.Globalization.CultureInfo.InvariantCulture);
+			float pointy = (float)Convert.ToDouble(str3[1], System.Globalization.CultureInfo.InvariantCulture);
+			float pointz = (float)Convert.ToDouble(str3[2], System.Globalization.CultureInfo.InvariantCulture);		
 			Vector3 tmppoint = new Vector3(pointx, pointy, pointz);
 			return tmppoint;
 		}
@@ -155,9 +155,9 @@ public class ProtoType
 		List<Vector3> tmppointlist = new List<Vector3>();
 		for (int i = 0; i < str3.Length; i += 3)
 		{
-			float pointx = (float)Convert.ToDouble(str3[i]);
-			float pointy = (float)Convert.ToDouble(str3[i + 1]);
-			float pointz = (float)Convert.ToDouble(str3[i + 2]);
+			float pointx = (float)Convert.ToDouble(str3[i], System.Globalization.CultureInfo.InvariantCulture);
+			float pointy = (float)Convert.ToDouble(str3[i + 1], System.Globalization.CultureInfo.InvariantCulture);
+			float pointz = (float)Convert.ToDouble(str3[i + 2], System.Globalization.CultureInfo.InvariantCulture);
 			Vector3 tmppoint = new Vector3(pointx, pointy, pointz);
 			tmppointlist.Add(tmppoint);
 		}

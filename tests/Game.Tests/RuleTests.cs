@@ -23,6 +23,22 @@ namespace Game.Tests
             Assert.Equal(new Vector3(1, 2.5f, 3), m_pt.StrTo_Point("{1,2.5,3}"));
             Assert.Equal(Vector3.zero, m_pt.StrTo_Point("{1,2}"));
             Assert.Equal(2, m_pt.StrTo_PointList("[{1,2,3},{4,5,6}]").Count);
+
+            // A device whose culture writes decimals with a comma reads the tables' points alike.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            System.Globalization.CultureInfo.CurrentCulture = comma;
+            try
+            {
+                Assert.Equal(0.5f, m_pt.StrTo_Float("0.5"));
+                Assert.Equal(new Vector3(1, 2.5f, 3), m_pt.StrTo_Point("{1,2.5,3}"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
