@@ -16,7 +16,8 @@ public class Protoskin_keywordMgr : ProtoType
 
 	public Protoskin_keywordMgr()
 	{
-		StreamReader sr = File.OpenText(FileName);
+		using (StreamReader sr = File.OpenText(FileName))
+		{
 		string Line = null;
 		while ( (Line = sr.ReadLine()) != null)
 		{
@@ -27,6 +28,7 @@ public class Protoskin_keywordMgr : ProtoType
 			_instance.collectnum = StrTo_Int(strs[1]);
 			// A duplicate id throws and stops the load.
 			_AllProtoData.Add(_instance.id, _instance);
+		}
 		}
 	}
 	public Protoskin_keyword get(int key)
