@@ -111,6 +111,11 @@ public class RankCharmPanel : MonoBehaviour {
 	{
 		RankPersonInfoMgr.Instance().GetCharmDataComponent().m_eventCharmFriendly += CharmFriendlyChange;
 	}
+
+	void OnDestroy()
+	{
+		RankPersonInfoMgr.Instance().GetCharmDataComponent().m_eventCharmFriendly -= CharmFriendlyChange;
+	}
 	
 	// Update is called once per frame
 	void Update () {
@@ -176,6 +181,11 @@ public class RankCharmPanel : MonoBehaviour {
 
 		if (dt == null)
 		{
+			for (int i = 0; i < m_nCharmShowCount; ++i)
+			{
+				m_listTf[i].gameObject.SetActive(false);
+			}
+
 			m_textCharmValue.text = "0";
 
 			m_tfNone.gameObject.SetActive(true);
@@ -213,6 +223,7 @@ public class RankCharmPanel : MonoBehaviour {
 				if (dt[i].m_nIcon == GameDefine.CustomHeadIcon)
 				{
 					int nLocal = i;
+					var lPlayerID = dt[i].m_lPlayerID;
 
 					// The object name is set to a key here; for table icons, HeadIconLoad matches
 					// loaded resource names against these object names.
@@ -220,7 +231,7 @@ public class RankCharmPanel : MonoBehaviour {
 
 					PhotoLoadMgr.Instance().LoadCustomHead(dt[i].m_lPlayerID, delegate(string strName,Texture tex) {
 
-						if (tex != null)
+						if (tex != null && m_listHeadIcons[nLocal].gameObject.name == GameDefine.GetHeadIconName(lPlayerID))
 						{
 							m_listHeadIcons[nLocal].sprite = Sprite.Create(tex as Texture2D, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
 						}
