@@ -183,7 +183,8 @@ public class RankGameInfoPanel : MonoBehaviour
         vtSize.y = listData.Count * 160;
         rtf.sizeDelta = vtSize;
         tf.localPosition = Vector3.zero;
-        // Reverse works in place on the list held by RankPersonInfoMgr, not on a copy.
+        // Reverse works on a copy, so the list held by RankPersonInfoMgr keeps its order.
+        listData = new List<LogResult>(listData);
         listData.Reverse();
         // Counts only created rows, so row indexes stay contiguous when a container can't be made.
         int number = 0;
