@@ -221,7 +221,7 @@ public class RankLeaveMessagePanel : MonoBehaviour
     }
     private void OnInputStart(string strID)
     {
-        // The ID is stored before the checks, so it is kept even when the reply is refused below.
+        // The ID is stored before the checks and is cleared again when the reply is refused below.
         m_strReplyID = strID;
         LeaveMessage leaveMessage = LeaveMessageMgr.Instance().GetLeaveMessage(m_uPlayerID,strID);
         if (leaveMessage == null)
@@ -232,6 +232,7 @@ public class RankLeaveMessagePanel : MonoBehaviour
         if (leaveMessage.bPrivce && (AccountInfoMgr.Instance().PlayerID != leaveMessage.uPlayerID && AccountInfoMgr.Instance().PlayerID != leaveMessage.uReplyPlayID))
         {
             NoticeMgr.Instance().Notice(5103);        //回复为隐私留言
+            m_strReplyID = string.Empty;
             return;
         }
         
