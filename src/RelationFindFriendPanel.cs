@@ -58,6 +58,11 @@ public class RelationFindFriendPanel : UIPanel
 
     void ButtonInputPlayerName()
     {
+        m_inputName = m_inputCtrl.text;
+        if (string.IsNullOrEmpty(m_inputName))
+        {
+            return;
+        }
         ServerMsgMgr.Instance().RequestFindAttention(m_inputName);
     }
 
