@@ -173,11 +173,12 @@ public class RelationItem : MonoBehaviour
         if (sID == GameDefine.CustomHeadIcon)
         {
             // Custom avatars load by player ID, not icon ID, so m_lPlayerID must be set before
-            // this call, as SetData does. The callback may run after the item is reused for
-            // another player and set that player's icon.
+            // this call, as SetData does. A callback that runs after the item is reused for
+            // another player is ignored.
+            ulong lPlayerID = m_lPlayerID;
             PhotoLoadMgr.Instance().LoadCustomHead(m_lPlayerID,(string strName,Texture tex) =>
             {
-                if (tex == null)
+                if (tex == null || lPlayerID != m_lPlayerID)
                 {
                     return;
                 }
