@@ -93,9 +93,10 @@ public class ResLoadMgr : MonoBehaviour
     public void LoadRes(string strABName, string strResName, BundleResType type, System.Action<BundleRes> action)
     {
         // Key is the text after the last '/' plus the type suffix. For example, "ui/Hero" as a
-        // prefab becomes key "Hero.prefab" and bundle name "ui/Hero.prefab".
+        // prefab becomes key "Hero.prefab" and bundle name "ui/hero.prefab".
         strResName = GetABSName(strResName);
         SpliceSuffix(ref strABName, ref strResName, type);
+        FinishingCharacter(ref strABName, ref strResName, type);
         // A loaded entry runs the callback synchronously, and an entry still loading queues it. A
         // new entry is registered before its coroutine starts, so repeat requests queue instead of
         // starting a second download.
@@ -201,6 +202,7 @@ public class ResLoadMgr : MonoBehaviour
             WWW download = new WWW(m_BaseDownloadingURL + br.m_strABName);
             yield return download;
             AssetBundle assetObj = download.assetBundle;
+            download.Dispose();
             if (assetObj != null)
             {
                 br.m_ab = assetObj;
@@ -250,6 +252,7 @@ public class ResLoadMgr : MonoBehaviour
             WWW download = WWW.LoadFromCacheOrDownload(m_BaseDownloadingURL + br.m_strABName, m_AssetBundleManifest.GetAssetBundleHash(br.m_strABName), 0);
             yield return download;
             AssetBundle assetObj = download.assetBundle;
+            download.Dispose();
             if (assetObj != null)
             {
                 br.m_ab = assetObj;
