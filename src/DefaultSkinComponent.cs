@@ -35,6 +35,7 @@ public class DefaultSkinComponent : MonoBehaviour {
 			Renderer[] renderers = m_gObj.GetComponentsInChildren<Renderer>();
 			for(int r = 0; r < renderers.Length; r++) {
 				for(int m = 0; m < renderers[r].sharedMaterials.Length; m++) {
+					if (renderers[r].sharedMaterials[m] == null) continue;
 					// The key joins the material's base name with the renderer's object name, so
 					// only matching renderers reuse the player's shared materials.
 					string strShareName = GameDefine.NameSpitInstance( renderers[r].sharedMaterials[m].name);

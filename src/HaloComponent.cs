@@ -50,6 +50,7 @@ public class HaloComponent : MonoBehaviour
                 Material[] mats = rs[i].sharedMaterials;
                 for (int j = 0; j < mats.Length; ++j)
                 {
+                    if (mats[j] == null) continue;
                     string strShaderName = GameDefine.NameSpitInstance(mats[j].name);
                     // Lookup key is the material base name plus the renderer's object name, so the
                     // same material on differently named parts can map to different shared

@@ -110,6 +110,7 @@ public class NameComponent : MonoBehaviour
                 {
                     for (int j = 0; j < renderers[i].sharedMaterials.Length; j++)
                     {
+                        if (renderers[i].sharedMaterials[j] == null) continue;
                         // Lookup key is the split material name followed by the renderer's object
                         // name.
                         string path = GameDefine.NameSpitInstance(renderers[i].sharedMaterials[j].name);

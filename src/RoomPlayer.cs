@@ -297,6 +297,10 @@ public class RoomPlayer : MonoBehaviour
 					}
 					for (int sub = 0; sub < rs[indx].sharedMaterials.Length; sub++)
 					{
+						if (rs[indx].sharedMaterials[sub] == null)
+						{
+							continue;
+						}
 						string name = GameDefine.NameSpitInstance(rs[indx].sharedMaterials[sub].name);
 						name += rs[indx].gameObject.name;
 						if (!m_dicShareMaterials.ContainsKey(name))
@@ -342,6 +346,10 @@ public class RoomPlayer : MonoBehaviour
 						}
 						for (int sub = 0; sub < rs[indx].sharedMaterials.Length; sub++)
 						{
+							if (rs[indx].sharedMaterials[sub] == null)
+							{
+								continue;
+							}
 							string name = GameDefine.NameSpitInstance(rs[indx].sharedMaterials[sub].name);
 							name += rs[indx].gameObject.name;
 							if (!m_dicShareMaterials.ContainsKey(name))
@@ -385,6 +393,10 @@ public class RoomPlayer : MonoBehaviour
 						}
 						for (int sub = 0; sub < rs[indx].sharedMaterials.Length; sub++)
 						{
+							if (rs[indx].sharedMaterials[sub] == null)
+							{
+								continue;
+							}
 							string name = GameDefine.NameSpitInstance(rs[indx].sharedMaterials[sub].name);
 							name += rs[indx].gameObject.name;
 							if (!m_dicShareMaterials.ContainsKey(name))
@@ -428,6 +440,10 @@ public class RoomPlayer : MonoBehaviour
 						}
 						for (int sub = 0; sub < rs[indx].sharedMaterials.Length; sub++)
 						{
+							if (rs[indx].sharedMaterials[sub] == null)
+							{
+								continue;
+							}
 							string name = GameDefine.NameSpitInstance(rs[indx].sharedMaterials[sub].name);
 							name += rs[indx].gameObject.name;
 							if (!m_dicShareMaterials.ContainsKey(name))

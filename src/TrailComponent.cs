@@ -55,6 +55,7 @@ public class TrailComponent : MonoBehaviour
                 Material[] mats = cps[i].sharedMaterials;
                 for (int j = 0; j < mats.Length; j++)
                 {
+                    if (mats[j] == null) continue;
                     // The lookup key is the material name passed through NameSpitInstance plus the
                     // renderer's object name. Matches are replaced with the RoomPlayer's stored
                     // material.

@@ -56,6 +56,7 @@ public class VestmentComponent : MonoBehaviour
                 Material[] arrMaterials = arrRenderers[i].sharedMaterials;
                 for (int j = 0; j < arrMaterials.Length; ++j)
                 {
+                    if (arrMaterials[j] == null) continue;
                     // The key joins the processed material name with the renderer's object name,
                     // so the same material on different parts maps separately.
                     string strMaterialName = GameDefine.NameSpitInstance(arrMaterials[j].name);
