@@ -47,15 +47,15 @@ public class SceneMgr : MonoBehaviour
 
         if (m_tfLayerMiddle != null)
         {
-            // Normalized position of the player in the scene; a 100 by 80 scene at normalized
-            // (0.5, 0.25) gives (50, 20) before the coefficient is applied.
-            Vector2 v2MiddleLayerOffset = GameDefine.SCENE_RECT.PointToNormalized(m_trackMainRoomPlayer.Center);
+            // Normalized position of the player relative to the scene centre; a 100 by 80 scene at
+            // normalized (0.5, 0.25) gives (0, -20) before the coefficient is applied.
+            Vector2 v2MiddleLayerOffset = GameDefine.SCENE_RECT.PointToNormalized(m_trackMainRoomPlayer.Center) - Vector2.one / 2;
             m_tfLayerMiddle.position = m_middlePoint + new Vector2(v2MiddleLayerOffset.x * GameDefine.SCENE_WITH, v2MiddleLayerOffset.y * GameDefine.SCENE_HEIGHT) * GameDefine.SCENEMIDDLEMOVECOEFFICIENT;
         }
 
         if (m_tfLayerFar != null)
         {
-            Vector2 v2FarLayerOffset = GameDefine.SCENE_RECT.PointToNormalized(m_trackMainRoomPlayer.Center);
+            Vector2 v2FarLayerOffset = GameDefine.SCENE_RECT.PointToNormalized(m_trackMainRoomPlayer.Center) - Vector2.one / 2;
             // The same offset scaled by the far coefficient, so each layer moves by its own
             // fraction of the player's travel.
             m_tfLayerFar.position = m_middlePoint + new Vector2(v2FarLayerOffset.x * GameDefine.SCENE_WITH, v2FarLayerOffset.y * GameDefine.SCENE_HEIGHT) * GameDefine.SCENEFARMOVECOEFFICIENT;
