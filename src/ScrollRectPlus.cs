@@ -62,7 +62,7 @@ public class ScrollRectPlus : ScrollRect {
 		// before and after offsets drops to zero or below.
 		Vector2 v1 = m_vTargetPosition - normalizedPosition;
 		
-		Vector2 dis = normalizedPosition + m_vCurrentSpeed * Time.fixedDeltaTime;
+		Vector2 dis = normalizedPosition + m_vCurrentSpeed * Time.deltaTime;
 		Vector2 v2 = m_vTargetPosition - dis;
 		
 		float d = Vector2.Dot(v1, v2);
