@@ -143,14 +143,17 @@ public class SeasonSettlementPanel : UIPanel
 	private void CloseLastSeason()
 	{
 		m_tfLastSeason.gameObject.SetActive(false);
-		// If there are no rewards, the current-season panel is never opened, and the flow waits
-		// here with nothing shown.
+		// If there are no rewards, the current-season panel opens straight away.
 		if (m_siList.Count > 0) {
 			ShowGetitemPanel.Instance().SetReward(m_siList, delegate { 
 				m_tfCurrentSeason.gameObject.SetActive(true);
 				m_animCurSeason.Play ("CurrentSeasonopen");
 				UIEffectMgr.Instance ().AddEffect (3021, m_animCurSeason.transform, Vector3.one, Vector3.zero, null);
 			});
+		} else {
+			m_tfCurrentSeason.gameObject.SetActive(true);
+			m_animCurSeason.Play ("CurrentSeasonopen");
+			UIEffectMgr.Instance ().AddEffect (3021, m_animCurSeason.transform, Vector3.one, Vector3.zero, null);
 		}
 	}
 	/// <summary>
