@@ -85,8 +85,8 @@ public class SelectHeadIconPanel : UIPanel
 		RectTransform rt = m_tfPanrent.GetComponent<RectTransform> ();
 		Vector2 v2 = rt.sizeDelta;
 		// Content height is 350 per row of 3, rounded up. Example: 7 icons give 3 rows, 1050. The
-		// custom slot is not counted.
-		v2.y = (m_data.Count / 3 + (m_data.Count % 3 == 0 ? 0 : 1)) * 350;
+		// custom slot is counted too.
+		v2.y = (m_dicContainer.Count / 3 + (m_dicContainer.Count % 3 == 0 ? 0 : 1)) * 350;
 		rt.sizeDelta = v2;
 		m_tfPanrent.localPosition = Vector3.zero;
 	}
