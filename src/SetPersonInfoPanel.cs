@@ -97,7 +97,10 @@ public class SetPersonInfoPanel : UIPanel
 			strAge = "0";
 			m_inputAge.text = "0";
 		}
-		ushort uAge = ushort.Parse(strAge);
+		ushort uAge;
+		if (!ushort.TryParse(strAge, out uAge)) {
+			return;
+		}
 		ushort uSex = m_togSex0.isOn?(ushort)0:(ushort)1;
 
 		// A changed name is confirmed first, with a notice that depends on whether renaming costs
