@@ -257,6 +257,7 @@ public class SharePanel : UIPanel {
 		{
 			Texture2D newTexture = www.texture;
 			byte[] pngData = newTexture.EncodeToJPG();
+			Destroy(newTexture);
 			try
 			{
 				if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
@@ -274,5 +275,6 @@ public class SharePanel : UIPanel {
 			}
 			
 		}
+		www.Dispose();
 	}
 }
