@@ -252,6 +252,11 @@ public class ShengYiContainer : MonoBehaviour,IDragHandler {
                 m_textProgress.text = "MAX";
             }
         }
+        else
+        {
+            m_imgProgressFilled.fillAmount = 1;
+            m_textProgress.text = "MAX";
+        }
     }
 
     void SetSynthesisProgress()
