@@ -56,9 +56,14 @@ public class ShowPreViewContainer : MonoBehaviour {
                 default:
                     break;
             }
-            // Each call loads another model under the camera; an earlier preview model is not
+            // Each call loads another model under the camera; an earlier preview model is
             // removed before it.
             ResLoadMgr.Instance().LoadRes(tbSkin.prefab, BundleResType.BundleResType_Prefab,(br)=>{
+                if (m_objPreView != null)
+                {
+                    GameObject.Destroy(m_objPreView);
+                    m_objPreView = null;
+                }
                 m_objPreView = GameObject.Instantiate<Object>(br.m_resObj) as GameObject;
                 GameDefine.SetObjsLayer(m_objPreView, GameDefine.OVERSHADOWS);
                 m_objPreView.transform.SetParent(m_camera.transform);
