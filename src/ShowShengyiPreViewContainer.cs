@@ -37,7 +37,7 @@ public class ShowShengyiPreViewContainer : MonoBehaviour
     }
     /// <summary>
     /// IDs are cast to short for the table lookup, so values outside the short range wrap. Each
-    /// call instantiates a new model without removing the previous one.
+    /// call instantiates a new model and destroys the previous one.
     /// </summary>
     public void SetShowID(int nID)
     {
@@ -46,6 +46,10 @@ public class ShowShengyiPreViewContainer : MonoBehaviour
         {
             ResLoadMgr.Instance().LoadRes(proto.prefab, BundleResType.BundleResType_Prefab, delegate(BundleRes br)
             {
+                if (m_objPreView != null)
+                {
+                    GameObject.Destroy(m_objPreView);
+                }
                 m_objPreView = (Instantiate(br.m_resObj) as GameObject);
                 // Moved to the OVERSHADOWS layer and rotated 180 degrees about Y to face the
                 // preview camera.
