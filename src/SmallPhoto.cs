@@ -50,7 +50,7 @@ public class SmallPhoto : MonoBehaviour
     {
         // Loads complete asynchronously; a result is applied only if its name contains the current
         // photo's name, so stale loads from an earlier SetData are ignored.
-        if (strPhotoName.Contains(m_info.m_strPhotoName))
+        if (m_info != null && strPhotoName.Contains(m_info.m_strPhotoName))
         {
             if (tex == null)
             {
