@@ -4,6 +4,7 @@ public class UIDepth : MonoBehaviour
 {
     public int order = 0;
     public bool isUI = true;
+    private float? baseZ;
 
     void Start()
     {
@@ -37,9 +38,15 @@ public class UIDepth : MonoBehaviour
                 graphicRaycaster = gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();                
             }
             graphicRaycaster.ignoreReversedGraphics = true;//用看的见的相机来判断点击
-            // Offset accumulates: each call moves the object 3 units per order along -Z again,
-            // e.g. order 2 shifts -6 per call.
-            transform.localPosition -= Vector3.forward * 3 * order;
+            // Offset is relative to the original Z: the object sits 3 units per order along -Z,
+            // e.g. order 2 sits at -6 from its original depth.
+            if (baseZ == null)
+            {
+                baseZ = transform.localPosition.z;
+            }
+            Vector3 pos = transform.localPosition;
+            pos.z = baseZ.Value - 3 * order;
+            transform.localPosition = pos;
         }
         else
         {
