@@ -95,6 +95,7 @@ public class UIHorScroll : MonoBehaviour , IPointerUpHandler, IDragHandler, IPoi
         }
         // With current equal to original, the offset is zero, which snaps content back to its drag
         // start and stops any running tween.
+        m_bResting = false;
         SetToCurrent();
     }
     /// <summary>
@@ -129,7 +130,7 @@ public class UIHorScroll : MonoBehaviour , IPointerUpHandler, IDragHandler, IPoi
         posOffset.y = 0f;
         // A rightward drag (positive) moves to the previous page; leftward or zero moves to the
         // next.
-        m_fDir = Mathf.Sign(posOffset.x);
+        m_fDir = posOffset.x > 0f ? 1f : -1f;
         m_rtfContent.anchoredPosition = m_posContentStart + posOffset;
     }
 
