@@ -126,7 +126,7 @@ public class VestmentShowPanel : MonoBehaviour
         // The dots are centred on zero. With 3 items and an interval of 30, fStartX is -45 and the
         // dots sit at -30, 0 and 30.
         float fStartX = m_listAllInfos.Count * m_fPagNumInterval * -0.5f;
-        for (int i = 0; i < m_listAllInfos.Count; ++i)
+        for (int i = 0; i < m_listAllInfos.Count && i < m_listTfPagNums.Count; ++i)
         {
             m_listTfPagNums[i].anchoredPosition = new Vector2(fStartX + m_fPagNumInterval * i + m_fPagNumInterval * 0.5f, 0);
             m_listTfPagNums[i].gameObject.SetActive(true);
@@ -157,6 +157,8 @@ public class VestmentShowPanel : MonoBehaviour
             // captured separately for each iteration.
             ResLoadMgr.Instance().LoadRes(vestment.prefab, BundleResType.BundleResType_Prefab, (br) => 
             {
+                if (itemRtf == null)
+                    return;
                 GameObject vestmentObj = Instantiate(br.m_resObj) as GameObject;
                 vestmentObj.transform.SetParent(itemRtf);
                 // Puts the whole model hierarchy on the VestmentShow layer, so only cameras whose
