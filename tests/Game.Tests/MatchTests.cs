@@ -55,6 +55,8 @@ namespace Game.Tests
                 for (int n = 2; n <= GameDefine.SPLIT_CHILDMAXCOUNT; n *= 2)
                 {
                     game.Do("click GamePanel/Skills/Division");
+                    // The answer is awaited without game time passing, so no merge cooldown runs out before it.
+                    game.WaitForServer();
                     game.WaitFor(() => RoomPlayerMgr.Instance().GetMainRoomPlayer().GetPlayerCount() == n, n + " balls");
                 }
                 Assert.Equal(1000u, ServerMe(game).Weight);
