@@ -202,9 +202,10 @@ public class ContainerTeamMember : MonoBehaviour {
 		if(strname == string.Empty || strname == "")
 			return;
 
-		if(CheckOtherChar(strname) || !CheckMaskingwordOK(strname))
+		bool bOtherChar = CheckOtherChar(strname);
+		if(bOtherChar || !CheckMaskingwordOK(strname))
 		{
-			NoticeMgr.Instance().Notice(CheckOtherChar(strname) ? 6002 : 6017);
+			NoticeMgr.Instance().Notice(bOtherChar ? 6002 : 6017);
 			m_input.text = AccountInfoMgr.Instance().RoomName;
 			return;
 		}
@@ -214,8 +215,8 @@ public class ContainerTeamMember : MonoBehaviour {
 
 	/// <summary>
 	/// Random.Range with ints excludes the max, so one is added to it and keys run from 1 to
-	/// Count-1. With 10 entries, keys 1 to 9 can be picked. The name is built as third, second, third, and the team is
-	/// notified.
+	/// Count-1. With 10 entries, keys 1 to 9 can be picked. The name is built as third, second,
+	/// third, and the team is notified.
 	/// </summary>
 	void RankRoomName()
 	{

@@ -380,9 +380,10 @@ public class MainPanel : UIPanel {
         {
             return;
         }
-        if (CheckOtherChar(strname) || CheckMaskingwordOK(strname) == false)
+        bool bOtherChar = CheckOtherChar(strname);
+        if (bOtherChar || CheckMaskingwordOK(strname) == false)
         {
-            NoticeMgr.Instance().Notice(CheckOtherChar(strname) ? 6002 : 6017);
+            NoticeMgr.Instance().Notice(bOtherChar ? 6002 : 6017);
             m_inputCtrl.text = AccountInfoMgr.Instance().RoomName;
         }
         else

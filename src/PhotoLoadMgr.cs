@@ -29,7 +29,7 @@ public class PhotoLoadMgr : MonoBehaviour
     static PhotoLoadMgr m_instance = null;
     /// <summary>
     /// Set while a node is in progress so Update starts no new node; every path through a node must
-    /// end in LoadNodeEnd or ErrorRest to clear it.
+    /// end in LoadNodeEnd to clear it.
     /// </summary>
     bool m_bBusy = false;
     Queue<PhotoLoadNode> m_queuePLN = new Queue<PhotoLoadNode>();
@@ -76,12 +76,6 @@ public class PhotoLoadMgr : MonoBehaviour
         {
             StartCoroutine(LoadPhoto());
         }
-    }
-    void ErrorRest()
-    {
-        m_currentLoadNode = null;
-        m_currentTexture = null;
-        m_bBusy = false;
     }
     void LoadNodeEnd()
     {
