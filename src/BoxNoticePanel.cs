@@ -62,11 +62,11 @@ public class BoxNoticePanel : MonoBehaviour, IPointerClickHandler
 
         m_uID = uID;
         Protobox data = Singleton<ProtoManager>.instance.ProtoBoxMgr.get((int)uID);
-        Protoboxrule dataRule = Singleton<ProtoManager>.instance.ProtoBoxRuleTable.get((int)data.type);
-        m_nShowType = data.type;
 
         if (null != data)
         {
+            Protoboxrule dataRule = Singleton<ProtoManager>.instance.ProtoBoxRuleTable.get((int)data.type);
+            m_nShowType = data.type;
             ResLoadMgr.Instance().LoadRes(dataRule.icon, BundleResType.BundleResType_Icon,
                 (br) =>
                 {
@@ -78,7 +78,12 @@ public class BoxNoticePanel : MonoBehaviour, IPointerClickHandler
                     m_imgBoxIcon.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 });
         }
-        else { return; }
+        else
+        {
+            // A box missing from the table shows nothing, and the settlement moves on.
+            ProceduresSettlementMgr.Instance().GoNext();
+            return;
+        }
 
         SetEnable(true);
 

@@ -411,6 +411,7 @@ public class MainPanel : UIPanel {
         if (ServerMsgMgr.Instance().ServerList.Count <= 0)
         {
             Debugger.LogError("ServerList is empty");
+            return 0;
         }
         // If the server list has shrunk below the stored selection, the selection falls back to
         // the first server.

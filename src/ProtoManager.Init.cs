@@ -150,6 +150,9 @@ public partial class ProtoManager : Singleton<ProtoManager>
 		m_ptFireHallMgr = null;
 		m_pthbexMgr = null;
 		m_pthbDataMgr = null;
+		m_ptMaskWordMgr = null;
+		m_ptmonrywarMgr = null;
+		m_ptgiftMgr = null;
 		_ProtoskinMgrTable = null;
 		_PrototestMgrTable = null;
 	}

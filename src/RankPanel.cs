@@ -278,8 +278,8 @@ public class RankPanel : UIPanel
         m_tfTitileGrade.gameObject.SetActive(false);        //TitleText 默认关闭
         m_tfTitleAdd.gameObject.SetActive(false);
         m_tfTitleTotal.gameObject.SetActive(false);
-        RefreshChildTitle();
         ResetChildSelect();
+        RefreshChildTitle();
         switch (m_uCtrlRank)
         {
             // The season tab has only two child tabs and shows the grade column.

@@ -237,7 +237,7 @@ public class RelationshipMgr : MonoBehaviour
         // same state may come back in any order.
         listInfo.Sort(CompareWithRelationOrder);
         request.action(listInfo);
-        m_listRequest.RemoveAt(0);
+        m_listRequest.Remove(request);
     }
 
 

@@ -47,10 +47,11 @@ public class ShowGetitemPanel : UIPanel, IPointerClickHandler
     }
 
     /// <summary>
-    /// This overload leaves any callback stored by an earlier call in place.
+    /// This overload clears any callback stored by an earlier call.
     /// </summary>
     public void SetReward(List<ShowItem> dicData)
     {
+        m_fun = null;
         SetEnable(true);
         Refresh(dicData);
     }

@@ -63,7 +63,7 @@ public class Surprise : MonoBehaviour {
 		}
 	}
 
-    private void InitPhysics()
+    public void InitPhysics()
     {
         // The trigger box is added only once; later calls just re-enable it.
         if (this.gameObject.GetComponent<Collider>() == null)

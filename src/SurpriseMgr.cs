@@ -55,6 +55,7 @@ public class SurpriseMgr : MonoBehaviour {
             // Takes the last pooled item so RemoveAt does not shift the rest of the list.
             surprise = m_listPool[nListPoolCount -1];
             surprise.gameObject.SetActive(true);
+            surprise.InitPhysics();
             surprise.gameObject.tag = GameDefine.TAG_SURPRISE;
             m_listPool.RemoveAt(nListPoolCount -1);
         }

@@ -146,7 +146,7 @@ public class UIHorScroll : MonoBehaviour , IPointerUpHandler, IDragHandler, IPoi
     }
 
     /// <summary>
-    /// Snaps to page n with no tween, but the current index is always reset to 0, not n.
+    /// Snaps to page n with no tween and makes n the current index.
     /// </summary>
     public void ResetStep(int n)
     {
@@ -159,7 +159,7 @@ public class UIHorScroll : MonoBehaviour , IPointerUpHandler, IDragHandler, IPoi
         m_fRestTargetPosition = 0f;
         m_fUseTime = 0f;
         m_fHasUseTime = 0f;
-        m_nCurrent = 0;
+        m_nCurrent = n;
         m_posContentStart = m_rtfContent.anchoredPosition;
     }
 

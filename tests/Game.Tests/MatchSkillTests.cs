@@ -167,6 +167,11 @@ namespace Game.Tests
                 game.WaitFor(() => !ProceduresSettlementMgr.Instance().IsDoing(), "the end of the settlement");
                 Assert.Equal(game.Server.Season, role.Season);
                 Assert.Equal(role.Money.ToString(), game.TextAt("MainPanel/MoneyInfo/Money/Text"));
+                // A later reward without a callback closes without running the season's again.
+                game.Do("click UIRoot/MainPanel/ButtonActivity");
+                game.WaitFor(() => game.Shown("ShowGetitemPanel/BG"), "the activity box");
+                game.Do("click UIRoot/ShowGetitemPanel");
+                Assert.False(SeasonSettlementPanel.Instance().transform.Find("CurrentSeason").gameObject.activeSelf);
             }
         }
 

@@ -68,6 +68,14 @@ namespace Game.Tests
                 game.Do("click RankPanel/one/CtrlRank/Toggle0");
                 Assert.True(On("RankPanel/one/CtrlRank/Toggle0"));
                 Assert.False(On("RankPanel/one/CtrlRank/Toggle1"));
+                // Reopened on the score ranking after its total tab, the daily tab is on with its gain column.
+                game.Do("click RankPanel/one/CtrlRank/Toggle1");
+                game.Do("click RankPanel/one/CtrlChild/Child2");
+                game.Do("click RankPanel/ButtonBack");
+                game.Do("click MainPanel/ButtonRank");
+                Assert.True(On("RankPanel/one/CtrlChild/Child0"));
+                Assert.True(game.Shown("RankPanel/one/Title/DataText"));
+                Assert.False(game.Shown("RankPanel/one/Title/Total"));
                 game.Do("click RankPanel/ButtonBack");
                 game.Do("click MainPanel/ButtonCharm");
                 Assert.True(game.Shown("GiftRankingPanel/Subject/CharmLastWeek(Clone)"));
